@@ -1,0 +1,49 @@
+using BabelGlobalInterface.Interface;
+using BabelGlobalUtil.Util;
+using Windows.ApplicationModel.ExtendedExecution.Foreground;
+
+namespace Vallalor.Babel.Platforms.Windows.Util
+{
+    /// <summary>
+    /// Runs the queue on a worker while holding an unconstrained extended-execution session, so the
+    /// app keeps working when not in front.
+    /// </summary>
+    public class WindowsQueueRunner : IQueueRunner
+    {
+        ExtendedExecutionForegroundSession session;
+        bool running;
+
+        public async void EnsureRunning(IBackgroundTaskQueue queue)
+        {
+            // Makes repeat calls no-ops while a loop is running; the flag is not locked, so calls
+            // should come from one thread.
+            if (running) return;
+
+            running = true;
+
+            session ??= new ExtendedExecutionForegroundSession()
+            {
+                Reason = ExtendedExecutionForegroundReason.Unconstrained
+            };
+
+            // The request result is not checked; the queue runs whether or not the extension is
+            // granted.
+            var request = await session.RequestExtensionAsync();
+
+            _ = Task.Run(async () =>
+            {
+                while (await queue.DequeueAndRunAsync(CancellationToken.None))
+                {
+                    // A 50 ms pause between items keeps the loop from spinning without rest.
+                    await Task.Delay(50);
+                }
+                
+                // When the queue reports no more work, the session is released and the flag
+                // cleared, so the next call starts a fresh session.
+                session.Dispose();
+                session = null;
+                running = false;
+            });
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Vallalor.Babel.Views;
+
+public partial class DeliveryCreateDeliveryOnProductionOrderView : ABaseContentPage
+{
+    
+}

@@ -1,0 +1,65 @@
+using BabelGlobalInterface.Interface;
+
+using System.Threading.Tasks;
+
+using PellaLix.Action.Abstract;
+using PellaLix.Data.Objects;
+
+using Vallalor.Babel.Interface;
+using Vallalor.Babel.Util;
+
+using static BabelGlobalInterface.Interface.IDialogService;
+
+
+namespace PellaLix.Action
+{
+    /// <summary>
+    /// Picking list for empty containers, using status "01". The full-container list uses "02".
+    /// </summary>
+    public class PickEmptyContainerListAction : APickContainerListAction
+    {
+        private string emptyContainerButtonText;
+
+        [Vallalor.Babel.Util.Inject]
+        public PickEmptyContainerListAction(ActionConfig actionConfig, IHardwareType hardwareType, IUIDispatcherService uIDispatcherService, ICallbackRegistry callbackRegistry)
+            : base(hardwareType, uIDispatcherService, actionConfig, callbackRegistry)
+        {
+            // Set in the constructor, so it already holds before Perform runs.
+            requiresTasksOnInitialization = true;
+        }
+
+        public override void Perform()
+        {
+            status = "01";
+
+            NavigationFormTitle = manager.GetString("PICKING");
+            // On the empty list the toggle button is labelled FULL.
+            EmptyContainerButtonText = manager.GetString("FULL");
+
+            base.Perform();
+        }
+
+        /// <summary>
+        /// Completion runs inside ExecuteProtected under the name "CompletePicking".
+        /// CompleteClicked runs synchronously while the spinner is shown.
+        /// </summary>
+        public async void OnCompleteClicked()
+        {
+            await ExecuteProtected("CompletePicking", async () =>
+            {
+                await dialog.ShowSpinnerAndRunTaskAsync(async () =>
+            {
+                CompleteClicked();
+                await Task.CompletedTask;
+            });
+            });
+        }
+
+        public string EmptyContainerButtonText
+        {
+            get => emptyContainerButtonText;
+            set { emptyContainerButtonText = value; OnPropertyChanged("EmptyContainerButtonText"); }
+        }
+
+    }
+}

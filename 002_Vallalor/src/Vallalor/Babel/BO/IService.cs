@@ -1,0 +1,7 @@
+namespace Vallalor.Babel.BO
+{
+    public interface IService : IContainerItem
+    {
+        public Product Product { get; }
+    }
+}

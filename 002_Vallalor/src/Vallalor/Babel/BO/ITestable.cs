@@ -1,0 +1,7 @@
+namespace Vallalor.Babel.BO
+{
+    public interface ITestable : IContainerItem
+    {
+        public Product Product { get; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Vallalor.Babel.Exceptions
+{
+    /// <summary>
+    /// Carries no data or message. Handlers tell it apart by type only.
+    /// </summary>
+    public class InvalidCostcenterException : System.Exception
+    {
+        public InvalidCostcenterException()
+        {
+
+        }
+    }
+}

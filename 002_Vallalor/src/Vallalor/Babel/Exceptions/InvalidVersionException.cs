@@ -1,0 +1,10 @@
+namespace Vallalor.Babel.Exceptions
+{
+    /// <summary>
+    /// Carries no data or message. Handlers tell it apart by type only.
+    /// </summary>
+    public class InvalidVersionException : System.Exception
+    {
+        public InvalidVersionException() { }
+    }
+}

@@ -1,0 +1,85 @@
+using Vallalor.Babel.Interface;
+using Vallalor.Babel.SAP.Checkers;
+using System;
+using System.Reflection.Metadata;
+using System.Text;
+
+namespace Vallalor.Babel.SAP.Exceptions
+{
+    /// <summary>
+    /// Carries the poll outcome that ended a check, with the text already resolved from the
+    /// resource manager, so callers can show Message without doing their own lookup.
+    /// </summary>
+    public class SoapCheckerException : Exception
+    {
+        // local manager
+        private readonly IBabelResourceManager manager;
+        /// <summary>
+        /// Overwritten in the constructor; the NotOk default only holds until then.
+        /// </summary>
+        private SoapProcessCheckerResult result = SoapProcessCheckerResult.NotOk;
+        private string message = string.Empty;
+
+        /// <summary>
+        /// Constructor using ResourceManager.
+        /// </summary>
+        /// <param name="result"></param>
+        /// <param name="babelResourceManager"></param>
+        public SoapCheckerException(SoapProcessCheckerResult result, IBabelResourceManager babelResourceManager)
+        {
+            this.result = result;
+            this.manager = babelResourceManager;
+
+            // Must run after the manager is assigned, since every case except Ok calls
+            // manager.GetString; a null manager throws NullReferenceException here for those
+            // results.
+            SetMessage();
+        }
+
+        public SoapProcessCheckerResult Result
+        {
+            get { return result; }
+        }
+
+        public string Message
+        {
+            get { return message; }
+            set { message = value; }
+        }
+
+        /// <summary>
+        /// Zusammenstellung der Nachrrichten
+        /// </summary>
+        private void SetMessage()
+        {
+            switch (result)
+            {
+                case SoapProcessCheckerResult.Ok:
+                    Message = string.Empty;
+                    break;
+                case SoapProcessCheckerResult.NotOk:
+                    Message = manager.GetString("ERR_SOAP_CHECKER_PROCCESS_CANT_RUN");
+                    break;
+                case SoapProcessCheckerResult.SessionNotFound:
+                    Message = manager.GetString("ERR_SOAP_CHECKER_SESSION_NOT_FOUND");
+                    break;
+                case SoapProcessCheckerResult.ProcessStillRun:
+                    // ProcessStillRun reaches this point only once polling has stopped while the
+                    // process was still running, so it is reported with the timeout text.
+                    Message = manager.GetString("ERR_SOAP_CHECKER_TIMEOUT");
+                    break;
+                case SoapProcessCheckerResult.DataMissing:
+                    Message = manager.GetString("ERR_SOAP_CHECKER_DATA_MISSING");
+                    break;
+                case SoapProcessCheckerResult.RetryLimitReached:
+                    Message = manager.GetString("ERR_SOAP_CHECKER_AUTORETRY_LIMIT");
+                    break;
+                // DummyChecker and any result without its own case share the configuration
+                // message.
+                default:
+                    Message = manager.GetString("ERR_SOAP_CHECKER_CONF");
+                    break;
+            }
+        }
+    }
+}

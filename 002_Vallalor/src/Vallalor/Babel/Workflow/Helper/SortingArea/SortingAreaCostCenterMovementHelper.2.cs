@@ -1,0 +1,23 @@
+using Vallalor.Babel.BO;
+using Vallalor.Babel.Process;
+using Vallalor.Babel.Interface;
+using PellaLix.Session;
+using BabelGlobalInterface.Interface;
+
+namespace Vallalor.Babel.Workflow.Helper.SortingArea
+{
+    /// <summary>
+    /// Only fixes the position type; all processing comes from ASortingAreaOnlineDeliveryHelper.
+    /// </summary>
+    public class SortingAreaCostCenterMovementHelper : ASortingAreaOnlineDeliveryHelper
+    {
+        public SortingAreaCostCenterMovementHelper(ContainerListPosition container, Process.SortingArea sortingArea, ExternalReturn externalReturn, ISession session, IBabelResourceManager manager, ILoggingService logging)
+            : base(container, sortingArea, externalReturn, session, manager, logging)
+        { }
+
+        protected override void SetPositionType()
+        {
+            type = ContainerListPositionType.CostCenter;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Vallalor.Babel.Localizable;
+using System;
+
+namespace Vallalor.Babel.Workflow.Operation.Exceptions
+{
+    /// <summary>
+    /// Internal to this assembly; the caller supplies the message text.
+    /// </summary>
+    class UserAlreadyRunsASession : Exception
+    {
+
+        public UserAlreadyRunsASession(String message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Vallalor.Babel.Printing.Layout
+{
+    /// <summary>
+    /// Same split as the IPrintItem flags: text, graphics or barcode.
+    /// </summary>
+    public enum PrintItemType
+    {
+        Text,
+        Graphics,
+        Barcode,
+    }
+}

@@ -1,0 +1,77 @@
+namespace Vallalor.Babel.Util;
+
+/// <summary>
+/// Defines the display type for product items.
+/// </summary>
+public enum DisplayType
+{
+    /// <summary>
+    /// Displays no items, just a message.
+    /// </summary>
+    None = 3,
+
+    /// <summary>
+    /// Displays all items.
+    /// </summary>
+    All = 0,
+
+    /// <summary>
+    /// Displays customer owned items.
+    /// </summary>
+    CustomerOwned = 1,
+
+    /// <summary>
+    /// Displays all error items.
+    /// </summary>
+    Errors = 2
+}
+
+/// <summary>
+/// Defines the sort type for product items.
+/// </summary>
+public enum SortType
+{
+    /// <summary>
+    /// Sorting disabled.
+    /// </summary>
+    None = 0,
+    /// <summary>
+    /// Sorting based on the container type and description.
+    /// </summary>
+    ContainerTypeDescription = 1,
+
+    /// <summary>
+    /// Sorting based on the tracking type, container type and description.
+    /// </summary>
+    TrackingTypeContainerTypeDescription = 2,
+
+    /// <summary>
+    /// Sorting based on the description.
+    /// </summary>
+    Description = 3,
+
+    /// <summary>
+    /// Sorting based on the processing status and to item number.
+    /// </summary>
+    ProcessingStatusItemNumber = 4,
+
+    /// <summary>
+    /// Sorting based on the material number.
+    /// </summary>
+    MaterialNumber = 5
+}
+
+/// <summary>
+/// Defines the product item container extra load type.
+/// </summary>
+public enum ExtraLoadType
+{
+    /// <summary>
+    /// Display extra load with red text.
+    /// </summary>
+    RedText,
+    /// <summary>
+    /// Display extra load with a blue marker.
+    /// </summary>
+    BlueMarker
+}
