@@ -17,6 +17,13 @@ namespace BabelGlobalInterface.Interface
             MultipleChoice,
             Pricing,
             Info,
+
+            // Other names callers use for the same kinds of dialog.
+            Error = Alert, ERROR = Alert, error = Alert, ErrorDialog = Alert, DialogError = Alert, NotificationError = Alert, Warning = Alert, WARNING = Alert, Warn = Alert, MessageWarning = Alert, ALERT = Alert, alert = Alert, EXCLAMATION = Alert, SYMBOL_WARNING = Alert, Yellow = Alert, Important = Alert,
+            Information = Info, INFORMATION = Info, INFO = Info, INFO_OK = Info, OK = Info, Okay = Info, OkOnly = Info, Message = Info, MESSAGE = Info, MessageOK = Info, MessageBox = Info, NOTE = Info, Normal = Info, Notification = Info, Success = Info, White = Info, SYMBOL_INFO = Info, Heads = Info,
+            Question = Confirmation, QUESTION = Confirmation, Confirm = Confirmation, confirmation = Confirmation, YesNo = Confirmation, YESNO = Confirmation, YesNo3 = Confirmation, Info_OK_Cancel = Confirmation, MessageOKCancel = Confirmation, INFO_YES_NO = Confirmation, INFOQUESTION = Confirmation, SYMBOL_QUESTION = Confirmation, DialogQuestion = Confirmation, ACTION_CANCEL = Confirmation, Question_Cancel = Confirmation, QuestionAction = Confirmation, MessageAndInteractiveButtons = Confirmation, DATA_INPUT = Confirmation,
+            Select = MultipleChoice, Selection = MultipleChoice, SELECTION_BOX_MULTIPLE_CHOICE = MultipleChoice, LIST = MultipleChoice, ITEM_LIST = MultipleChoice, Multible = MultipleChoice,
+            Prism = Alert,
         }
 
         /// <summary>
@@ -34,6 +41,11 @@ namespace BabelGlobalInterface.Interface
             YesNoExit,
             CashSalesRushOrderCancel,
             Cancel,
+            RetryContinueExit,
+
+            // Other names callers use for the same button sets.
+            Ok = OK, OK_CANCEL = OKCancel, OkCancel = OKCancel, OKCANCEL = OKCancel, OK_Cancel = OKCancel, OK_ABORT = OKCancel,
+            YES_NO = YesNo, YESNO = YesNo, yesno = YesNo, YesAndNo = YesNo, YesNoNo = YesNo, YES_NO_CANCEL = YesNoCancel, Neutral = OK,
         }
 
         public enum DialogButtonRole

@@ -18,7 +18,8 @@ namespace BabelGlobalInterface.Interface
             string? message = null,
             bool showSpinner = true,
             System.Action<bool, System.Exception>? onCompleted = null,
-            string spinnerImageResource = null);
+            string spinnerImageResource = null,
+            [System.Runtime.CompilerServices.CallerMemberName] string callerMethod = "");
 
         void UpdateSpinnerMessage(string newMessage);
     }

@@ -29,7 +29,7 @@ namespace BabelGlobalUtil.Events
         /// </summary>
         public Guid ScanId { get; set; } = Guid.NewGuid();
     }
-    public class BarcodeScannedEvent : PubSubEvent<BarcodeEventData>
+    public class BarcodeScannedEvent : CachedEvent<BarcodeEventData>
     {
     }
 }

@@ -14,5 +14,6 @@ namespace Vallalor.Babel.Interface
         Android13 = 33,
         Android14 = 34,
         Android15OrHigher = 35,
+        Android43MercedesToNegative = -1,
     }
 }
