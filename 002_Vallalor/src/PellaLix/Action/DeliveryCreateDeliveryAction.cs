@@ -4,7 +4,6 @@ using Vallalor.Babel.BO;
 using Vallalor.Babel.Interface;
 using System.Collections.ObjectModel;
 using Vallalor.Babel.Exceptions;
-using Vallalor.Babel.Model;
 using System.Threading.Tasks;
 using BabelGlobalInterface.Interface;
 using BabelGlobalUtil.Util;

@@ -7,7 +7,6 @@ using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
 using BabelGlobalInterface.Interface;
-using PellaLix.Data.Repository.WebService.Client.Proxy;
 using PellaLix.Data.Objects;
 using System;
 using System.Threading.Tasks;

@@ -1,9 +1,7 @@
 using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
-using PellaLix.Util;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO.Persistence;
-using Vallalor.Babel.Global.Interface.Interface;
 using Vallalor.Babel.ImageManager;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Transaction;
@@ -16,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Babel.Globalization;
 using ActionAbortedException = Vallalor.Babel.Workflow.Operation.Exceptions.ActionAbortedException;
 
 namespace PellaLix.Action

@@ -15,7 +15,6 @@ using Vallalor.Babel.BO.Persistence;
 using Vallalor.Babel.Dialog;
 using Vallalor.Babel.ImageManager;
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.Logging;
 using Vallalor.Babel.Printing.ESign;
 using Vallalor.Babel.Printing.Layout;
 using Vallalor.Babel.Printing.Printer;

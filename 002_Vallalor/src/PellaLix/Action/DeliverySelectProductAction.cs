@@ -4,7 +4,6 @@ using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation;
 using Vallalor.Babel.Dialog;
-using Vallalor.Babel.Logging;
 using Vallalor.Babel.Util;
 using Vallalor.Babel.Workflow;
 using Vallalor.Babel.Interface;

@@ -1,5 +1,4 @@
 using System;
-using Vallalor.Babel.Global.Interface.Interface;
 using Vallalor.Babel.ImageManager;
 using Vallalor.Babel.Util;
 using Vallalor.Babel.Workflow;

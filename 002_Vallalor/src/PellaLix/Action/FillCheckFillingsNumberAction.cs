@@ -11,7 +11,6 @@ using Vallalor.Babel.Interface;
 using Vallalor.Babel.Process;
 using Vallalor.Babel.Util;
 using Vallalor.Babel.Validating;
-using Vallalor.Babel.Validating.Helper;
 using Vallalor.Babel.Validating.Validators;
 using Vallalor.Babel.Workflow;
 using Vallalor.Babel.Workflow.Command;

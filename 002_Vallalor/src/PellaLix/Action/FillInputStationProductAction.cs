@@ -5,17 +5,13 @@ using System.Threading.Tasks;
 using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
 using BabelGlobalInterface.Interface;
-using BabelGlobalUtil.Messaging;
 using MvvmHelpers;
-using Vallalor.Babel.Action.Controls;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.LoginView;
 using Vallalor.Babel.Process;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Util;
-using Vallalor.Babel.Util.Messaging;
 using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
 

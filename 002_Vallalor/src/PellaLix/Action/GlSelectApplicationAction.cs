@@ -3,7 +3,6 @@ using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
 using Vallalor.Babel;
 using Vallalor.Babel.BO;
-using Vallalor.Babel.Print;
 using Vallalor.Babel.Process;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Util;

@@ -1,11 +1,9 @@
 using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
-using PellaLix.HardwareTypes;
 using PellaLix.Workflow;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Exceptions;
-using Vallalor.Babel.Global.Util;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Util;

@@ -3,7 +3,6 @@ using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Persistence;
-using Vallalor.Babel.Global.Interface.Interface;
 using Vallalor.Babel.ImageManager;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Transaction;

@@ -5,7 +5,6 @@ using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
 using PellaLix.Workflow;
 using BabelGlobalInterface.Interface;
-using BabelGlobalUtil.Exceptions;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Interface;

@@ -5,7 +5,6 @@ using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.Process.Handler;
 using Vallalor.Babel.Util;
 using Vallalor.Babel.Validating;
 using Vallalor.Babel.Validating.Validators;

@@ -1,6 +1,5 @@
 using System;
 using PellaLix.Action.Abstract;
-using Vallalor.Babel.BO.Extension;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Util;
@@ -8,16 +7,13 @@ using Vallalor.Babel.Validating;
 using Vallalor.Babel.Validating.Validators;
 using Autofac;
 using Vallalor.Babel.Workflow;
-using Vallalor.Babel.Workflow.Intent;
 using Vallalor.Babel.BO;
-using BabelGlobalUtil.Service;
 using System.Threading.Tasks;
 using PellaLix.Data.Objects;
 using Vallalor.Babel.Workflow.Command;
 using PellaLix.Workflow;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
 using Vallalor.Babel.Workflow.Operation;
-using Vallalor.Babel.BO.Interface;
 
 namespace PellaLix.Action
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Util;
-using Vallalor.Babel.Downloading;
 using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Validating;
@@ -13,7 +12,6 @@ using Vallalor.Babel.Exceptions;
 
 using PellaLix.Workflow;
 using Vallalor.Babel.Workflow.Operation;
-using PellaLix.Saving;
 using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
 

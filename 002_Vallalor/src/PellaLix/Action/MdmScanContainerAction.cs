@@ -13,7 +13,6 @@ using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Validating.Validators;
 using Vallalor.Babel.Validating;
 using Vallalor.Babel.Validating.Validators.Exceptions;
-using Vallalor.Babel.Batch;
 using Vallalor.Babel.Transaction;
 using PellaLix.Data.Objects;
 using Vallalor.Babel.Interface;

@@ -6,7 +6,6 @@ using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation;
 using Vallalor.Babel.Workflow;
 using Vallalor.Babel.Util;
-using PellaLix.DialogBox;
 
 namespace PellaLix.Action
 {

@@ -2,10 +2,8 @@ namespace PellaLix.Action
 {
     using Vallalor.Babel.BO;
     using Vallalor.Babel.Exceptions;
-    using Vallalor.Babel.Exceptions.Spot;
     using Vallalor.Babel.Util;
     using PellaLix.Action.Abstract;
-    using PellaLix.Exceptions;
     using PellaLix.Data.Objects;
 
     /// <summary>

@@ -8,11 +8,9 @@ namespace PellaLix.Action
     using System.Threading.Tasks;
     using Vallalor.Babel.BO;
     using Vallalor.Babel.Exceptions;
-    using Vallalor.Babel.Exceptions.Spot;
     using Vallalor.Babel.Interface;
     using Vallalor.Babel.Transaction;
     using Vallalor.Babel.Validating;
-    using Vallalor.Babel.Validating.Messages;
     using Vallalor.Babel.Validating.Validators;
     using Vallalor.Babel.Workflow;
     using Vallalor.Babel.Workflow.Command;
@@ -21,9 +19,7 @@ namespace PellaLix.Action
     using Vallalor.Babel.Util;
     using BabelGlobalInterface.Interface;
     using PellaLix.Action.Abstract;
-    using PellaLix.Exceptions;
     using PellaLix.Data.CardView;
-    using PellaLix.Action.ActionResult;
     using PellaLix.Workflow;
     using PellaLix.Data.Objects;
 

@@ -6,14 +6,12 @@ using PellaLix.Action.Abstract;
 using MvvmHelpers;
 using System;
 using BabelGlobalInterface.Interface;
-using Vallalor.Babel.BO.Session.Service;
 using Vallalor.Babel.Workflow.Operation;
 using System.Collections.Generic;
 using LogLevel = Vallalor.Babel.BO.LogLevel;
 using IWorkflowController = Vallalor.Babel.Workflow.IWorkflowController;
 using PellaLix.Workflow;
 using System.Linq;
-using Vallalor.Babel.Util.Collections;
 using Vallalor.Babel.Workflow.Command;
 using System.Threading.Tasks;
 

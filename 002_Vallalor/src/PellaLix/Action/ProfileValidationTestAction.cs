@@ -1,5 +1,4 @@
 using Vallalor.Babel;
-using Vallalor.Babel.Converter;
 using Vallalor.Babel.Util;
 using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;

@@ -15,13 +15,11 @@ using Vallalor.Babel.Util;
 using Vallalor.Babel.Validating;
 using Vallalor.Babel.Validating.Validators;
 using ValidatorFactory = Vallalor.Babel.Validating.ValidatorFactory;
-using Vallalor.Babel.Validating.Interfaces;
 using Vallalor.Babel.Workflow;
 using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
 using IWorkflowController = Vallalor.Babel.Workflow.IWorkflowController;
-using Vallalor.Babel.Workflow.Validation;
 using Vallalor.Babel.Transaction;
 using PellaLix.Workflow;
 

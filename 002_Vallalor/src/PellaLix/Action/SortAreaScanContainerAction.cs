@@ -1,7 +1,5 @@
 using Autofac;
 using PellaLix.Data.Objects;
-using PellaLix.Data.Objects.AppConfig;
-using PellaLix.Manager;
 using PellaLix.Workflow;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO;

@@ -2,7 +2,6 @@ using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO;
-using Vallalor.Babel.Resources.Translation;
 using Vallalor.Babel.Util;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using PellaLix.Data.Objects;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.Resources.Translation;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Util;
 using Vallalor.Babel.Validating;
@@ -18,7 +17,6 @@ using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
 using BabelGlobalInterface.Interface;
-using PellaLix.Util.Objects;
 using Vallalor.Babel.Dialog;
 using static BabelGlobalInterface.Interface.IDialogService;
 

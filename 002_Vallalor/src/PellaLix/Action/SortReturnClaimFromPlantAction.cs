@@ -1,9 +1,6 @@
 using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
-using PellaLix.Util.Connection;
-using PellaLix.Util.Connection.ServiceCategory;
 using Vallalor.Babel.BO;
-using Vallalor.Babel.Resources.Translation;
 using Vallalor.Babel.Util;
 using BabelGlobalInterface.Interface;
 using System;

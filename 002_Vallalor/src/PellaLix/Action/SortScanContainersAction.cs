@@ -5,7 +5,6 @@ using PellaLix.Workflow;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Dialog;
-using Vallalor.Babel.DI;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Transaction;

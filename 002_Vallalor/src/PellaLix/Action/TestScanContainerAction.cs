@@ -2,7 +2,6 @@ using Vallalor.Babel.BO;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Validating;
-using Vallalor.Babel.Validating.Messages;
 using Vallalor.Babel.Validating.Validators;
 using Vallalor.Babel.Workflow;
 using Vallalor.Babel.Workflow.Command;

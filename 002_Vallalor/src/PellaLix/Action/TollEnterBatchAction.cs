@@ -2,14 +2,10 @@ using PellaLix.Action.Abstract;
 using PellaLix.Data;
 using PellaLix.Data.Objects;
 using BabelGlobalInterface.Interface;
-using BabelGlobalInterface.Interface.Data;
 using Vallalor.Babel.BO;
-using Vallalor.Babel.BO.Print.Templates.Interface;
-using Vallalor.Babel.Business.Navigation;
 using Vallalor.Babel.Config;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.Interface.Abstraction;
 using Vallalor.Babel.Util;
 
 namespace PellaLix.Action

@@ -2,10 +2,8 @@ using System.Threading.Tasks;
 using PellaLix.Action.Abstract;
 using PellaLix.Data;
 using PellaLix.Data.Objects;
-using PellaLix.Util;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Exceptions;
-using Vallalor.Babel.LoggingService.Util;
 using Vallalor.Babel.Util;
 
 namespace PellaLix.Action

@@ -3,7 +3,6 @@ using Vallalor.Babel.Dialog;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Util;
-using Vallalor.Babel.UtilBase;
 using Vallalor.Babel.Validating;
 using Vallalor.Babel.Validating.Validators;
 using Vallalor.Babel.Validating.Validators.Exceptions;
@@ -15,15 +14,12 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using PellaLix.Action.Abstract;
-using PellaLix.BO.Exceptions;
-using PellaLix.BO.Mapper;
 using PellaLix.Data.Objects;
 using PellaLix.Workflow;
 using BabelGlobalInterface.Interface;
 using System.ComponentModel;
 using MvvmHelpers.Commands;
 using Vallalor.Babel.Exceptions;
-using Vallalor.Babel.BO.Comparer;
 using System.Linq;
 
 namespace PellaLix.Action

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Vallalor.Babel.Alert;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Persistence;
 using Vallalor.Babel.BO.Util;
@@ -17,10 +16,6 @@ using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
 using PellaLix.Workflow;
 using BabelGlobalInterface.Interface;
-using Vallalor.Babel.BO.Exceptions;
-using Vallalor.Babel.Util.ContextService;
-using Vallalor.Babel.Result;
-using PellaLix.Scanner;
 
 
 namespace PellaLix.Action

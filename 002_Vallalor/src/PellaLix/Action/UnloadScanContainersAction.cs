@@ -12,22 +12,13 @@ using Vallalor.Babel.BO;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation;
-using Vallalor.Babel.Image.Exceptions;
 using Vallalor.Babel.BO.Util;
 using System.Threading.Tasks;
-using Vallalor.Babel.Media;
 using Vallalor.Babel.ImageManager;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
-using Vallalor.Babel.Global.Interface.Interface;
 using Vallalor.Babel.Util;
-using Vallalor.Babel.Util.Api;
-using Vallalor.Babel.BO.Filter;
 using PellaLix.Data.CardView;
-using Vallalor.Babel.Result;
-using Vallalor.Babel.AvailableContent.Result;
-using Vallalor.Babel.BO.Compare;
-using Vallalor.Babel.BO.Exceptions;
 using BabelGlobalInterface.Interface;
 
 namespace PellaLix.Action

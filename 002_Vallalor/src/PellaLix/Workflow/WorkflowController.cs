@@ -4,7 +4,6 @@ using BabelGlobalInterface.Interface;
 using BabelGlobalUtil;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Persistence;
-using Vallalor.Babel.BO.Session;
 using Vallalor.Babel.Update;
 using Vallalor.Babel.Util;
 using Vallalor.Babel.Workflow;

@@ -1,11 +1,8 @@
 using System.Collections;
 using PellaLix.Data.Objects;
-using Vallalor.Babel.Action;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Exceptions;
-using Vallalor.Babel.Extensions;
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.Service;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Validating;
 using Vallalor.Babel.Validating.ErrorHandler;

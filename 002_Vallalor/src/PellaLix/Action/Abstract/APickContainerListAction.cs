@@ -5,29 +5,22 @@ using System.Threading;
 using System.Threading.Tasks;
 using PellaLix.Data.CardView;
 using Vallalor.Babel.BO;
-using Vallalor.Babel.Bootstrap;
 using Vallalor.Babel.Dialog;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Navigation;
-using Vallalor.Babel.Navigation.Param;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Util;
 using Vallalor.Babel.Validating;
 using Vallalor.Babel.Validating.Validators;
-using Vallalor.Babel.View;
 using Vallalor.Babel.Workflow;
 using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
 using MvvmHelpers;
 using Autofac;
-using Vallalor.Babel.Action;
 using Vallalor.Babel.BO.Util;
 using PellaLix.Workflow;
 using BabelGlobalInterface.Interface;
-using BabelGlobalUtil.Constants;
-using Vallalor.Babel.Alerting;
-using BabelGlobalUtil.Logging;
 
 namespace PellaLix.Action.Abstract
 {

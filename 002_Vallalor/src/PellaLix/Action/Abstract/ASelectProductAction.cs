@@ -1,14 +1,10 @@
 using PellaLix.Data.Objects;
-using PellaLix.View.Windows.OMPlusPDA;
 using BabelGlobalInterface;
 using BabelGlobalInterface.Interface;
-using BabelGlobalInterface.Interface.ScanningView;
-using BabelGlobalUtil.Searching;
 using Vallalor.Babel;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Util;
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.Sc;
 using Vallalor.Babel.Util;
 using Newtonsoft.Json;
 using MvvmHelpers;

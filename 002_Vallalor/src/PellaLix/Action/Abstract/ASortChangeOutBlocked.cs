@@ -1,18 +1,13 @@
 using Autofac;
 using BabelGlobalUtil;
-using PellaLix.Connection;
 using PellaLix.Data.Objects;
 using BabelGlobalInterface;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.Parser.SSCC;
 using System.Collections.ObjectModel;
 using MvvmHelpers;
-using MessageRouterDll.Controller.Requester;
-using MessageRouterDll.DaTaTracker.LoadingSpace;
-using PellaLix.Device.Bluebird;
 
 namespace PellaLix.Action.Abstract {
     /// <summary>

@@ -1,10 +1,6 @@
 using Vallalor.Babel.BO;
-using Vallalor.Babel.Parser.SSCC;
 using Newtonsoft.Json;
-using PellaLix.Connection;
 using PellaLix.Data.Objects;
-using PellaLix.Loaders.RawData;
-using PellaLix.Parser.Filter;
 using BabelGlobalInterface.Interface;
 using BabelGlobalUtil;
 using Vallalor.Babel;

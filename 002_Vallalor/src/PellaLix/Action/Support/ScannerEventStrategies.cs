@@ -1,9 +1,6 @@
 using Vallalor.Babel;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Interface;
-using PellaLix.Device;
-using PellaLix.Device.CipherLab;
-using PellaLix.Device.Zebra;
 using BabelGlobalInterface.Interface;
 
 namespace PellaLix.Action.Support {

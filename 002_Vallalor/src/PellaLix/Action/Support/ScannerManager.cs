@@ -1,6 +1,3 @@
-using BabelGlobal;
-using PellaLix.Filtering;
-using BabelGlobalInterface.Service;
 using BabelGlobalUtil.Events;
 using Vallalor.Babel;
 using Prism.Events;

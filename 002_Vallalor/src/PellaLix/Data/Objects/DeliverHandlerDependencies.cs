@@ -4,7 +4,6 @@ using Vallalor.Babel.BO.Persistence;
 using Vallalor.Babel.Config;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Printing.ESign;
-using Vallalor.Babel.Session.Util;
 using Vallalor.Babel.Util;
 using BabelGlobalInterface.Interface;
 using PellaLix.Session.Service;

@@ -6,7 +6,6 @@ using Vallalor.Babel;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Persistence;
 using Vallalor.Babel.Printing.Layout;
-using Vallalor.Babel.Printing.PdfHelper;
 using Vallalor.Babel.Printing.Printer;
 using PellaLix.Session;
 

@@ -1,17 +1,10 @@
 using Autofac;
-using PellaLix.Service;
-using PellaLix.Service.Impl;
 using PellaLix.Session.Service.Extensions;
 using PellaLix.Session.Util;
-using PellaLix.Session.Util.Impl;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO;
-using Vallalor.Babel.DAO;
-using Vallalor.Babel.DAO.Impl;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.Interface.Container;
-using Vallalor.Babel.Interface.Session;
 using Vallalor.Babel.Process;
 using Vallalor.Babel.SAP;
 using Vallalor.Babel.Session;

@@ -6,7 +6,6 @@ using Vallalor.Babel.BO.Persistence;
 using Vallalor.Babel.BO.Util;
 using Vallalor.Babel.Config;
 using Vallalor.Babel.Exceptions;
-using Vallalor.Babel.Global.Interface.Interface;
 using Vallalor.Babel.ImageManager;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.SAP;

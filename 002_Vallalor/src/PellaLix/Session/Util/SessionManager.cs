@@ -4,7 +4,6 @@ using System.Collections;
 using System.Text;
 using Vallalor.Babel;
 using Vallalor.Babel.BO;
-using Vallalor.Babel.BO.BaseClasses;
 using Vallalor.Babel.Util;
 using BabelGlobalUtil;
 using System.Collections.Generic;

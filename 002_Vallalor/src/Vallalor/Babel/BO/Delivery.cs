@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autofac;
 using Vallalor.Babel.BO;
-using Vallalor.Babel.BO.Extensions;
 using Vallalor.Babel.BO.Persistence;
 using Vallalor.Babel.BO.Util;
 using Vallalor.Babel.Exceptions;

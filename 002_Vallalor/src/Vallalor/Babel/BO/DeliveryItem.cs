@@ -1,5 +1,4 @@
 using Autofac;
-using BabelGlobalInterface.BusinessObjects;
 using BabelGlobalUtil;
 using Vallalor.Babel.Config;
 using Vallalor.Babel.Persistence;
@@ -12,7 +11,6 @@ using Vallalor.Babel.Util;
 using Vallalor.Babel.BO.Util;
 using Vallalor.Babel.BO.Persistence;
 using Vallalor.Babel.Exceptions;
-using Errors = Vallalor.Babel.Util.CommonLocation.Resources;
 using Vallalor.Babel.Transaction;
 
 namespace Vallalor.Babel.BO

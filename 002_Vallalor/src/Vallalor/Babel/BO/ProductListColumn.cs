@@ -1,6 +1,5 @@
 using System;
 using Vallalor.Babel.BO;
-using Vallalor.Babel.Util.GUIConfiguration;
 
 namespace Vallalor.Babel.BO
 {

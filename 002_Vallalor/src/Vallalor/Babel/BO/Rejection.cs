@@ -1,7 +1,5 @@
 namespace Vallalor.Babel.BO
 {
-    using PellaLix.ModelWas;
-    using Vallalor.Babel.Globals.Constants;
     using Vallalor.Babel.Interface;
     using SapWas;
     using System.Collections.Generic;

@@ -1,6 +1,5 @@
 namespace Vallalor.Babel.BO
 {
-    using Vallalor.Babel.Utils;
     using SapWas;
     using System;
 

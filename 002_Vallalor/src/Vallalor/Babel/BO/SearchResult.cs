@@ -1,4 +1,3 @@
-using Vallalor.Babel.BO.ModelWas;
 using SapWas;
 
 namespace Vallalor.Babel.BO

@@ -1,9 +1,5 @@
-using Vallalor.Babel.BO.ModelWas;
 using Vallalor.Babel.BO.Util;
-using Vallalor.Babel.BO.GoodsMovements;
 using Vallalor.Babel.Exceptions;
-using Vallalor.Babel.Globals;
-using Vallalor.Babel.Utils;
 using SapWas;
 using System;
 using System.ComponentModel;

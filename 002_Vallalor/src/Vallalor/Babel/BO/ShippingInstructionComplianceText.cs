@@ -2,7 +2,6 @@ namespace Vallalor.Babel.BO
 {
     using System;
     using SapWas;
-    using Vallalor.Babel.Globals;
 
     /// <summary>
     /// Read-only view over one SAP shipping instruction text. Language is the key that

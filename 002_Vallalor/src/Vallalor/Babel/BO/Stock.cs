@@ -1,9 +1,6 @@
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Util;
-using Vallalor.Babel.BO.ModelWas;
 using Vallalor.Babel.Exceptions;
-using Vallalor.Babel.Globals;
-using Vallalor.Babel.Utils;
 using SapWas;
 using System.Collections;
 using System.Collections.Generic;

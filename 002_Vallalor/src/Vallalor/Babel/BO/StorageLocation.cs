@@ -2,7 +2,6 @@ namespace Vallalor.Babel.BO
 {
     using System;
     using System.Linq;
-    using Vallalor.Babel.BO.ModelWas;
     using Vallalor.Babel.Interface;
     using Vallalor.Babel.Persistence;
     using SapWas;

@@ -1,6 +1,5 @@
 using Vallalor.Babel.BO;
 using SapWas;
-using Vallalor.Babel.BO.ModelWas;
 
 namespace Vallalor.Babel.BO
 {

@@ -1,6 +1,5 @@
 using Vallalor.Babel.Session;
 using SapWas;
-using SapWas.Biz;
 
 namespace Vallalor.Babel.SAP
 {

@@ -1,6 +1,5 @@
 using PellaLix.Session.http;
 using SapWas;
-using SapWas.Biz;
 
 namespace Vallalor.Babel.SAP
 {

@@ -1,5 +1,3 @@
-using Vallalor.Babel.Common;
-using Vallalor.Babel.UI;
 using Vallalor.Babel.Util;
 using Prism.Events;
 using static System.Net.WebRequestMethods;

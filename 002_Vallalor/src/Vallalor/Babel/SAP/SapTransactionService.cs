@@ -1,10 +1,6 @@
 using Vallalor.Babel.Util;
-using Vallalor.BabelGlobalInterface;
-using Vallalor.BabelGlobalUtil;
 using System;
 using System.Threading.Tasks;
-using SapWas = Vallalor.Babel.SAP.SapWasInstance;
-using static Vallalor.Babel.SAP.SapWasDef;
 
 namespace Vallalor.Babel.SAP
 {

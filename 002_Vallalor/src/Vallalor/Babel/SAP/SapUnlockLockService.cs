@@ -1,10 +1,6 @@
 using Vallalor.Babel.Util;
-using Vallalor.BabelGlobalInterface;
-using Vallalor.BabelGlobalUtil;
 using System;
 using System.Threading;
-using static Vallalor.Babel.SAP.SapWasDef;
-using SapWas = Vallalor.Babel.SAP.SapWasInstance;
 
 namespace Vallalor.Babel.SAP
 {

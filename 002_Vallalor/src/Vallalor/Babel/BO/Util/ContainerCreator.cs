@@ -1,5 +1,4 @@
 using System;
-using Vallalor.Babel.Enum;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Interface;
 

@@ -4,7 +4,6 @@ using Vallalor.Babel.Transaction;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using PellaLix.Session;
-using BabelGlobalUtil.DateExtension;
 using Vallalor.Babel.Interface;
 using PellaLix.Session.Service;
 using BabelGlobalInterface.Interface;

@@ -1,7 +1,6 @@
 using PellaLix.Session;
 using PellaLix.Session.Service;
 using BabelGlobalInterface.Interface;
-using BabelGlobalUtil.DateExtension;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Util;
 using Vallalor.Babel.Interface;

@@ -1,6 +1,5 @@
 using PellaLix.Session;
 using BabelGlobalInterface.Interface;
-using BabelGlobalUtil.DateExtension;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Transaction;

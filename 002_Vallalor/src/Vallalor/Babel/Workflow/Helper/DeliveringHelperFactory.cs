@@ -3,7 +3,6 @@ using BabelGlobalUtil;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Workflow.Helper.Delivering;
-using Message = PellaLix.Message;
 using PellaLix.Session.Service;
 using PellaLix.Session.Util;
 using BabelGlobalInterface.Interface;

@@ -1,7 +1,6 @@
 using PellaLix.Session.Service;
 using Vallalor.Babel;
 using Vallalor.Babel.BO.Persistence;
-using Vallalor.Babel.Global.Interface.Interface;
 using Vallalor.Babel.ImageManager;
 using Vallalor.Babel.Interface;
 

@@ -1,5 +1,4 @@
 using Vallalor.Babel.BO;
-using Vallalor.Babel.BO.Enums;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Dialog;
 using Vallalor.Babel.Exceptions;

@@ -1,6 +1,5 @@
 using PellaLix.Session.Service;
 using Vallalor.Babel.BO;
-using Vallalor.Util;
 
 namespace Vallalor.Babel.Workflow.Operation
 {

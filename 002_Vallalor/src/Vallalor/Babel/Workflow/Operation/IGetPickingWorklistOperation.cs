@@ -1,4 +1,3 @@
-using BabelGlobalUtil.Logging;
 using Vallalor.Babel.BO;
 
 namespace Vallalor.Babel.Workflow.Operation;

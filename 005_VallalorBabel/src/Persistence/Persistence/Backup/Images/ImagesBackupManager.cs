@@ -1,4 +1,3 @@
-using Vallalor.Babel.Global.Interface.Interface;
 using Vallalor.Babel.Util;
 using System.IO;
 using System.IO.Abstractions;

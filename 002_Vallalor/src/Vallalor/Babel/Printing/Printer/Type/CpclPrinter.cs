@@ -2,10 +2,7 @@ using System;
 using Vallalor.Babel.Printing.Layout;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Printing.Printer.Type;
-using Vallalor.Babel.Printing.Layout.Exception;
-using Vallalor.Babel.Resource.Text;
 using Vallalor.Babel.Util;
-using Vallalor.Babel.Comm;
 using BabelGlobalInterface.Interface;
 using PellaLix.Session;
 

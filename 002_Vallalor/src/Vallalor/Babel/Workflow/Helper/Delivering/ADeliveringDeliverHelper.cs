@@ -3,24 +3,13 @@ using System.Linq;
 using System.Threading.Tasks;
 using PellaLix.Session;
 using PellaLix.Session.Service;
-using BabelGlobalInterface.Callback;
 using BabelGlobalInterface.Interface;
-using BabelGlobalInterface.View;
-using BabelGlobalInterface.View.CallbackArgs;
 using Vallalor.Babel.BO;
-using Vallalor.Babel.BO.Browser;
-using Vallalor.Babel.BO.Data;
-using Vallalor.Babel.BO.Facade;
 using Vallalor.Babel.BO.Util;
 using Vallalor.Babel.Dialog;
-using Vallalor.Babel.Dialog.Products;
-using Vallalor.Babel.Enum;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Transaction;
-using Vallalor.Babel.Workflow.Exception;
-using Vallalor.Babel.Workflow.Facade;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
-using Vallalor.Util;
 
 namespace Vallalor.Babel.Workflow.Helper.Delivering
 {

@@ -5,7 +5,6 @@ using Vallalor.Babel.BO.Util;
 using Vallalor.Babel.Dialog;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Interface;
-using Message = PellaLix.Message;
 using PellaLix.Session;
 using PellaLix.Session.Service;
 using ICommand = Vallalor.Babel.Workflow.Command.ICommand;

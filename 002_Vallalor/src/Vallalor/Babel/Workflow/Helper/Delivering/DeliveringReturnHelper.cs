@@ -3,7 +3,6 @@ using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Dialog;
 using Vallalor.Babel.Interface;
-using Message = PellaLix.Message;
 using PellaLix.Session.Service;
 using PellaLix.Session;
 

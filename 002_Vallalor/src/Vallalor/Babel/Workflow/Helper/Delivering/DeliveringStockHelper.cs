@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Interface;
-using Message = PellaLix.Message;
 using PellaLix.Session.Service;
 using PellaLix.Session;
 using Vallalor.Babel.Workflow.Operation.Exceptions;

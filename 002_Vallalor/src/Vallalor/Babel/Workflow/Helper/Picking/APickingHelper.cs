@@ -5,7 +5,6 @@ using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Util;
 using Vallalor.Babel.Dialog;
 using Vallalor.Babel.Exceptions;
-using Vallalor.Babel.Helper.Factory.Picking;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Util;

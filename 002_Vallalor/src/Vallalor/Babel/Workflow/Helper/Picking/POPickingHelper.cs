@@ -12,9 +12,7 @@ using PellaLix.Session.Service;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Workflow.Helper.PO;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
-using Vallalor.Babel.Workflow.DAO;
 using Vallalor.Babel.Exceptions;
-using Vallalor.Babel.Workflow.Backend;
 using BabelGlobalInterface.Interface;
 
 namespace Vallalor.Babel.Workflow.Helper.Picking

@@ -5,8 +5,6 @@ using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
-using Vallalor.Babel.Workflow.WorkflowResults;
-using Vallalor.Util;
 
 namespace Vallalor.Babel.Workflow.Helper.Picking
 {

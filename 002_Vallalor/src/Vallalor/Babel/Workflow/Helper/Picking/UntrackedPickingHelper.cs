@@ -4,14 +4,11 @@ using Autofac;
 using PellaLix.Session;
 using PellaLix.Session.Service;
 using BabelGlobalInterface.Interface;
-using BabelGlobalUtil.Exception;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Util;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
-using Vallalor.Babel.Workflow.WorkflowResults;
-using Vallalor.Util;
 
 namespace Vallalor.Babel.Workflow.Helper.Picking
 {

@@ -1,5 +1,4 @@
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.Localizable;
 using Vallalor.Babel.Util;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Vallalor.Babel.Localizable;
 using System;
 
 namespace Vallalor.Babel.Workflow.Operation.Exceptions

@@ -1,6 +1,5 @@
 using System;
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.Localizable;
 using Vallalor.Babel.Util;
 
 namespace Vallalor.Babel.Workflow.Operation.Exceptions

@@ -1,7 +1,6 @@
 using BO = Vallalor.Babel.BO;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Interface;
-using Vallalor.Babel.Localizable;
 using System;
 using System.Collections.Generic;
 using System.Text;
