@@ -15,7 +15,8 @@ public static class WasCallExtensions
         bool handleBrokenSession = true,
         Func<BAPIRET2[], bool>? isFailure = null,
         Func<BAPIRET2[], string>? formatMessages = null,
-        bool propagateConnectionException = true)
+        bool propagateConnectionException = true,
+        bool successIfExceptionOccurs = false)
     {
         // By default any return entry counts as failure. Callers can pass a narrower filter.
         isFailure ??= rets => rets is { Length: > 0 };
@@ -55,14 +56,15 @@ public static class WasCallExtensions
         }
         catch (Exception ex)
         {
-            // All other exceptions are logged and returned, never rethrown.
+            // All other exceptions are logged and returned, never rethrown. With
+            // successIfExceptionOccurs they count as success with a default value.
             ctx.Logger.Error(ctx, $"Exception: {opName}", ex);
 
             if (showErrors)
                 await ctx.DialogService.QueueDialog(
                     IDialogService.DialogType.ERROR, message: ex.Message).ConfigureAwait(false);
 
-            return WasCallResult<T>.Exception(ex);
+            return successIfExceptionOccurs ? WasCallResult<T>.Ok(default) : WasCallResult<T>.Exception(ex);
         }
     }
 
@@ -74,7 +76,8 @@ public static class WasCallExtensions
     bool handleBrokenSession = true,
     Func<BAPIRET2[], bool>? isFailure = null,
     Func<BAPIRET2[], string>? formatMessages = null,
-    bool propagateConnectionException = true)
+    bool propagateConnectionException = true,
+    bool successIfExceptionOccurs = false)
     {
         // Blocks the calling thread until the async path, including queued dialogs, completes. The
         // delegate runs synchronously inside.
@@ -85,7 +88,8 @@ public static class WasCallExtensions
             handleBrokenSession,
             isFailure,
             formatMessages,
-            propagateConnectionException
+            propagateConnectionException,
+            successIfExceptionOccurs
         ).GetAwaiter().GetResult();
     }
 }

@@ -93,7 +93,7 @@ namespace PellaLix.Action
                 {
                     // GetResult blocks until the dialog task finishes, so the callbacks run before
                     // the return below.
-                    dialog.QueueDialog(IDialogService.DialogType.Information, IDialogService.DialogButtons.YesNo, null, hintText, new Func<Task>(async () =>
+                    dialog.QueueDialog(IDialogService.DialogType.Information, IDialogService.DialogButtons.YesNo, null, hintText, new Func<Task>[] { new Func<Task>(async () =>
                     {
                         AnalysisSuccessfulClicked();
                         await Task.CompletedTask;
@@ -104,7 +104,7 @@ namespace PellaLix.Action
                         // straight to building the list. The recursion is one level deep.
                         InitData();
                         await Task.CompletedTask;
-                    })).GetAwaiter().GetResult();
+                    }) }).GetAwaiter().GetResult();
                 }
                 else
                 {

@@ -144,7 +144,7 @@ namespace PellaLix.Action
 
                         // OK applies the invalid values and opens value entry. Cancel changes
                         // nothing, so scanning can go on.
-                        dialog.QueueDialog(IDialogService.DialogType.Information, IDialogService.DialogButtons.OkCancel, null, barcodeList, new Func<Task>(async () =>
+                        dialog.QueueDialog(IDialogService.DialogType.Information, IDialogService.DialogButtons.OkCancel, null, barcodeList, new Func<Task>[] { new Func<Task>(async () =>
                         {
                             session.Analysing.SetInvalidContainerValues();
                             Navigate("analysisEnterValuesQmView");
@@ -152,7 +152,7 @@ namespace PellaLix.Action
                         }), new Func<Task>(async () =>
                         {
                             await Task.CompletedTask;
-                        })).GetAwaiter().GetResult(); // Modale Darstellung
+                        }) }).GetAwaiter().GetResult(); // Modale Darstellung
                     }
                     await Task.CompletedTask;
                 });

@@ -399,7 +399,7 @@ namespace PellaLix.Action
             claimData.Barcode = this.ScannedBarcode;
             ICommand scanCommand = new ContainerScanned(
                 new ContainerScannedOperation(this.manager, this.dialog, this.session, this.sessionService),
-                this.ScannedBarcode);
+                this.ScannedBarcode, ContainerType.None, string.Empty, false);
             IWorkflowController scanController = new WorkflowController(scanCommand);
             scanController.Process(false);
 

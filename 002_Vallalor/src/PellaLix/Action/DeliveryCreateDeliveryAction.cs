@@ -673,7 +673,7 @@ namespace PellaLix.Action
                         docType = "01";
                     }
 
-                    InformationCommand create = new CreateDelivery(
+                    ICommand create = new CreateDelivery(
                         new CreateDeliveryOperation(session, dialog, manager, languages, sessionService),
                         true,
                         CustomerNumber,
@@ -751,7 +751,7 @@ namespace PellaLix.Action
                 // earlier value when Process throws.
                 try
                 {
-                    InformationCommand scanContainer = new ContainerScanned(
+                    ICommand scanContainer = new ContainerScanned(
                         new ContainerScannedOperation(manager, dialog, session, sessionService), 
                         barcode, 
                         Vallalor.Babel.BO.ContainerType.None,

@@ -139,7 +139,7 @@ namespace PellaLix.Action
                     {
                         try
                         {
-                            InformationCommand create = new CreateDelivery(new CreateDeliveryOperation(session, dialog, manager, languages, sessionService),
+                            ICommand create = new CreateDelivery(new CreateDeliveryOperation(session, dialog, manager, languages, sessionService),
                                 costcenter, currentHeaderText
                             );
                             CreateWorkflowController(create).Process();

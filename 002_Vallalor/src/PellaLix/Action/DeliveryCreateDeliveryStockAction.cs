@@ -5,6 +5,7 @@ using Vallalor.Babel.BO;
 using Vallalor.Babel.Dialog;
 using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation;
+using Vallalor.Babel.Util;
 using System.Collections.ObjectModel;
 
 namespace PellaLix.Action

@@ -3,6 +3,7 @@ using PellaLix.Data.Objects;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Transaction;
+using Vallalor.Babel.Util;
 using Prism.Events;
 
 namespace PellaLix.Action

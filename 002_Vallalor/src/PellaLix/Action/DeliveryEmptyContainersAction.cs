@@ -5,6 +5,7 @@ using Vallalor.Babel.BO;
 using Vallalor.Babel.Dialog;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Transaction;
+using Vallalor.Babel.Util;
 using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
 using Prism.Events;
@@ -207,9 +208,9 @@ namespace PellaLix.Action
                     var emptyProduct = product.IsFull ? sessionService.GetProduct(mapper.GetEmpty(product.ProductNumber)) : product;
                     var container = Vallalor.Babel.BO.Util.ContainerCreator.GetContainer(fullProduct, emptyProduct,
                                                                        session.Barcode, session.SelectedDelivery, false);
-                    // Any answer other than Continue drops the product and returns to the product
+                    // Any answer other than True drops the product and returns to the product
                     // pick.
-                    if (await ShowNoContainerFoundDialog(container) != ContainerDialogResult.Continue)
+                    if (await ShowNoContainerFoundDialog(container) != ConditionState.True)
                     {
                         session.SelectedProduct = null;
                         unknownContainerDialogShown = true;

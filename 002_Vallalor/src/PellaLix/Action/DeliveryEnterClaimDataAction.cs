@@ -189,9 +189,7 @@ namespace PellaLix.Action
 
                         CreateClaim createClaim = new CreateClaim(createClaimOperation, deliveryNumberInternal, orderReason, "02");
 
-                        // The spinner is turned off here because this code already runs inside
-                        // ShowSpinnerAndRunTaskAsync.
-                        CreateWorkflowController(createClaim).Process(showSpinner: false);
+                        CreateWorkflowController(createClaim).Process(false);
                         // Reached only if the claim workflow did not throw.
                         Navigate("deliveryClaimedContainersView");
                     }

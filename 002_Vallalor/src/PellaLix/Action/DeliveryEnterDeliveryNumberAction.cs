@@ -442,6 +442,7 @@ namespace PellaLix.Action
                                             IDialogService.DialogButtons.OK_Cancel,
                                             null,
                                             message,
+                                            new Func<Task>[] {
                                             async () =>
                                             {
                                                 // With a shipment on the ticket, performance data
@@ -461,7 +462,7 @@ namespace PellaLix.Action
                                                 // No more actions necessary
                                                 await Task.CompletedTask;
                                             }
-                                            ).GetAwaiter().GetResult();
+                                            }).GetAwaiter().GetResult();
                     }
                     else if (session.ScannedOfflineTicket.HasShipment)
                     {
@@ -492,6 +493,7 @@ namespace PellaLix.Action
                                 IDialogService.DialogButtons.OK_Cancel,
                                 manager.GetString("MODHEAD_WARNING"),
                                 manager.GetString("QUESTION_DELETE_OFFLINE_DATA"),
+                                new Func<Task>[] {
                                 async () =>
                                 {
                                     try
@@ -520,7 +522,7 @@ namespace PellaLix.Action
                                     // No more actions necessary
                                     await Task.CompletedTask;
                                 }
-                                ).GetAwaiter().GetResult();
+                                }).GetAwaiter().GetResult();
                     await Task.CompletedTask;
                     #endregion
                 });

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Linq;
-using static BabelGlobalUtil.Threading.TaskExtension;
 
 namespace PellaLix.Action
 {

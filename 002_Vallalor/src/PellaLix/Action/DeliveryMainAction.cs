@@ -481,7 +481,7 @@ namespace PellaLix.Action
         {
             await dialog.QueueDialog(
                 IDialogService.DialogType.Question,
-                IDialogService.DialogButtons.Ok | IDialogService.DialogButtons.Cancel,
+                IDialogService.DialogButtons.OKCancel,
                 null,
                 manager.GetString("DIALOG_CANCEL_TRANSACTION"),
                 new Func<Task>[]
@@ -618,7 +618,7 @@ namespace PellaLix.Action
 
                 await dialog.QueueDialog(
                     IDialogService.DialogType.Question,
-                    IDialogService.DialogButtons.Ok | IDialogService.DialogButtons.Cancel,
+                    IDialogService.DialogButtons.OKCancel,
                     null,
                     manager.GetString("DIALOG_COMPLETE_DELIVERY"),
                     new Func<Task>[]

@@ -34,7 +34,7 @@ namespace PellaLix.Action
         /// Set only in OnNavigatedTo from the callback registry; it may stay null, and then a
         /// selection triggers no page update.
         /// </summary>
-        private          Action? updatePage;
+        private          System.Action? updatePage;
         /// <summary>
         /// Initializes a new instance of the DeliverySearchProductAction class with the required dependencies.
         /// </summary>

@@ -279,13 +279,13 @@ namespace PellaLix.Action
         /// the main view if successful. If an exception occurs, the error is logged.</remarks>
         public void OkClicked()
         {
-            // Only disposal and maintenance transactions select a delivery; any other transaction
+            // Only the offline delivery transactions select a delivery; any other transaction
             // is just logged.
             switch (session.Transaction.Transaction)
             {
-                case Transactions.DisposalSingle:
-                case Transactions.DisposalMulti:
-                case Transactions.Maintenance:
+                case Transactions.OfflineDelivery:
+                case Transactions.OfflineDeliveryClaim:
+                case Transactions.OfflineDeliveryReturn:
                     try
                     {
                         // An empty DeliveryNumber does nothing and stays on this view.

@@ -674,7 +674,7 @@ namespace PellaLix.Action
                 // Sorting happens before the button texts are built, so button index i maps to
                 // items[i].
                 items.Sort(new MultipleChoiceItemSortAscending());
-                var buttonsTexts = StringUtil.GetMultipleChoiceTexts(items);
+                var buttonsTexts = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(items);
 
                 IMultipleChoiceItem? selectedItem = null;
                 // Each button stores its item. If the dialog closes without a button callback,
@@ -705,7 +705,7 @@ namespace PellaLix.Action
                     await strategy.ExecutePrintinngCommandAsync();
                 }
                 await Task.CompletedTask;
-            }, imageResource: "icon_zebra_printer_animation.gif");
+            }, null, 360000, true, "icon_zebra_printer_animation.gif");
         }
 
         /// <summary>

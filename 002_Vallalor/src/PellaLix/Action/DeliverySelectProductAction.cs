@@ -156,12 +156,12 @@ namespace PellaLix.Action
         /// <returns>The buttons to display.</returns>
         protected byte PalletDialogButtons2Display(IContainer container)
         {
-            // A pallet holding cylinders offers deliverable, pallet and cancel; an empty pallet
-            // offers only deliverable and cancel; any other container adds the cylinder choice as
+            // A pallet holding cylinders offers take pallet and break pallet; an empty pallet
+            // offers only take pallet; any other container adds the scanned container choice as
             // well.
             return container is Pallet
-                ? ((container as Pallet).Cylinder.Count > 0 ? (byte)(DialogResult.DELIVERABLE | DialogResult.PALLET | DialogResult.CANCEL) : (byte)(DialogResult.DELIVERABLE | DialogResult.CANCEL))
-                : (byte)(DialogResult.DELIVERABLE | DialogResult.PALLET | DialogResult.CYLINDER | DialogResult.CANCEL);
+                ? ((container as Pallet).Cylinder.Count > 0 ? (byte)(PalletDialogButtons.TakePallet | PalletDialogButtons.BreakPallet) : (byte)PalletDialogButtons.TakePallet)
+                : (byte)(PalletDialogButtons.TakePallet | PalletDialogButtons.BreakPallet | PalletDialogButtons.TakeContainerOut);
         }
     }
 }

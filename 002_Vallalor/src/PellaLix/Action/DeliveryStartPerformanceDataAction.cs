@@ -14,6 +14,7 @@ using System;
 using System.Text;
 using System.Threading.Tasks;
 using static BabelGlobalInterface.Interface.IDialogService;
+using StringUtil = Vallalor.Babel.Util.StringUtil;
 
 namespace PellaLix.Action
 {

@@ -318,7 +318,7 @@ namespace PellaLix.Action
 
                     await Task.CompletedTask;
                 }
-                , timeout: 360000, showDialogOnTimeout: true);
+                , timeoutMilliseconds: 360000);
             }
             finally
             {
@@ -368,7 +368,7 @@ namespace PellaLix.Action
 
                     await Task.CompletedTask;
                 }
-                , timeout: 360000, showDialogOnTimeout: true);
+                , timeoutMilliseconds: 360000);
             });
         }
 

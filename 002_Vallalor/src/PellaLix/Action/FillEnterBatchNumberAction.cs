@@ -183,7 +183,7 @@ namespace PellaLix.Action
                 await Task.CompletedTask;
 
             }
-            , timeout: 360000, showDialogOnTimeout: true);
+            , timeoutMilliseconds: 360000);
         }
     }
 }

@@ -140,7 +140,7 @@ namespace PellaLix.Action
                 await Task.CompletedTask;
 
             }
-            , timeout: 360000, showDialogOnTimeout: true);
+            , timeoutMilliseconds: 360000);
 
 
             // Released once the spinner task has finished, including after navigation.

@@ -93,7 +93,7 @@ namespace PellaLix.Action
 			List<ProductUnit> allUnits = sessionService.GetProductUnits(fillBatch.Product.ProductNumber) ?? new List<ProductUnit>();
 
 			await dialog.ShowSpinnerAndRunTaskAsync(
-				function:
+				task:
 					// must run on main thread
 					() => uIDispatcherService.BeginInvokeOnMainThreadAsync(
 						async () =>
@@ -126,8 +126,7 @@ namespace PellaLix.Action
 
 							await Task.CompletedTask;
 						}),
-				timespan: 360000,
-				allowExecutionInParallel: true);
+				timeoutMilliseconds: 360000);
 		}
 
 		public void EnterClicked() { FillClicked(); }
@@ -189,7 +188,7 @@ namespace PellaLix.Action
 								}
 								catch (ActionAbortedException)
 								{
-									dialog.QueueDialog(type: IDialogService.DialogType.Error, title: null, manager.GetString("ERROR_COMPLETE_FILLING")).GetAwaiter().GetResult();
+									dialog.QueueDialog(dialogType: IDialogService.DialogType.Error, title: null, manager.GetString("ERROR_COMPLETE_FILLING")).GetAwaiter().GetResult();
 									Navigate("fillIcebinEnterQuantityView");
 									return;
 								}
@@ -214,8 +213,7 @@ namespace PellaLix.Action
 					// navigation path returns before it. It resets the inputs and unit selection.
 					await InitDataAsync();
 				},
-				timespan: 360000,
-				allowExecutionInParallel: true);
+				timeoutMilliseconds: 360000);
 		}
 
 		public void PrepareOnlyClicked()

@@ -583,7 +583,8 @@ namespace PellaLix.Action
                     new Vallalor.Babel.Workflow.Operation.ContainerScannedOperation(manager, dialog, session, sessionService),
                     barcodeAsString,
                     ContainerType.None,
-                    "X");
+                    "X",
+                    true);
                 CreateWorkflowController(containerScanned).Process(false);
 
                 switch (session.ScannedContainer)

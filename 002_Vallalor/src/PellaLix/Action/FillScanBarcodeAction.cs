@@ -206,7 +206,7 @@ namespace PellaLix.Action
                 {
                     try
                     {
-                        // The flag passed before clearExecutionContext groups as (A && B) || C ||
+                        // The scanForContainerOnly flag groups as (A && B) || C ||
                         // D, because && binds tighter than ||. A: ALLOW_UNTRACKED_TRACKED_EMPTY is
                         // empty. B: there is no filling, or its product is not ice bin content. C:
                         // the batch already holds containers. D: no product is specified. Example:
@@ -220,9 +220,7 @@ namespace PellaLix.Action
                             session.User.GetParameterValue("ALLOW_UNTRACKED_TRACKED_EMPTY").Equals(string.Empty)
                             && (session.FillBatch.GetFilling() == null || !session.FillBatch.GetFilling().Product.IsIceBinContent)
                             || session.FillBatch.Container.Count != 0
-                            || !session.FillBatch.IsProductSpecified,
-                            clearExecutionContext: true,
-                            clearContainers: true));
+                            || !session.FillBatch.IsProductSpecified));
                         controller.Process(false);
 
 						if (session.ScannedContainer != null)

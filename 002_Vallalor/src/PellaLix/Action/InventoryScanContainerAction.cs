@@ -407,7 +407,7 @@ namespace PellaLix.Action
                         session.ScannedUntracked = null;
                     }
                     await Task.CompletedTask;
-                }, timeoutMillis: 360000);
+                }, timeoutMilliseconds: 360000);
             }
             finally
             {

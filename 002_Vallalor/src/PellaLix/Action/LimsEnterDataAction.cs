@@ -293,7 +293,7 @@ public class LimsEnterDataAction : AAction
                 log.Error(this, $"{nameof(LimsEnterDataAction)}: {nameof(OkClicked)}", ex, nameof(OkClicked), 126);
             }
             await Task.CompletedTask;
-        }, timeoutMillis: 360000);
+        }, timeoutMilliseconds: 360000);
 
         // Releases the guard once the spinner task has finished.
         Interlocked.Exchange(ref this.isBarcodeScannedRunning, 0);

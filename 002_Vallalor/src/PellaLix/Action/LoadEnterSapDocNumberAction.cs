@@ -334,7 +334,7 @@ namespace PellaLix.Action
                         await Task.CompletedTask;
                     } },false);
 
-                    }, expirationTimeout: 360000,cancellable:true);
+                    }, timeoutMilliseconds: 360000);
 
                 // The gate stays taken until the user answers, because finally runs only after
                 // this await.

@@ -478,7 +478,7 @@ public class MdmInputBundleDataAction : Abstract.AContainerAction, INavigationAw
             NavigateBack();
             await Task.CompletedTask;
 
-        }, breakTime: 360000);
+        }, timeoutMilliseconds: 360000);
     }
 
     /// <summary>
@@ -564,7 +564,7 @@ public class MdmInputBundleDataAction : Abstract.AContainerAction, INavigationAw
 
             await Task.CompletedTask;
 
-        }, breakTime: 360000);
+        }, timeoutMilliseconds: 360000);
     }
     /// <summary>
     /// Only saved bundles have processing info. For a new bundle the click does nothing.
@@ -773,7 +773,7 @@ public class MdmInputBundleDataAction : Abstract.AContainerAction, INavigationAw
             // Reached only if the search was not aborted. The found number replaces the typed one.
             CustomerNumber = session.FoundCustomerNumber;
             await Task.CompletedTask;
-        }, breakTime: 360000);
+        }, timeoutMilliseconds: 360000);
     }
 
     protected override void OnBarcodeScanned(string barcodeAsString)

@@ -350,7 +350,7 @@ namespace PellaLix.Action
             VisibleExtraDatas = visibleExtraData;
 
             // Set Visibility for Metrics Section
-            VisibleMetric visibleMetric = VisibleMetric.NONE;
+            VisibleMetric visibleMetric = 0;
             if (sessionService.MdmScreenPropertyIsVisible(MdmScreenConfig.WorkingPressure))
             {
                 visibleMetric |= VisibleMetric.WorkingPressure;

@@ -17,6 +17,7 @@ using PellaLix.Action.Abstract;
 using BabelGlobalInterface.Interface;
 using PellaLix.Workflow;
 using BabelGlobalUtil;
+using StringUtil = Vallalor.Babel.Util.StringUtil;
 
 namespace PellaLix.Action;
 

@@ -8,7 +8,6 @@ using System;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Workflow.Operation;
 using System.Collections.Generic;
-using LogLevel = Vallalor.Babel.BO.LogLevel;
 using IWorkflowController = Vallalor.Babel.Workflow.IWorkflowController;
 using PellaLix.Workflow;
 using System.Linq;

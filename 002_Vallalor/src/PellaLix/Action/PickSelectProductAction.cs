@@ -14,9 +14,9 @@ using System.ComponentModel;
 using System.Text;
 using BabelGlobalInterface.Interface;
 using System.Threading.Tasks;
-using LogLevel = Vallalor.Babel.BO.LogLevel;
 using IWorkflowController = Vallalor.Babel.Workflow.IWorkflowController;
 using PellaLix.Workflow;
+using IContainer = Vallalor.Babel.BO.IContainer;
 
 namespace PellaLix.Action
 {
@@ -47,7 +47,7 @@ namespace PellaLix.Action
 
                 // Uses DeliveryToProcess when set. Otherwise ScannedDeliverable is cast to
                 // Delivery, which throws if it is another type.
-                foreach (var item in session.DeliveryToProcess == null ? ((Delivery)session.ScannedDeliverable).Items : session.DeliveryToProcess.Items)
+                foreach (DeliveryItem item in session.DeliveryToProcess == null ? ((Delivery)session.ScannedDeliverable).Items : session.DeliveryToProcess.Items)
                 {
                     // Only items with quantity left to pick are offered. For example, 5 ordered
                     // and 5 actual is left out.
@@ -57,7 +57,7 @@ namespace PellaLix.Action
                         {
                             // On a container type mismatch, the item is kept only if a pallet
                             // processing mode is set and the product is a cylinder.
-                            if (!(session.PalletProcessingMode.Equals(PalletDialogResult.NotSet) || !item.Product.IsCylinder))
+                            if (!(session.PalletProcessingMode.Equals(PalletDialogResult.None) || !item.Product.IsCylinder))
                             {
                                 query.Add(item);
                             }

@@ -7,6 +7,7 @@ using Vallalor.Babel.Interface;
 using Vallalor.Babel.Util;
 using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation;
+using BabelGlobalInterface.Interface;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

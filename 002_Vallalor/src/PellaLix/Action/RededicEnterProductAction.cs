@@ -1,4 +1,5 @@
 using Vallalor.Babel;
+using Vallalor.Babel.Util;
 using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
 using BabelGlobalInterface.Interface;

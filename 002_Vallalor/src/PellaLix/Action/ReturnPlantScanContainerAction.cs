@@ -22,6 +22,7 @@ using Vallalor.Babel.Workflow.Operation.Exceptions;
 using IWorkflowController = Vallalor.Babel.Workflow.IWorkflowController;
 using Vallalor.Babel.Transaction;
 using PellaLix.Workflow;
+using IContainer = Vallalor.Babel.BO.IContainer;
 
 namespace PellaLix.Action
 {

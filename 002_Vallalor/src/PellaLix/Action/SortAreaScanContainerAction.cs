@@ -21,6 +21,7 @@ using Vallalor.Babel.Workflow;
 using Vallalor.Babel.Workflow.Command;
 using Vallalor.Babel.Workflow.Operation;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
+using IContainer = Vallalor.Babel.BO.IContainer;
 
 namespace PellaLix.Action
 {
@@ -720,14 +721,14 @@ namespace PellaLix.Action
                         {
                             switch (ex.Result)
                             {
-                                case PalletDialogResult.ConfirmPallet:
+                                case PalletDialogResult.GoPalletise:
                                     navigator.SetMark();
                                     // Palletisation uses the scanned pallet itself, or the pallet
                                     // of a scanned cylinder. The mark is set before navigating.
                                     session.Palletisation = new Palletisation(session.ScannedContainer is Pallet ? session.ScannedContainer as Pallet : (session.ScannedContainer as Cylinder).Pallet);
                                     Navigate("palletScanCylindersView");
                                     break;
-                                case PalletDialogResult.ConfirmCylinder:
+                                case PalletDialogResult.Cancel:
                                     break;
                             }
                         }

@@ -288,7 +288,7 @@ namespace PellaLix.Action
 
                     await Task.CompletedTask;
 
-                }, timeout: (300 * 1200));
+                }, timeoutMilliseconds: (300 * 1200));
 
             });
         }
@@ -327,7 +327,7 @@ namespace PellaLix.Action
 
                 multipleChoiceItems.Sort(new MultipleChoiceItemSortAscending());
 
-                string[] buttonTexts = BabelGlobalUtil.Util.StringUtil.GetMultipleChoiceTexts(multipleChoiceItems);
+                string[] buttonTexts = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(multipleChoiceItems);
 
                 IMultipleChoiceItem selectedItem = null;
 

@@ -175,7 +175,7 @@ namespace PellaLix.Action
                     Navigate("sortScanContainersView");
                     await Task.CompletedTask;
 
-                }, timeout: (300 * 1200));
+                }, timeoutMilliseconds: (300 * 1200));
 
             });
         }

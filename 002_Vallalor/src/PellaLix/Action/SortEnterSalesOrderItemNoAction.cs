@@ -248,7 +248,7 @@ namespace PellaLix.Action
 
                 await Task.CompletedTask;
 
-            }, timeout: (300 * 1200));
+            }, timeoutMilliseconds: (300 * 1200));
         }
 
         public async void OkClicked(string orderNumberText)
@@ -280,7 +280,7 @@ namespace PellaLix.Action
                 actualItem.SalesOrderItem = OrderItemNumberText;
                 InitData();
                 await Task.CompletedTask;
-            }, timeout: (300 * 1200));
+            }, timeoutMilliseconds: (300 * 1200));
 
             // Runs after the spinner task, including after its early return, so the next OK is
             // accepted.

@@ -175,7 +175,7 @@ namespace PellaLix.Action {
                             switch ( dlgResult ) {
                                 // Breaks the scanned pallet and stops. A failure here is only
                                 // logged.
-                                case PalletDialogResult.Return: {
+                                case PalletDialogResult.BreakPallet: {
                                         try {
                                             BreakPalletOperation breakOperation = new BreakPalletOperation( sessionService, dialog );
                                             command = new BreakPallet( breakOperation, base.session.ScannedPallet, false );
@@ -189,7 +189,7 @@ namespace PellaLix.Action {
                                     }
                                 // Marks the navigation history, then starts a new Palletisation on
                                 // the scanned pallet in the cylinder scanning view.
-                                case PalletDialogResult.InitialSelectPalletType: {
+                                case PalletDialogResult.GoPalletise: {
                                         this.navigator.SetMark();
                                         this.session.Palletisation = new Vallalor.Babel.BO.Palletisation( this.session.ScannedPallet );
                                         this.Navigate( "palletScanCylindersView" );

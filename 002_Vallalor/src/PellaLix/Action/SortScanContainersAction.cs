@@ -20,6 +20,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
+using IContainer = Vallalor.Babel.BO.IContainer;
 
 namespace PellaLix.Action
 {

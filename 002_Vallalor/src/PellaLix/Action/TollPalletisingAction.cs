@@ -318,7 +318,7 @@ namespace PellaLix.Action
             // Any result other than these two cases does nothing.
             switch (pd)
             {
-                case PalletDialogResult.PBBreak:
+                case PalletDialogResult.BreakPallet:
                     try
                     {
                         WorkflowController workflowController = new WorkflowController(new BreakPallet(new BreakPalletOperation(sessionService, dialog), session.ScannedPallet, false));
@@ -331,7 +331,7 @@ namespace PellaLix.Action
                         return;
                     }
                     break;
-                case PalletDialogResult.TakeAnotherOne:
+                case PalletDialogResult.GoPalletise:
                     navigator.SetMark();
                     // A new Palletisation for the scanned pallet is set up before the cylinder
                     // scan view opens.

@@ -918,9 +918,9 @@ namespace PellaLix.Action
                     }
                     catch (PalletisedContainerScannedException ex)
                     {
-                        // Only the weighing result moves on to palletising. Any other result just
+                        // Only the mixed-load result moves on to palletising. Any other result just
                         // refreshes the list.
-                        if (ex.Result == PalletDialogResult.Weighing)
+                        if (ex.Result == PalletDialogResult.MIXEDLOAD)
                         {
                             navigator.SetMark();
 

@@ -56,7 +56,7 @@ namespace PellaLix.Action
                     bool standard = (session.ScannedContainer.ContainerType == item.Product.ContainerType);
                     // With pallet processing active, any cylinder product qualifies even when its
                     // container type differs from the scanned container's.
-                    bool cylinderOnPallet = session.PalletProcessingMode != PalletDialogResult.NONE &&
+                    bool cylinderOnPallet = session.PalletProcessingMode != PalletDialogResult.None &&
                                             item.Product.IsCylinder;
                     bool bothCylinder = standard || cylinderOnPallet;
                     bool ownership = ((!productOwnershipMismatch ||
@@ -144,9 +144,9 @@ namespace PellaLix.Action
                 }
                 catch (PalletisedContainerScannedException e)
                 {
-                    // Only the MIX result diverts to cylinder scanning. Other pallet results fall
+                    // Only the MIXEDLOAD result diverts to cylinder scanning. Other pallet results fall
                     // through to the step back below.
-                    if (e.Result == PalletDialogResult.MIX)
+                    if (e.Result == PalletDialogResult.MIXEDLOAD)
                     {
                         navigator.SetMark();
                         // A scanned pallet is used directly, and a cylinder contributes the pallet

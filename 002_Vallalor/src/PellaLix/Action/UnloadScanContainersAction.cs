@@ -19,6 +19,7 @@ using Vallalor.Babel.Interface;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
 using Vallalor.Babel.Util;
 using PellaLix.Data.CardView;
+using PellaLix.Data.Objects;
 using BabelGlobalInterface.Interface;
 
 namespace PellaLix.Action

@@ -17,6 +17,7 @@ using BO_SearchCriterium = Vallalor.Babel.BO.SearchCriterium;
 using BO_SearchResult = Vallalor.Babel.BO.SearchResult;
 using BO_User = Vallalor.Babel.BO.User;
 using Transaction_TransactionCode = Vallalor.Babel.Transaction.TransactionCode;
+using IContainer = Vallalor.Babel.BO.IContainer;
 
 namespace PellaLix.Session;
 
@@ -34,7 +35,7 @@ public class BabelSession : ISession
         }
     }
 
-    private void Write(Action write)
+    private void Write(System.Action write)
     {
         lock (stateLock)
         {

@@ -17,6 +17,7 @@ using Vallalor.Babel.Validating;
 using Vallalor.Babel.Validating.Validators;
 using Vallalor.Babel.Workflow;
 using Vallalor.Babel.Workflow.Command;
+using Vallalor.Babel.Workflow.Helper;
 using Vallalor.Babel.Workflow.Helper.Delivering;
 using Vallalor.Babel.Workflow.Operation;
 using Vallalor.Babel.Workflow.Operation.Exceptions;

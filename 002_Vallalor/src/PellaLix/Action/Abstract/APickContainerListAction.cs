@@ -18,6 +18,7 @@ using Vallalor.Babel.Workflow.Operation;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
 using MvvmHelpers;
 using Autofac;
+using IContainer = Vallalor.Babel.BO.IContainer;
 using Vallalor.Babel.BO.Util;
 using PellaLix.Workflow;
 using BabelGlobalInterface.Interface;
@@ -420,7 +421,7 @@ namespace PellaLix.Action.Abstract
 
                     // The timeout is 360000 ms, which is 6 minutes.
                     await Task.CompletedTask;
-                }, timeoutMillisecs: 360000);
+                }, timeoutMilliseconds: 360000);
             }
             finally
             {
@@ -510,11 +511,11 @@ namespace PellaLix.Action.Abstract
                 {
                     // Without a delivery taken from a shipment, the container is picked against
                     // the scanned deliverable directly.
-                    pickContainer = new Vallalor.Babel.Workflow.Command.PickContainer(operation, session.ScannedDeliverable, container, status, this);
+                    pickContainer = new Vallalor.Babel.Workflow.Command.PickContainer(operation, session.ScannedDeliverable, container, status, this, false);
                 }
                 else
                 {
-                    pickContainer = new Vallalor.Babel.Workflow.Command.PickContainer(operation, session.DeliveryToProcess, container, status, this);
+                    pickContainer = new Vallalor.Babel.Workflow.Command.PickContainer(operation, session.DeliveryToProcess, container, status, this, false);
                 }
 
                 IWorkflowController workflow = new WorkflowController(pickContainer);

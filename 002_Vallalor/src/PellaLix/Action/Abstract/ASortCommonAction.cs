@@ -52,7 +52,7 @@ namespace PellaLix.Action.Abstract {
         protected async override Task TasksOnInitialization() {
             ChildActionPerform();
             await base.TasksOnInitialization();
-            if (session.Transaction.Transaction == Transaction.Transactions.Sorting) {
+            if (session.Transaction.Transaction == Vallalor.Babel.Transaction.Transactions.Sorting) {
                 sessionService.UnlockAll();   
             }
             await Task.CompletedTask;

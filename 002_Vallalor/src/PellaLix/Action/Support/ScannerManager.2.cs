@@ -173,7 +173,7 @@ public sealed class ScannerManager
             IsInForeground: IsInForeground,
             KeepScanner: KeepScannerDuringOverlay,
             WasKeeping: lastKeepScannerState,
-            KeepScannerDuringOverlay: KeepScannerDuringOverlay
+            IsKeeping: KeepScannerDuringOverlay
         );
     }
 

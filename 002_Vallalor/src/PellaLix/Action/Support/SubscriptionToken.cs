@@ -11,7 +11,7 @@ namespace PellaLix.Action.Support
         /// Set to null after the first Dispose so the captured delegate and whatever it references
         /// can be collected.
         /// </summary>
-        private Action disposeAction;
+        private System.Action disposeAction;
         private bool isDisposed;
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace PellaLix.Action.Support
         /// Only this assembly creates tokens. A null disposeAction makes Dispose merely mark the
         /// token.
         /// </summary>
-        internal SubscriptionToken(Type eventType, Delegate handler, Action disposeAction)
+        internal SubscriptionToken(Type eventType, Delegate handler, System.Action disposeAction)
         {
             this.EventType = eventType;
             this.Handler = handler;

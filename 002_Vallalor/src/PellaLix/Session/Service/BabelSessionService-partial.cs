@@ -14,6 +14,7 @@ using Vallalor.Babel.SAP.Exceptions;
 using Vallalor.Babel.Session;
 using Vallalor.Babel.Util;
 using SapWas;
+using StringUtil = Vallalor.Babel.Util.StringUtil;
 
 namespace PellaLix.Session.Service;
 

@@ -20,6 +20,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
 using IDialogService = BabelGlobalInterface.Interface.IDialogService;
+using IContainer = Vallalor.Babel.BO.IContainer;
 
 namespace PellaLix.Session.Service
 {
@@ -45,7 +46,7 @@ namespace PellaLix.Session.Service
                                                       ref inventoryItems, ref rets,
                                                       out fiscalYearOut, out inventoryOut,
                                                       out storageLocation), rets);
-            }, displayErrorMessages: true);
+            }, showErrors: true);
 
             if (!result.Success)
             {
@@ -72,7 +73,7 @@ namespace PellaLix.Session.Service
             SapWas.ZMCT_BUNDLEDATA[] bundles = new SapWas.ZMCT_BUNDLEDATA[0];
             SapWas.ZMCT_S_CHECKRESULT[] results = new SapWas.ZMCT_S_CHECKRESULT[0];
             SapWas.ZMCT_S_CONCONTENT_BC[] contentBc = new SapWas.ZMCT_S_CONCONTENT_BC[0];
-            SapWas.ZMCT_CONTAINDATA[] container = new SapWas.ZMCT_CONTAINDATA[0];
+            SapWas.ZMCT_CONTAINDATA[] containerData = new SapWas.ZMCT_CONTAINDATA[0];
             SapWas.ZMCT_CYLINDDATA[] cylinder = new SapWas.ZMCT_CYLINDDATA[0];
             SapWas.ZMCT_ICEBINDATA[] iceBins = new SapWas.ZMCT_ICEBINDATA[0];
             SapWas.ZMCT_PALLETDATA[] pallets = new SapWas.ZMCT_PALLETDATA[0];
@@ -107,7 +108,7 @@ namespace PellaLix.Session.Service
                     sapWasGetService.GetShipment(this.Session.Transaction.Transaction.Equals(Vallalor.Babel.Transaction.Transactions.Unloading) ? "X" : string.Empty,
                                                  knownContainersFlag,
                                                  this.session.SessionId, number, ref bundles,
-                                                 ref results, ref contentBc, ref container,
+                                                 ref results, ref contentBc, ref containerData,
                                                  ref containerReturns,
                                                  ref cylinder, ref deliveries,
                                                  ref deliveryItems, ref deliveryItemContents,
@@ -254,6 +255,7 @@ namespace PellaLix.Session.Service
                     this.LogDeliveryItem(deliveryItem);
                     Shipment retry = null;
                     await dialogService.QueueDialog(IDialogService.DialogType.Confirm, IDialogService.DialogButtons.Neutral, null, this.manager.GetString("ERROR_SERVER_SORTING"),
+                                                    new Func<Task>[] {
                                                     async () =>
                                                     {
                                                         // The retry reloads the whole shipment with the same
@@ -268,7 +270,7 @@ namespace PellaLix.Session.Service
                                                     {
                                                         retry = null;
                                                         await Task.CompletedTask;
-                                                    });
+                                                    } });
                     // This returns whatever the dialog callbacks left in retry: a freshly loaded
                     // shipment if the retry action ran, otherwise null. The partly built shipment
                     // is discarded in both cases.
@@ -301,7 +303,7 @@ namespace PellaLix.Session.Service
             // dialog.
             try
             {
-                containers = this.InitContainer(ref bundles, ref contentBc, ref container,
+                containers = this.InitContainer(ref bundles, ref contentBc, ref containerData,
                                                 ref cylinder, ref iceBins, ref pallets, ref results);
             }
             catch (ProductNotFoundException ex)
@@ -455,7 +457,7 @@ namespace PellaLix.Session.Service
             ZMCT_BUNDLEDATA[] bundles = new ZMCT_BUNDLEDATA[0];
             ZMCT_S_CHECKRESULT[] results = new ZMCT_S_CHECKRESULT[0];
             ZMCT_S_CONCONTENT_BC[] contentBc = new ZMCT_S_CONCONTENT_BC[0];
-            ZMCT_CONTAINDATA[] container = new ZMCT_CONTAINDATA[0];
+            ZMCT_CONTAINDATA[] containerData = new ZMCT_CONTAINDATA[0];
             ZMCT_CYLINDDATA[] cylinder = new ZMCT_CYLINDDATA[0];
             ZMCT_ICEBINDATA[] iceBins = new ZMCT_ICEBINDATA[0];
             ZMCT_PALLETDATA[] pallets = new ZMCT_PALLETDATA[0];
@@ -490,7 +492,7 @@ namespace PellaLix.Session.Service
                                                             this.session.SessionId,
                                                             ref barcodesSavedForOrder, ref bundles,
                                                             ref results, ref contentBc,
-                                                            ref container, ref containerReturns,
+                                                            ref containerData, ref containerReturns,
                                                             ref cylinder, ref deliveries,
                                                             ref deliveryItems,
                                                             ref deliveryItemContents,
@@ -585,7 +587,7 @@ namespace PellaLix.Session.Service
             Dictionary<string, IContainer> containers = null;
             try
             {
-                containers = this.InitContainer(ref bundles, ref contentBc, ref container,
+                containers = this.InitContainer(ref bundles, ref contentBc, ref containerData,
                                                 ref cylinder, ref iceBins, ref pallets, ref results);
             }
             catch (ProductNotFoundException ex)

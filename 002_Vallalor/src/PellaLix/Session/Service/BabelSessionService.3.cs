@@ -40,15 +40,15 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
             try
             {
                 // The service's messages arrive through the ref rets and are checked after the
-                // call. That is why the lambda reports an empty array and checkForErrorInRets is
-                // false.
+                // call. That is why the lambda reports an empty array and isFailure never
+                // matches.
                 WasCallResult<int> wasResult =
                     this.WasCall<int>("Z_MCT_SOAP_GET_LIMS_DOCUMENT", () =>
                     {
                         sapWasGetService.GetLimsDocument(orderNumber, salesItem,
                             salesOrderNumber, session.SessionId, ref processOrders, ref rets);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, checkForErrorInRets: false);
+                    }, isFailure: _ => false);
 
                 // Unlike the other calls in this class, a connection error reported through
                 // ExceptionField is also logged and shown here. The result is an empty list.
@@ -129,7 +129,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                             out fillingStationLocal, out matNrLocal, out packagingRelease, out qm,
                             out userLocal);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, checkForErrorInRets: true);
+                    });
 
                 // Here WasCall checks rets itself. On failure the method returns null without
                 // showing anything of its own.
@@ -225,7 +225,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                 {
                     sapWasGetService.GetBatchUntracked(matnr, session.SessionId, ref fillUntrack, ref returns);
                     return (0, Array.Empty<SapWas.BAPIRET2>());
-                }, checkForErrorInRets: false);
+                }, isFailure: _ => false);
 
                 if (wasResult.ExceptionField != null)
                 {
@@ -304,7 +304,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                 analysisComplete = sapWasGetService.GetAnalysisValues(barcode, batchnumber, matnr,
                 session.SessionId, ref inspChars, ref returns, ref isControlAnalysis, ref parentBarcodeLocal, ref qmActive);
                 return (0, Array.Empty<SapWas.BAPIRET2>());
-            }, checkForErrorInRets: false);
+            }, isFailure: _ => false);
 
             if(wasResult.ExceptionField != null)
             {
@@ -368,7 +368,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                         sapWasGetService.GetCounterCenter(id, session.SessionId, ref costcenter,
                             ref returns);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, checkForErrorInRets: false);
+                    }, isFailure: _ => false);
 
                 if (wasResult.ExceptionField != null)
                 {
@@ -446,7 +446,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                     {
                         sapWasGetService.GetProductUnits(productNumber, session.SessionId, ref rets, ref units);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, checkForErrorInRets: false);
+                    }, isFailure: _ => false);
 
                 if (wasResult.ExceptionField != null)
                 {
@@ -503,7 +503,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                         // messages are checked.
                         sapWasGetService.GetMovements(containerId, movementNumber, ref movements);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, checkForErrorInRets: false);
+                    }, isFailure: _ => false);
                 
                 if (wasResult.ExceptionField != null)
                 {
@@ -588,7 +588,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                     sapWasGetService.GetHardware(session.User.CompanyCode, session.SessionId,
                         ref languages, ref matNr, ref products, ref descriptions, ref returns);
                     return (0, Array.Empty<SapWas.BAPIRET2>());
-                }, checkForErrorInRets: false);
+                }, isFailure: _ => false);
 
                 if (wasResult.ExceptionField != null)
                 {
@@ -675,7 +675,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                             deliverMvt ? "X" : string.Empty, returnMvt ? "X" : string.Empty,
                             session.SessionId, ref returns);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, checkForErrorInRets: false);
+                    }, isFailure: _ => false);
                 
                 if (wasResult.ExceptionField != null)
                 {
@@ -740,7 +740,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                         sapWasGetService.GetCylByManData(manufacturerId, manufCylNr, manufDate,
                        session.SessionId, ref results, ref container, ref cylinder, ref returns);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, checkForErrorInRets: false);
+                    }, isFailure: _ => false);
                 
                 if (wasResult.ExceptionField != null)
                 {

@@ -141,7 +141,7 @@ namespace PellaLix.Session.Service
                     return (result: default, rets: new BAPIRET2[]
                     {
                     });
-                }), false, rethrowConnectionError: false, _ => false);
+                }), false, isFailure: _ => false, propagateConnectionException: false);
 
                 if (autoBatchResult.ExceptionField != null)
                 {
@@ -206,7 +206,7 @@ namespace PellaLix.Session.Service
                         return (result: default, rets: new BAPIRET2[]
                         {
                         });
-                    }), false, rethrowConnectionError: false, _ => false);
+                    }), false, isFailure: _ => false, propagateConnectionException: false);
 
                 if (containerServiceQtyResult.ExceptionField != null)
                 {
@@ -291,7 +291,7 @@ namespace PellaLix.Session.Service
                         return (result: default, rets: new BAPIRET2[]
                         {
                         });
-                    }), false, rethrowConnectionError: false, _ => false);
+                    }), false, isFailure: _ => false, propagateConnectionException: false);
 
                 if (custsCdResult.ExceptionField != null)
                 {
@@ -520,7 +520,7 @@ namespace PellaLix.Session.Service
                     return (result: default, rets: new BAPIRET2[]
                     {
                     });
-                }), false, rethrowConnectionError: false, _ => false);
+                }), false, isFailure: _ => false, propagateConnectionException: false);
 
                 if (customerTextsResult.ExceptionField != null)
                 {
@@ -565,7 +565,7 @@ namespace PellaLix.Session.Service
                         return (result: default, rets: new BAPIRET2[]
                         {
                         });
-                    }), false, rethrowConnectionError: false, _ => false);
+                    }), false, isFailure: _ => false, propagateConnectionException: false);
 
                 if (batchsResult.ExceptionField != null)
                 {
@@ -610,7 +610,7 @@ namespace PellaLix.Session.Service
                             return (result: default, rets: new BAPIRET2[]
                             {
                             });
-                        }), false, rethrowConnectionError: false, _ => false);
+                        }), false, isFailure: _ => false, propagateConnectionException: false);
 
                 if (deliveries2PickResult.ExceptionField != null)
                 {
@@ -690,7 +690,7 @@ namespace PellaLix.Session.Service
                             return (result: default, rets: new BAPIRET2[]
                             {
                             });
-                        }), false, rethrowConnectionError: false, _ => false);
+                        }), false, isFailure: _ => false, propagateConnectionException: false);
 
                 if (completeResult.ExceptionField != null)
                 {

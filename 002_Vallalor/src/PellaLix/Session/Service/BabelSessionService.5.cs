@@ -3,6 +3,7 @@ using Vallalor.Babel.Printing.ESign;
 using System.Collections;
 using BabelGlobalInterface.Interface;
 using JetBrains.Annotations;
+using Vallalor.Babel;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Persistence;
 using Vallalor.Babel.BO.Util;
@@ -19,6 +20,7 @@ using PellaLix.Session.Service.Extensions;
 using Autofac;
 using System;
 using PellaLix.Session.Util;
+using IContainer = Vallalor.Babel.BO.IContainer;
 
 
 namespace PellaLix.Session.Service

@@ -262,8 +262,7 @@ namespace PellaLix.Session.Service
                             sapWasGetService.GetTimeStamp(session.SessionId, ref returns, out sapwasTimeTmp);
                         return (dateValue, returns);
                     },
-                    isSystemTime: true,
-                    suppressErrors: true
+                    showErrors: false
                 );
 
                 // Nothing local has changed yet, so a failed time call leaves the stored catalogue
@@ -713,8 +712,7 @@ namespace PellaLix.Session.Service
                            // errors suppressed.
                            return (0, returns);
                        },
-                       isSystemTime: true,
-                       suppressErrors: true);
+                       showErrors: false);
 
                 if (!wasCallResult.Success)
                 {

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using BabelGlobalInterface.Interface;
 using PellaLix.Session.Service.Extensions;
 using PellaLix.Session.Util;
+using IContainer = Vallalor.Babel.BO.IContainer;
 using Vallalor.Babel.SAP;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Persistence;
@@ -252,7 +253,7 @@ namespace PellaLix.Session.Service
             }
 
             session.ScannedOfflineTicket.User = session.User;
-            session.User.FillingStation = session.User.FillStation.Equals(string.Empty) ? null : GetFillingStation(session.User.FillStation);
+            session.User.FillingStation = session.User.FillStation.Equals(string.Empty) ? null : GetFillingStation(session.User.FillStation, false, true, true);
             session.User.Plant = GetPlant(session.User.Werks);
 
             // A requested plant is used only if it is non-empty and the user may log in to other

@@ -39,7 +39,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
             // This runs only if SetUser did not throw, and before rets are read below.
             session.User.Password = passwd;
             return (0, Array.Empty<SapWas.BAPIRET2>());
-        }, logExecutionTime: true);
+        });
         
         if (!res.Success)
         {
@@ -168,13 +168,13 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
         {
             // updateR3 becomes the flag "X" or an empty string.
             sapWasSetService.SetShipment(shipment.Number, action, shipment.EndPlant,
-                sessionId: session.SessionId, writebackDeliveryData: updateR3 ? "X" : string.Empty,
-                checkResult: ref containerCheckResult, return3: ref containerReturns,
-                tabDelivery: ref changedDeliveries, tabDeliveryItem: ref changedDeliveryItems,
-                tabDeliveryItemHu: ref changedDeliveryItemContainers, tabDeliveryItemMassProd: ref changedDeliveryItemMassProducts,
-                return2: ref deliveryReturns, changingWa: ref changedShipments,
-                tabShipmentHu: ref shipmentContainer, tabShipmentMassProd: ref shipmentMassProd,
-                ret: ref shipmentReturns, tabDeliveryItemHuDeliv: ref changedDeliveryItemContainersDelievered);
+                session.SessionId, updateR3 ? "X" : string.Empty,
+                ref containerCheckResult, ref containerReturns,
+                ref changedDeliveries, ref changedDeliveryItems,
+                ref changedDeliveryItemContainers, ref changedDeliveryItemMassProducts,
+                ref deliveryReturns, ref changedShipments,
+                ref shipmentContainer, ref shipmentMassProd,
+                ref shipmentReturns, ref changedDeliveryItemContainersDelievered);
         }
         #region Exception Handling
         catch (SoapCheckerException checkerException)
@@ -182,7 +182,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
             // A checker result of Ok is swallowed and the returns are evaluated as usual. For any
             // other result only Complete aborts, by throwing WasConnectionErrorException. Other
             // actions carry on with whatever the returns hold.
-            if (checkerException.Result != ActionResult.Ok)
+            if (checkerException.Result != SoapProcessCheckerResult.Ok)
             {
                 logger.Error(this, "Exception: Z_MCT_SOAP_SET_SHIPMENT", checkerException);
                 Task.Run(() => dialogService.QueueDialogSync(IDialogService.DialogType.Message, null, checkerException.Message));
@@ -625,18 +625,18 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
             logger.Debug(this,
                 $"Z_MCT_SOAP_SET_DELIVERY (number[0] {list[0].Number}, action {actionLocal})");
             sapWasSetService.SetDelivery(deliveryNumber, actionLocal, "Z_MCT_SOAP_SET_DELIVERY",
-                sessionId: session.SessionId, shipmentNumber: shipmentNumber, writebackDeliveryData: updateR3 ? "X" : string.Empty,
-                checkResult: ref checkResult, barcodeOfflOfflLockL: ref barcodeOfflineLock, return3: ref containerReturns,
-                tabCserviceItemHu: ref changedCserviceItemContainers, tabDeliveryItem: ref changedDeliveryItems,
-                tabDeliveryItemHu: ref changedDeliveryItemContainers, tabDeliveryItemHuDeliv: ref changedDeliveryItemContainersDelivered,
-                tabDeliveryItemMassProd: ref changedMassProducts, return2: ref deliveryReturns, tabDeliveryText: ref textlines,
-                tabDelivery: ref changedDeliveries);
+                session.SessionId, shipmentNumber, updateR3 ? "X" : string.Empty,
+                ref checkResult, ref barcodeOfflineLock, ref containerReturns,
+                ref changedCserviceItemContainers, ref changedDeliveries, ref changedDeliveryItems,
+                ref changedDeliveryItemContainers, ref changedMassProducts,
+                ref deliveryReturns, ref textlines,
+                ref changedDeliveryItemContainersDelivered);
         }
         #region Exception Handling
         catch (SoapCheckerException checkerException)
         {
             // Unlike SetShipment, a non-Ok checker result returns false for every action.
-            if (checkerException.Result != ActionResult.Ok)
+            if (checkerException.Result != SoapProcessCheckerResult.Ok)
             {
                 logger.Error(this, "Exception: Z_MCT_SOAP_SET_DELIVERY", checkerException);
                 Task.Run(() => dialogService.QueueDialogSync(IDialogService.DialogType.Message, null, checkerException.Message));

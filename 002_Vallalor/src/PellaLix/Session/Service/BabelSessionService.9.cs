@@ -1,6 +1,7 @@
 using Autofac;
 using PellaLix.Session.Service.Extensions;
 using PellaLix.Session.Util;
+using IContainer = Vallalor.Babel.BO.IContainer;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Exceptions;
@@ -85,7 +86,7 @@ namespace PellaLix.Session.Service
             // backend writes back replaces them and is visible after WasCall returns.
             resultInventoryArray = unpickedContainers.ToArray();
 
-            WasCallResult<int> res = this.WasCall(sapCall: "Z_MCT_SOAP_SET_INVENTORY",
+            WasCallResult<int> res = this.WasCall(opName: "Z_MCT_SOAP_SET_INVENTORY",
                 call: () =>
                 {
                     // The session id ties this write to the current backend session.
@@ -94,9 +95,9 @@ namespace PellaLix.Session.Service
                     // Backend messages come back only through the ref messages array and are
                     // evaluated below.
                     return (0, Array.Empty<SapWas.BAPIRET2>());
-                }, handleConnectionError: true);
+                }, propagateConnectionException: false);
 
-            // With handleConnectionError: true, a failure shows a dialog here only when
+            // With propagateConnectionException: false, a failure shows a dialog here only when
             // ExceptionField is set. Otherwise it just returns false.
             if (!res.Success)
             {
@@ -106,7 +107,7 @@ namespace PellaLix.Session.Service
                     // waiting for it.
                     Task.Run(() =>
                     {
-                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttons: null);
+                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttonTexts: null);
                     });
                 }
                 return false;
@@ -118,7 +119,7 @@ namespace PellaLix.Session.Service
             {
                 Task.Run(() =>
                 {
-                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttons: null);
+                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttonTexts: null);
                 });
                 // Only the first message decides whether the session is broken. The rest appear
                 // only in the dialog. Unlike the other methods, this one still returns true when
@@ -161,13 +162,13 @@ namespace PellaLix.Session.Service
                 i++;
             }
 
-            WasCallResult<int> res = this.WasCall(sapCall: "Z_MCT_SOAP_ASSIGN_SERVICES",
+            WasCallResult<int> res = this.WasCall(opName: "Z_MCT_SOAP_ASSIGN_SERVICES",
                 call: () =>
                 {
                     // "X" and empty string are the backend's true/false flag values.
                     sapWasSessionService.AssignServices(session.SessionId, updateEntries ? "X" : string.Empty, ref ident, ref matnr, ref messages);
                     return (0, Array.Empty<SapWas.BAPIRET2>());
-                }, handleConnectionError: true);
+                }, propagateConnectionException: false);
 
 
             if (!res.Success)
@@ -176,7 +177,7 @@ namespace PellaLix.Session.Service
                 {
                     Task.Run(() =>
                     {
-                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttons: null);
+                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttonTexts: null);
                     });
                 }
                 return false;
@@ -186,7 +187,7 @@ namespace PellaLix.Session.Service
             {
                 Task.Run(() =>
                 {
-                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttons: null);
+                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttonTexts: null);
                 });
                 // The return value is ignored here. Any backend message makes the call fail,
                 // whether or not the session is broken.
@@ -205,13 +206,13 @@ namespace PellaLix.Session.Service
         {
             var messages = new SapWas.BAPIRET2[0];
             string messageId = String.Empty;
-            WasCallResult<int> res = this.WasCall(sapCall: "Z_MCT_SOAP_SET_CONTAINER_MSG",
+            WasCallResult<int> res = this.WasCall(opName: "Z_MCT_SOAP_SET_CONTAINER_MSG",
                 call: () =>
                 {
                     // The backend's return value is the message id, captured through the closure.
                     messageId = sapWasSetService.SetContainerMasg(message.ContainerId, delete ? "X" : String.Empty, message.ExpiryDate, message.MessageNumber, message.MessageText, message.MessageType, session.SessionId, ref messages);
                     return (0, Array.Empty<SapWas.BAPIRET2>());
-                }, handleConnectionError: true);
+                }, propagateConnectionException: false);
 
             if (!res.Success)
             {
@@ -219,7 +220,7 @@ namespace PellaLix.Session.Service
                 {
                     Task.Run(() =>
                     {
-                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttons: null);
+                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttonTexts: null);
                     });
                 }
                 return false;
@@ -229,7 +230,7 @@ namespace PellaLix.Session.Service
             {
                 Task.Run(() =>
                 {
-                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttons: null);
+                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttonTexts: null);
                 });
                 BabelSessionServiceUtil.HandleBrokenSession(new ReturnParam(messages[0], manager), session.SessionId, logger, navigator);
                 return false;
@@ -265,12 +266,12 @@ namespace PellaLix.Session.Service
             {
                 // The broken-session check and connection-error handling are both turned off in
                 // the wrapper. Failures are handled locally below.
-                WasCallResult<int> res = this.WasCall(sapCall: "Z_MCT_SOAP_SET_CSERVICE_HIST",
+                WasCallResult<int> res = this.WasCall(opName: "Z_MCT_SOAP_SET_CSERVICE_HIST",
                     call: () =>
                     {
                         sapWasSetService.SetCServiceHist(byPlant ? "X" : String.Empty, clearing_doc, clearing_doctype, session.SessionId, ref contIdent, ref messages);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, handleBrokenSession: _ => false, handleConnectionError: false);
+                    }, handleBrokenSession: false);
 
                 if (res.ExceptionField != null)
                 {
@@ -281,7 +282,7 @@ namespace PellaLix.Session.Service
                         logger.Error(this, "Exception: Z_MCT_SOAP_SET_CSERVICE_HIST", res.ExceptionField, nameof(SetContainerServiceHist), 1352);
                         Task.Run(() =>
                         {
-                            dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttons: null);
+                            dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttonTexts: null);
                         });
                     }
                     return false;
@@ -296,7 +297,7 @@ namespace PellaLix.Session.Service
                     logger.Error(this, "Exception: Z_MCT_SOAP_SET_CSERVICE_HIST", ex, nameof(SetContainerServiceHist), 1362);
                     Task.Run(() =>
                     {
-                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: ex.Message, buttons: null);
+                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: ex.Message, buttonTexts: null);
                     });
                 }
 
@@ -309,7 +310,7 @@ namespace PellaLix.Session.Service
             {
                 Task.Run(() =>
                 {
-                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttons: null);
+                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttonTexts: null);
                 });
                 BabelSessionServiceUtil.HandleBrokenSession(new ReturnParam(messages[0], manager), session.SessionId, logger, navigator);
                 return false;
@@ -329,12 +330,12 @@ namespace PellaLix.Session.Service
             string statusResult = String.Empty;
             try
             {
-                WasCallResult<int> res = this.WasCall(sapCall: "Z_MCT_SOAP_MAP_CONTAINER",
+                WasCallResult<int> res = this.WasCall(opName: "Z_MCT_SOAP_MAP_CONTAINER",
                     call: () =>
                     {
                         statusResult = sapWasMapService.MapContainer(temporaryContainer.Barcode, existingContainer.Barcode, existingContainer.ContainerId, session.SessionId, ref messages);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, handleBrokenSession: _ => false, handleConnectionError: false);
+                    }, handleBrokenSession: false);
 
                 if (res.ExceptionField != null)
                 {
@@ -343,7 +344,7 @@ namespace PellaLix.Session.Service
                         logger.Error(this, "Exception: Z_MCT_SOAP_MAP_CONTAINER", res.ExceptionField, nameof(MapContainer), 1414);
                         Task.Run(() =>
                         {
-                            dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttons: null);
+                            dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttonTexts: null);
                         });
                     }
                     throw new ActionAbortedException();
@@ -359,7 +360,7 @@ namespace PellaLix.Session.Service
                 logger.Error(this, "Exception: Z_MCT_SOAP_MAP_CONTAINER", ex, nameof(MapContainer), 1426);
                 Task.Run(() =>
                 {
-                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: ex.Message, buttons: null);
+                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: ex.Message, buttonTexts: null);
                 });
                 throw new ActionAbortedException();
             }
@@ -369,7 +370,7 @@ namespace PellaLix.Session.Service
             {
                 Task.Run(() =>
                 {
-                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttons: null);
+                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttonTexts: null);
                 });
                 BabelSessionServiceUtil.HandleBrokenSession(new ReturnParam(messages[0], manager), session.SessionId, logger, navigator);
                 throw new ActionAbortedException();
@@ -387,12 +388,12 @@ namespace PellaLix.Session.Service
             var messages = new SapWas.BAPIRET2[0];
             try
             {
-                WasCallResult<int> res = this.WasCall(sapCall: "Z_MCT_SOAP_MAP_HISTORY",
+                WasCallResult<int> res = this.WasCall(opName: "Z_MCT_SOAP_MAP_HISTORY",
                     call: () =>
                     {
                         sapWasMapService.MapHistory(containerID, session.SessionId, tempBarcode, ref messages);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, handleBrokenSession: _ => false, handleConnectionError: false);
+                    }, handleBrokenSession: false);
 
                 if (res.ExceptionField != null)
                 {
@@ -401,7 +402,7 @@ namespace PellaLix.Session.Service
                         logger.Debug(this, "Exception: Z_MCT_SOAP_MAP_HISTORY", res.ExceptionField, nameof(MapContainerHistory), 1469);
                         Task.Run(() =>
                         {
-                            dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttons: null);
+                            dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttonTexts: null);
                         });
                     }
                     return false;
@@ -417,7 +418,7 @@ namespace PellaLix.Session.Service
                 logger.Debug(this, "Exception: Z_MCT_SOAP_MAP_HISTORY", ex, nameof(MapContainerHistory), 1481);
                 Task.Run(() =>
                 {
-                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: ex.Message, buttons: null);
+                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: ex.Message, buttonTexts: null);
                 });
                 return false;
             }
@@ -426,7 +427,7 @@ namespace PellaLix.Session.Service
             {
                 Task.Run(() =>
                 {
-                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttons: null);
+                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttonTexts: null);
                 });
                 BabelSessionServiceUtil.HandleBrokenSession(new ReturnParam(messages[0], manager), session.SessionId, logger, navigator);
                 return false;
@@ -444,12 +445,12 @@ namespace PellaLix.Session.Service
             var messages = new SapWas.BAPIRET2[0];
             try
             {
-                WasCallResult<int> res = this.WasCall(sapCall: "Z_MCT_SOAP_SET_RFID_TAG",
+                WasCallResult<int> res = this.WasCall(opName: "Z_MCT_SOAP_SET_RFID_TAG",
                     call: () =>
                     {
                         sapWasSetService.SetRfidTag(containerId, rfidTag, session.SessionId, ref messages);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, handleBrokenSession: _ => false, handleConnectionError: false);
+                    }, handleBrokenSession: false);
 
                 if (res.ExceptionField != null)
                 {
@@ -458,7 +459,7 @@ namespace PellaLix.Session.Service
                         logger.Debug(this, "Exception: Z_MCT_SOAP_SET_RFID_TAG", res.ExceptionField, nameof(SetRfidTag), 1518);
                         Task.Run(() =>
                         {
-                            dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttons: null);
+                            dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttonTexts: null);
                         });
                     }
                     return false;
@@ -471,7 +472,7 @@ namespace PellaLix.Session.Service
                     logger.Debug(this, "Exception: Z_MCT_SOAP_SET_RFID_TAG", ex, nameof(SetRfidTag), 1528);
                     Task.Run(() =>
                     {
-                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: ex.Message, buttons: null);
+                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: ex.Message, buttonTexts: null);
                     });
                 }
                 return false;
@@ -481,7 +482,7 @@ namespace PellaLix.Session.Service
             {
                 Task.Run(() =>
                 {
-                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttons: null);
+                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttonTexts: null);
                 });
                 BabelSessionServiceUtil.HandleBrokenSession(new ReturnParam(messages[0], manager), session.SessionId, logger, navigator);
                 return false;
@@ -508,12 +509,12 @@ namespace PellaLix.Session.Service
 
             try
             {
-                WasCallResult<int> res = this.WasCall(sapCall: "Z_MCT_SOAP_SET_TESTING_DATE",
+                WasCallResult<int> res = this.WasCall(opName: "Z_MCT_SOAP_SET_TESTING_DATE",
                     call: () =>
                     {
                         sapWasSetService.SetTestingData(testingDate, session.SessionId, ref contIdent, ref messages);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
-                    }, handleBrokenSession: _ => false, handleConnectionError: false);
+                    }, handleBrokenSession: false);
 
                 if (res.ExceptionField != null)
                 {
@@ -522,7 +523,7 @@ namespace PellaLix.Session.Service
                         logger.Debug(this, "Exception: Z_MCT_SOAP_SET_TESTING_DATE", res.ExceptionField, nameof(SetTestingDate), 1573);
                         Task.Run(() =>
                         {
-                            dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttons: null);
+                            dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: res.ExceptionField.Message, buttonTexts: null);
                         });
                     }
                     return false;
@@ -535,7 +536,7 @@ namespace PellaLix.Session.Service
                     logger.Debug(this, "Exception: Z_MCT_SOAP_SET_TESTING_DATE", ex, nameof(SetTestingDate), 1583);
                     Task.Run(() =>
                     {
-                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: ex.Message, buttons: null);
+                        dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: ex.Message, buttonTexts: null);
                     });
                 }
                 return false;
@@ -545,7 +546,7 @@ namespace PellaLix.Session.Service
             {
                 Task.Run(() =>
                 {
-                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttons: null);
+                    dialogService.QueueDialogSync(IDialogService.DialogType.Info, message: StringUtil.FormatMessages(messages), buttonTexts: null);
                 });
                 // The session check uses only the first message. The call fails on any message
                 // regardless of that check.

@@ -5,6 +5,7 @@ using System.Net.NetworkInformation;
 using System.ServiceModel;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Persistence;
+using Vallalor.Babel;
 using Babel = Vallalor.Babel;
 using Vallalor.Babel.ImageManager;
 using Vallalor.Babel.Printing.ESign;
@@ -22,6 +23,7 @@ using PellaLix;
 using PellaLix.Session.Service;
 using PellaLix.Session.Service.Extensions;
 using PellaLix.Session.Util;
+using IContainer = Vallalor.Babel.BO.IContainer;
 
 
 
@@ -49,8 +51,6 @@ namespace PellaLix.Session.Service
 		private readonly Lazy<IWirelessConnection> wirelessConnection;
 		private readonly Lazy<IHardwareType> hardwareType;
 		private readonly Lazy<IUIDispatcherService> uIDispatcherService;
-
-		public ISession Session { get; }
 
 		/// <summary>
 		/// Gets the storage-location data for the delivery's type, ship-to party and shipping
@@ -486,7 +486,7 @@ namespace PellaLix.Session.Service
                     SapWas.BAPIRET2[] returns = Array.Empty<SapWas.BAPIRET2>();
                     this.sapWasMapService.SearchContainer(containerNumb, type, manufCylNumber, this.session.SessionId, ref returns, ref searchResults);
                     return (searchResults, returns);
-                }, successIfExceptionOccurs: true, successIfReturnIsNotEmpty: true);
+                }, isFailure: _ => false, successIfExceptionOccurs: true);
 
                 if (!wasCallResult.Success)
                 {
@@ -528,7 +528,7 @@ namespace PellaLix.Session.Service
                     SapWas.BAPIRET2[] returns = Array.Empty<SapWas.BAPIRET2>();
                     this.sapWasMapService.SearchCustomers(searchTerm, partnerFunction, this.session.SessionId, ref contacts, ref returns);
                     return (contacts, returns);
-                }, successIfExceptionOccurs: true, successIfReturnIsNotEmpty: true);
+                }, isFailure: _ => false, successIfExceptionOccurs: true);
 
                 if (!wasCallResult.Success)
                 {

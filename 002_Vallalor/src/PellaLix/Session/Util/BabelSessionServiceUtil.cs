@@ -37,7 +37,7 @@ public static class BabelSessionServiceUtil
 
         try
         {
-            sapWasService.GetParameters(session.SessionId, out parameters, out parametersId, out returnMessages);
+            sapWasService.GetParameters(session.SessionId, ref parameters, ref parametersId, ref returnMessages);
         }
         catch (Exception e)
         {
@@ -60,7 +60,7 @@ public static class BabelSessionServiceUtil
         if (returnMessages.Length != 0)
         {
             dialog.QueueDialog(IDialogService.DialogType.Okay,
-                message: returnMessages.FormatMessages());
+                message: StringUtil.FormatMessages(returnMessages));
 
             if (!HandleBrokenSession(new ReturnParam(returnMessages[0], manager), session.SessionId, logger, navigator))
             {
@@ -97,8 +97,8 @@ public static class BabelSessionServiceUtil
 
         try
         {
-            sapWasService.GetInitConfig(session.SessionId, out autoServices, out companyIdentifications, out gasCodes, out productListConfigs, out manufacturerCodes, out mdmScreenConfigs, out porousMassCodes,
-                out returnMessages, out shippingText, out testConfigs, out companySpecificText, out textOnCyls);
+            sapWasService.GetInitConfig(session.SessionId, ref autoServices, ref companyIdentifications, ref gasCodes, ref productListConfigs, ref manufacturerCodes, ref mdmScreenConfigs, ref porousMassCodes,
+                ref returnMessages, ref shippingText, ref testConfigs, ref companySpecificText, ref textOnCyls);
         }
         catch (Exception e)
         {
@@ -262,7 +262,7 @@ public static class BabelSessionServiceUtil
 
         try
         {
-            sapWasService.GetOrderReasons(session.SessionId, out orderReasons, out rejectionReasons, out returnMessages);
+            sapWasService.GetOrderReasons(session.SessionId, ref orderReasons, ref rejectionReasons, ref returnMessages);
         }
         catch (Exception e)
         {
@@ -279,7 +279,7 @@ public static class BabelSessionServiceUtil
         if (returnMessages.Length != 0)
         {
             dialog.QueueDialog(IDialogService.DialogType.Okay,
-                message: returnMessages.FormatMessages()).GetAwaiter().GetResult();
+                message: StringUtil.FormatMessages(returnMessages)).GetAwaiter().GetResult();
 
             if (!HandleBrokenSession(new ReturnParam(returnMessages[0], manager), session.SessionId, logger, navigator))
             {
@@ -304,7 +304,7 @@ public static class BabelSessionServiceUtil
         Dictionary<string, Product> productDict, IDialogService dialogService)
     {
         return dialogService.QueueDialog(IDialogService.DialogType.Okay,
-            message: productDict.FormatUnprocessableMaterialsMessage(unprocessableMat));
+            message: StringUtil.FormatUnprocessableMaterialsMessage(productDict, unprocessableMat));
     }
 
     public static bool HandleBrokenSession(ReturnParam returnParam, string sessionId, ILoggingService logger, INavigator navigator)
@@ -425,7 +425,7 @@ public static class BabelSessionServiceUtil
         SapWasOriginSOAP.BAPIRET2[] returnMessages = [];
         try
         {
-            sapTransactionService.CompleteUploadingImg(deliveryNumber, image, session.SessionId, out returnMessages);
+            sapTransactionService.CompleteUploadingImg(deliveryNumber, image, session.SessionId, ref returnMessages);
         }
         catch (Exception e)
         {
@@ -440,7 +440,7 @@ public static class BabelSessionServiceUtil
 
         if (returnMessages.Length != 0)
         {
-            logger.Debug(null, $"Exception in {nameof(CompleteImageUpload)}:" + $"Complete_ImageUpload" + returnMessages.FormatMessages());
+            logger.Debug(null, $"Exception in {nameof(CompleteImageUpload)}:" + $"Complete_ImageUpload" + StringUtil.FormatMessages(returnMessages));
         }
     }
     #endregion
@@ -847,7 +847,7 @@ public static class BabelSessionServiceUtil
     /// the outcome. Retry calls the failed upload again, and a second failure queues another
     /// prompt. The failure message is queued after the prompt, whichever button was chosen.
     /// </summary>
-    private static async void HandleUploadException(string failureMessageKey, Action retryAction, 
+    private static async void HandleUploadException(string failureMessageKey, System.Action retryAction, 
                                                      IBabelResourceManager manager, IDialogService dialogService,
                                                      ILoggingService logger, ISession session, INavigator navigator)
     {
@@ -928,7 +928,7 @@ public static class BabelSessionServiceUtil
             {
                 try
                 {
-                    sapSessionService.UploadESign(deliveryNumber, session.SessionId, signature, out rets);
+                    sapSessionService.UploadESign(deliveryNumber, session.SessionId, signature, ref rets);
                     await Task.CompletedTask;
                 }
                 catch (Exception ex) { failure = ex; }
@@ -940,7 +940,7 @@ public static class BabelSessionServiceUtil
                 if (rets.Length != 0)
                 {
                     await dialogService.QueueDialog(IDialogService.DialogType.Okay,
-                        message: rets.FormatMessages()).ConfigureAwait(false);
+                        message: StringUtil.FormatMessages(rets)).ConfigureAwait(false);
 
                     // The result is ignored because the upload is finished either way; the call
                     // only updates navigator.SessionBroken.
@@ -987,7 +987,7 @@ public static class BabelSessionServiceUtil
 
         try
         {
-            sapGetService.GetProductsGroups(session.User.CompanyCode, session.SessionId, out productGroups, out returnMessages);
+            sapGetService.GetProductsGroups(session.User.CompanyCode, session.SessionId, ref productGroups, ref returnMessages);
         }
         catch (Exception e)
         {
@@ -1005,7 +1005,7 @@ public static class BabelSessionServiceUtil
         if (returnMessages.Length != 0)
         {
             dialog.QueueDialog(IDialogService.DialogType.Okay,
-                message: returnMessages.FormatMessages()).GetAwaiter().GetResult();
+                message: StringUtil.FormatMessages(returnMessages)).GetAwaiter().GetResult();
             return false;
         }
 

@@ -17,5 +17,8 @@ namespace Vallalor.Babel.BO
         R3BatchAnalysis,
         [LocalizeEnum.LocalizableName("ML_R3BatchGroupAnalysis")]
         R3BatchGroupAnalysis,
+        AcceptanceOfProducts = FillingStationBatchAnalysis,
+        StorageAcceptance = R3BatchAnalysis,
+        ExportAnalysis = R3BatchGroupAnalysis,
     }
 }

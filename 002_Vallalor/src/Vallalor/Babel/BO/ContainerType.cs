@@ -20,6 +20,10 @@ namespace Vallalor.Babel.BO
         [LocalizeEnum.LocalizableName("ML_GenericContainer")]
         Generic,
         [LocalizeEnum.LocalizableName("ML_Offline")]
-        Offline
+        Offline,
+        Any = None,
+        Bottle = Cylinder,
+        Tank = IceBin,
+        Canister = Generic
     }
 }

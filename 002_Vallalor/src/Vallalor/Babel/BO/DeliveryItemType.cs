@@ -27,6 +27,8 @@ namespace Vallalor.Babel.BO
         [LocalizeEnum.LocalizableName("ML_Return")]
         AnyReturn = 8,
         [LocalizeEnum.LocalizableName("ML_PO_Return")]
-        DeliverReturnsPo = 9
+        DeliverReturnsPo = 9,
+        MP = AnyDeliver,
+        Normal = AnyReturn
     }
 }

@@ -12,7 +12,9 @@ namespace Vallalor.Babel.BO
         IncompatibleProduct,
         [LocalizeEnum.LocalizableName("ML_ProductIsTracked")]
         Tracked,
+        UntrackedPending,
         [LocalizeEnum.LocalizableName("ML_emptyText")]
-        None
+        None,
+        GmIncompatibleProduct = IncompatibleProduct
     }
 }

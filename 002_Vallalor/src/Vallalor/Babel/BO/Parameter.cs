@@ -32,6 +32,7 @@ namespace Vallalor.Babel.BO
         public const String AllowBlankVouchers = "ALLOW_BLANK_VOUCHERS";
         public const String AllowCashSales = "ALLOW_CASH_SALES";
         public const String AllowContainerMesser2Customer = "ALLOW_CONTAINER_MESSER2_CUSTOM";
+        public const String ALLOW_CONTAINER_FENVOVAN2_CUSTOM = "ALLOW_CONTAINER_FENVOVAN2_CUSTOM";
         public const String AllowContainerStateChange = "ALLOW_CONTAINERSTATE_CHANGE";
         public const String AllowCServiceInDelivery = "ALLOW_CSERVICE_IN_DELIVERY";
         public const String AllowFillDateChange = "ALLOW_FILL_DATE_CHANGE";

@@ -254,7 +254,7 @@ public abstract class ASapService
                 methodName: methodName,
                 call: ct => sapwas.InvokeAsync(methodName, typeof(TRequest), typeof(TResponse), args, ct),
                 userCt: userCt,
-                resetSpinnerText: spinnerTextProvider.GetPleaseWait(), // initial/reset text
+                resetSpinnerText: spinnerTextProvider.GetPleaseWait(TimeSpan.Zero), // initial/reset text
                 spinnerInterval: null,            // defaults: every 2s
                 logInterval: null                 // defaults: every 5s
             ).ConfigureAwait(false);
@@ -302,30 +302,28 @@ public abstract class ASapService
         var linkedCt = linkedCts.Token;
 
         // Initial spinner text for this attempt
-        TrySetSpinnerText(resetSpinnerText ?? spinnerTextProvider.GetPleaseWait());
+        TrySetSpinnerText(resetSpinnerText ?? spinnerTextProvider.GetPleaseWait(TimeSpan.Zero));
 
         // Overall stopwatch (starts when this call is invoked, not at dialog show)
         var overallSw = Stopwatch.StartNew();
 
         // One heartbeat for the whole call
         await using var hb = SapCallHeartbeat.Start(
-            logger: logger,
+            log: logger,
             dialog: dialog,
-            wirelessConnection: wirelessConnection,
-            uiDispatcher: uIDispatcherService,
-            userCt: userCt,
+            wireless: wirelessConnection,
+            ui: uIDispatcherService,
+            lifetimeToken: userCt,
             methodName: methodName,
-            manager: manager,
+            resourceManager: manager,
             spinnerInterval: spinnerInterval ?? TimeSpan.FromSeconds(2),
             logInterval: logInterval ?? TimeSpan.FromSeconds(5),
-            initialRetryCount: null,
-            maxRetries: null,
-            overallStopwatch: overallSw  // Shared stopwatch for continuous timer
+            sharedStopwatch: overallSw  // Shared stopwatch for continuous timer
         );
 
         // === First Attempt ===
         // Run the actual attempt
-        hb.BeginWorkAttempt(attempt: 1, maxAttempts: 1);
+        hb.BeginWorkAttempt(attempt: 1, max: 1);
         TResult result;
         try
         {
@@ -495,16 +493,16 @@ public abstract class ASapService
 
         // Heartbeat logging of SAP/retry waiting state (stopped in finally)
         await using var hb = SapCallHeartbeat.Start(
-            logger: logger,
+            log: logger,
             dialog: dialog,
-            wirelessConnection: wirelessConnection,
-            uiDispatcher: uIDispatcherService,
-            userCt: userCt,
+            wireless: wirelessConnection,
+            ui: uIDispatcherService,
+            lifetimeToken: userCt,
             methodName: methodName,
-            manager: manager,
+            resourceManager: manager,
             spinnerInterval: TimeSpan.FromSeconds(2),
             logInterval: TimeSpan.FromSeconds(5),
-            overallStopwatch: overallSw  // Shared stopwatch for continuous timer
+            sharedStopwatch: overallSw  // Shared stopwatch for continuous timer
         );
 
         while (true)
@@ -584,7 +582,7 @@ public abstract class ASapService
                         SapProtocolOptions.Reset();
 
                         // Mark a work attempt for the HB screen info line
-                        hb.BeginWorkAttempt(attempt: attempt, maxAttempts: DefaultMaxUserRetries);
+                        hb.BeginWorkAttempt(attempt: attempt, max: DefaultMaxUserRetries);
                         var res = await ExecuteSapCallOnceAsync(
                             methodName: methodName,
                             requestType: requestType,
@@ -705,12 +703,11 @@ public abstract class ASapService
             // The choice arrives through tcs, not through this await. The await only covers
             // queuing the dialog.
             await dialog.QueueDialog(
-                type: IDialogService.DialogType.alert,
-                buttons: IDialogService.DialogButtons.YesNoCancel,
+                dialogType: IDialogService.DialogType.alert,
+                buttonType: IDialogService.DialogButtons.YesNoCancel,
                 title: null,
                 message: message,
-                paramList: paramList,
-                playSound: false
+                actions: paramList
             ).ConfigureAwait(false);
 
             // Wait until a choice is made
@@ -722,7 +719,7 @@ public abstract class ASapService
             var completedTask = await Task.WhenAny(resultTask, timeoutTask).ConfigureAwait(false);
             if (completedTask == timeoutTask)
             {
-                logger.Error(this, $"Retry dialog timeout exceeded (5 minutes). Message: {message}");
+                logger.Error(this, $"Retry dialog timeout exceeded (5 minutes). Message: {message}", null);
                 return RetryChoice.ContinueWithoutRetry;
             }
             

@@ -73,9 +73,17 @@ namespace Vallalor.Babel.Transaction
         ExcludeMedicalDevices,
         ExcludeDrugs,
         ExcludeStandardMaterials,
+        IndividualDelivery,
+        DeliveryOfReturnsPO,
+        InboundDelivery,
+        CreateReturnsPurchaseOrder,
+        SoftwareUpdate,
         /// <summary>
         /// Stands for no transaction.
         /// </summary>
-        None
+        None,
+        Unknown = None,
+        ScanFullsForSortArea = SortingArea,
+        ScanEmptiesForSortArea = SortingAreaEmpties
     }
 }

@@ -118,7 +118,7 @@ namespace Vallalor.Babel.Validating
         {
           if (stream == null)
           {
-            throw new FileNotFoundException("navigation.xml was not found in the specified resource path.");
+            throw new FileNotFoundException("Validation.xml was not found in the specified resource path.");
           }
 
           XmlDocument doc = new XmlDocument();

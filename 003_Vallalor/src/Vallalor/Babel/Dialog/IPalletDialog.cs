@@ -21,6 +21,9 @@ namespace Vallalor.Babel.Dialog
         TakeContainerOut = 4,
         Palletise = 8,
         All = 15,
+
+        // Option names the workflow helpers use (bit order as above).
+        OPTION1 = TakePallet, OPTION2 = BreakPallet, OPTION3 = TakeContainerOut, OPTION4 = Palletise,
     }
 
     /// <summary>
@@ -35,5 +38,15 @@ namespace Vallalor.Babel.Dialog
         BreakPallet,
         GoPalletise,
         Cancel,
+
+        // Other names callers use for the same results ("scan the pallet's cylinders" is GoPalletise).
+        Scan = GoPalletise, SCAN_CYLINDERS = GoPalletise, Yes = GoPalletise, ReturnCylindersNormally = GoPalletise,
+        MIXEDLOAD = GoPalletise, palletContent = GoPalletise, Break = BreakPallet, CANCEL = Cancel,
+        // Names the workflow helpers and operations use ("not chosen yet" is None).
+        UNDEFINED = None, none = None, Ask = None,
+        FULLLOAD = TakePallet, repalletisation = TakePallet, PlaceOnlyPalletMode = TakePallet,
+        REMOVEFROMPALLET = TakeContainerOut, remove = TakeContainerOut, Remove = TakeContainerOut, YES_MANUAL = TakeContainerOut, EJECT = TakeContainerOut,
+        BREAK = BreakPallet, breakp = BreakPallet, NO_AUTO = BreakPallet, UNPALLETISE = BreakPallet,
+        SCANCANCELED = Cancel, cancel = Cancel, Cancelled = Cancel, Single_Cylinders = GoPalletise,
     }
 }

@@ -10,5 +10,8 @@ namespace Vallalor.Babel.Interface
         M3,
         Honeywell,
         Unknown,
+
+        // Other names callers use: the Evsanix camera scanner is the Android camera device.
+        EvsanixBarcodeScannerUsb = AndroidWithCamera, C5 = AndroidWithCamera,
     }
 }

@@ -94,6 +94,7 @@ namespace BabelGlobalInterface.Interface
 
         /// <summary>Validation failed</summary>
         Failed,
+        Fail = Failed,
     }
 
     /// <summary>
@@ -118,6 +119,11 @@ namespace BabelGlobalInterface.Interface
         KeystrokeOutputEnabled,
         ScanContentMismatch,
         ValidationQuestionsNotChecked,
+        InputTooLong,
+        InputTooShort,
         UnknownError = 99,
+
+        // Other names callers use for the same codes.
+        InputEmpty = NoScanDetected, InputDoesNotMatchContent = ScanContentMismatch, QuestionsNotAnswered = ValidationQuestionsNotChecked,
     }
 }

@@ -23,7 +23,14 @@ public enum DisplayType
     /// <summary>
     /// Displays all error items.
     /// </summary>
-    Errors = 2
+    Errors = 2,
+
+    /// <summary>
+    /// Product list rows (ProductList): actual of ordered, equipment, and equipment shown as a list row.
+    /// </summary>
+    LIST = 4,
+    EQG = 5,
+    EQG_CUST = 6
 }
 
 /// <summary>

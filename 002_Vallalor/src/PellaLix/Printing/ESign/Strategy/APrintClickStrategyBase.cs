@@ -11,8 +11,6 @@ using PellaLix.Session;
 
 namespace PellaLix.Printing.ESign.Strategy
 {
-    public interface IPrintClickStrategy { Task ExecuteAsync(); }
-
     /// <summary>
     /// Checks run in a fixed order. The first one that fails stops printing, after its alert where
     /// it has one.
@@ -124,10 +122,10 @@ namespace PellaLix.Printing.ESign.Strategy
         public required IBabelResourceManager manager;
         public required IDialogService dialog;
         public required ILoggingService log;
-        public required Action clearRejection;
+        public required System.Action clearRejection;
 
         // ViewModel-Helfer zum Setzen von Feldern, bevor gedruckt wird
-        public required Action setDeliveryFreeText;
-        public required Action setDeliverySignerName;
+        public required System.Action setDeliveryFreeText;
+        public required System.Action setDeliverySignerName;
     }
 }

@@ -784,7 +784,7 @@ public abstract class AEpsonU590PrintLayout : ADeliveryPrintLayout
         }
 
         //Container without reservation
-        allBarcodes = PrintBarcodes ? conts1.CreateBarcodeList(false) : conts1.CreateContainerNumberList(false);
+        allBarcodes = PrintBarcodes ? StringUtil.CreateBarcodeList(conts1, false) : StringUtil.CreateContainerNumberList(conts1, false);
         if (!allBarcodes.Equals(string.Empty))
         {
             // Wraps numbers to the description column width, 61 - 15 = 46 characters, so they
@@ -799,7 +799,7 @@ public abstract class AEpsonU590PrintLayout : ADeliveryPrintLayout
         }
 
         //Container with reservation
-        allBarcodes = PrintBarcodes ? conts2.CreateBarcodeList(false) : conts2.CreateContainerNumberList(false);
+        allBarcodes = PrintBarcodes ? StringUtil.CreateBarcodeList(conts2, false) : StringUtil.CreateContainerNumberList(conts2, false);
         if (!allBarcodes.Equals(string.Empty))
         {
             // Containers accepted with reservation are printed as a separate block, prefixed with

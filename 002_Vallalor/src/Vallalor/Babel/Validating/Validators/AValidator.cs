@@ -712,7 +712,7 @@ namespace Vallalor.Babel.Validating.Validators
         if (!errorType.Equals(string.Empty))
         {
           string messages = StringUtil.FormatContainerMessages(container.Messages);
-          Errors.Add(errorType.Equals("E") ? ValidatingError.ContainerHasHardMessages : ValidatingError.ContainerHasInformation, messages);
+          Errors.Add(errorType.Equals("E") ? ValidatingError.ContainerMessageError : ValidatingError.ContainerMessageInfo, messages);
         }
       }
     }

@@ -219,7 +219,7 @@ namespace Vallalor.Babel.Workflow.Helper
         /// Asks the same question as the single-container version, but lists all the given
         /// barcodes.
         /// </summary>
-        public async Task<bool> ShowNotNeededDialog(List<IContainer> containers, Func<Task>[] actions)
+        public async Task<bool> ShowNotNeededDialog(List<IContainer> containers, params Func<Task>[] actions)
         {
             string barcodes = FormatNotNeededBarcodes(containers);
             var tcs = new TaskCompletionSource<bool>();
@@ -276,7 +276,7 @@ namespace Vallalor.Babel.Workflow.Helper
         /// <summary>
         /// Same as the single-container version, with the barcodes joined by ", ".
         /// </summary>
-        public async Task ShowNotNeededInformation(List<IContainer> containers, Func<Task>[] actions)
+        public async Task ShowNotNeededInformation(List<IContainer> containers, params Func<Task>[] actions)
         {
             string barcodes = FormatNotNeededBarcodes(containers);
             await dialog.QueueDialog(
@@ -403,7 +403,7 @@ namespace Vallalor.Babel.Workflow.Helper
                     log.Debug(this, $"CheckPalletisedContainers - Pallet {palletBarcode} has validation errors: {FormatValidationErrors(v.Errors)}");
                     if (!await containerAction.ErrorsHandled(Deliverable, v.Errors, session.Transaction.Transaction, this.pallet as IContainer))
                     {
-                        log.Error(this, $"CheckPalletisedContainers - PALLET {palletBarcode} REJECTED by user/system (errors not handled). Entire pallet will NOT be added to delivery {Deliverable.Number}");
+                        log.Error(this, $"CheckPalletisedContainers - PALLET {palletBarcode} REJECTED by user/system (errors not handled). Entire pallet will NOT be added to delivery {Deliverable.Number}", null);
                         return false;
                     }
                     else
@@ -435,7 +435,7 @@ namespace Vallalor.Babel.Workflow.Helper
                         log.Debug(this, $"CheckPalletisedContainers - Cylinder {cyl.Barcode} on Pallet {palletBarcode} has validation errors: {FormatValidationErrors(v.Errors)}");
                         if (!await containerAction.ErrorsHandled(Deliverable, v.Errors, session.Transaction.Transaction, cyl))
                         {
-                            log.Error(this, $"CheckPalletisedContainers - CYLINDER {cyl.Barcode} REJECTED by user/system (errors not handled). Entire Pallet {palletBarcode} will NOT be added to delivery {Deliverable.Number}");
+                            log.Error(this, $"CheckPalletisedContainers - CYLINDER {cyl.Barcode} REJECTED by user/system (errors not handled). Entire Pallet {palletBarcode} will NOT be added to delivery {Deliverable.Number}", null);
                             rejectedCylinders++;
                             return false;
                         }

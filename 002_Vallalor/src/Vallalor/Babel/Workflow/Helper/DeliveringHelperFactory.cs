@@ -1,6 +1,7 @@
 using Autofac;
 using BabelGlobalUtil;
 using Vallalor.Babel.BO;
+using IContainer = Vallalor.Babel.BO.IContainer;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Workflow.Helper.Delivering;
 using PellaLix.Session.Service;

@@ -94,7 +94,7 @@ namespace Vallalor.Babel.Workflow.Operation
                     }
                     multipleChoiceItems.Sort(new MultipleChoiceItemSortAscending());
 
-                    string[] buttonTexts = BabelGlobalUtil.Util.StringUtil.GetMultipleChoiceTexts(multipleChoiceItems);
+                    string[] buttonTexts = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(multipleChoiceItems);
 
                     IMultipleChoiceItem selectedItem = null;
                     Func<System.Threading.Tasks.Task>[] buttonFunctions = 
@@ -132,7 +132,7 @@ namespace Vallalor.Babel.Workflow.Operation
                     else
                     {
                         multipleChoiceItems.Sort(new MultipleChoiceItemSortAscending());
-                        string[] buttonTexts = BabelGlobalUtil.Util.StringUtil.GetMultipleChoiceTexts(multipleChoiceItems);
+                        string[] buttonTexts = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(multipleChoiceItems);
 
                         IMultipleChoiceItem selectedItem = null;
                         var buttonFunctions = 

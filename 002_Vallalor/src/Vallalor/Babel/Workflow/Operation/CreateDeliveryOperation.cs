@@ -119,7 +119,7 @@ namespace Vallalor.Babel.Workflow.Operation
 			{
 				// Normalised before the lookup and before it is compared with contact KunNr2
 				// below.
-				string customerNoInternalFormat = customerNo.ConvertCustomerNumberToInternalFormat();
+				string customerNoInternalFormat = Vallalor.Babel.Util.StringUtil.ConvertCustomerNumberToInternalFormat(customerNo);
 
 				delivery.SoldToParty = customerNoInternalFormat;
 
@@ -148,7 +148,7 @@ namespace Vallalor.Babel.Workflow.Operation
 							null,
 							string.Format(
 								manager.GetString("ERROR_CUSTOMER_WRONG_VKBUR"),
-								delivery.SoldToCustomer.KunNr.CutLeadingZeros(),
+								Vallalor.Babel.Util.StringUtil.CutLeadingZeros(delivery.SoldToCustomer.KunNr),
 								delivery.SoldToCustomer.Vkbur,
                                 session.User.VkBur))
 								.GetAwaiter()
@@ -253,7 +253,7 @@ namespace Vallalor.Babel.Workflow.Operation
 						defaultContact = (contacts[0] as CustomerContact);
 					}
 
-					string[] buttonTexts = contacts.GetMultipleChoiceTexts();
+					string[] buttonTexts = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(contacts);
 
 					IMultipleChoiceItem selectedItem = null;
 
@@ -310,7 +310,7 @@ namespace Vallalor.Babel.Workflow.Operation
 			{
 				// Here the entered number is the ship-to party and the sold-to party is taken from
 				// its IsAg contacts.
-				string customerNoInternalFormat = customerNo.ConvertCustomerNumberToInternalFormat();
+				string customerNoInternalFormat = Vallalor.Babel.Util.StringUtil.ConvertCustomerNumberToInternalFormat(customerNo);
 
 				delivery.ShipToParty = customerNoInternalFormat;
 
@@ -402,7 +402,7 @@ namespace Vallalor.Babel.Workflow.Operation
 						defaultContact = (contacts[0] as CustomerContact);
 					}
 
-                    string[] buttonTexts = contacts.GetMultipleChoiceTexts();
+                    string[] buttonTexts = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(contacts);
 
                     IMultipleChoiceItem selectedItem = null;
 

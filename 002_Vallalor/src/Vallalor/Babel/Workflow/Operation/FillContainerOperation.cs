@@ -484,7 +484,7 @@ namespace Vallalor.Babel.Workflow.Operation
             }
             multipleChoiceItems.Sort(new MultipleChoiceItemSortAscending());
 
-            string[] buttons = multipleChoiceItems.GetMultipleChoiceTexts();
+            string[] buttons = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(multipleChoiceItems);
 
             IMultipleChoiceItem? selectedItem = null;
 

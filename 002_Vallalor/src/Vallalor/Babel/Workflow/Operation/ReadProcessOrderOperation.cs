@@ -114,7 +114,7 @@ namespace Vallalor.Babel.Workflow.Operation
             }
             items.Sort(new MultipleChoiceItemSortAscending());
             items.Reverse();
-            String[] buttonTexts = BabelGlobalUtil.Util.StringUtil.GetMultipleChoiceTexts(items);
+            String[] buttonTexts = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(items);
 
             IMultipleChoiceItem selectedItem = null;
             // Each button records the item at its own index, so buttonTexts and items must keep

@@ -104,7 +104,7 @@ namespace Vallalor.Babel.Workflow.Operation
             }
             // Customers are listed in ascending order.
             multipleChoiceItems.Sort(new MultipleChoiceItemSortAscending());
-            String[] buttonTexts = StringUtil.GetMultipleChoiceTexts(multipleChoiceItems);
+            String[] buttonTexts = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(multipleChoiceItems);
 
             IMultipleChoiceItem selectedItem = null;
             // Each button records the customer at its own index, so buttonTexts and

@@ -14,5 +14,20 @@ namespace Vallalor.Babel.Printing.Layout
         LargeUnderlined,
         NormalUnderlinedCompletely,
         LargeUnderlinedCompletely,
+
+        // Names used by the layouts and printers.
+        NORMAL_NORMAL = Normal,
+        SMALL_NORMAL = Small,
+        BOLD_NORMAL = Large,
+        ITALIC_NORMAL = NormalUnderlined,
+        LABEL_BODY = Large,
+        AdbroadBreak = Small,
+        CommunicationTextBody = Medium,
+        BiggerNormalFont = Large,
+        Big = Large,
+        Big_Underlined = LargeUnderlined,
+        Small_Underlined = NormalUnderlined,
+        Big_CompletelyUnderlined = LargeUnderlinedCompletely,
+        Small_CompletelyUnderlined = NormalUnderlinedCompletely,
     }
 }

@@ -8,5 +8,10 @@ namespace Vallalor.Babel.Printing.Layout
         Text,
         Graphics,
         Barcode,
+
+        // Names used by PrintItem.
+        TEXT = Text,
+        GRAPHIC = Graphics,
+        BARCODE = Barcode,
     }
 }

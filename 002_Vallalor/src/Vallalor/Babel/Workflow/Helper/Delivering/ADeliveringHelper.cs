@@ -601,7 +601,7 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
                     }
                     
                     // Container customer doesn't have WE contact - show error
-                    log.Error(this, $"IsCorrectCustomer - REJECTED: Container {c.Barcode} customer mismatch. Container Customer: {StringUtil.CutLeadingZeros(c.CustomerNumber)}, Delivery ShipTo: {StringUtil.CutLeadingZeros(delivery.ShipToParty)}, SoldTo: {delivery.SoldToParty}");
+                    log.Error(this, $"IsCorrectCustomer - REJECTED: Container {c.Barcode} customer mismatch. Container Customer: {StringUtil.CutLeadingZeros(c.CustomerNumber)}, Delivery ShipTo: {StringUtil.CutLeadingZeros(delivery.ShipToParty)}, SoldTo: {delivery.SoldToParty}", null);
                     
                     // Unlike IsCorrectDivision, this waits for the dialog before returning false.
                     dialog.QueueDialog(
@@ -613,6 +613,30 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
             
             log.Debug(this, $"IsCorrectCustomer - All containers validated for delivery {delivery.Number}");
             return true;
+        }
+
+        /// <summary>
+        /// Defaults to true; subclasses may override it.
+        /// </summary>
+        public virtual bool IsCorrectsWorkflow()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Nothing to check by default; subclasses may override it.
+        /// </summary>
+        public virtual Task CheckDeliveryItemWorkflow()
+        {
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Asks whether the unneeded container is taken as extra load; true means yes.
+        /// </summary>
+        public virtual bool ShowExtraLoadQuestion()
+        {
+            return ShowNotNeededDialog(null).GetAwaiter().GetResult();
         }
 
         /// <summary>

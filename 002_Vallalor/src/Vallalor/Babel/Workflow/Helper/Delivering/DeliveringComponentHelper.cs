@@ -81,7 +81,7 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
             if (!AllowsContainerAsExtraLoad())
             {
                 await ShowNotNeededInformation(containerItemMapping.ExtraLoad);
-                throw new BO.Workflow.Operation.Exceptions.ActionAbortedException();
+                throw new Operation.Exceptions.ActionAbortedException();
             }
             else
             {
@@ -96,9 +96,9 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
 
                 // The first dialog action checks availability and adds the extra load. The second
                 // aborts. A false result from the dialog also aborts.
-                if (!await ShowNotNeededDialog(containerItemMapping.ExtraLoad, new System.Func<Task>[] { async () => { sessionService.CheckAvailability(containerItemMapping); await base.AddContainerAsExtraload(); }, () => Task.FromException(new BO.Workflow.Operation.Exceptions.ActionAbortedException()) }))
+                if (!await ShowNotNeededDialog(containerItemMapping.ExtraLoad, new System.Func<Task>[] { async () => { sessionService.CheckAvailability(containerItemMapping); await base.AddContainerAsExtraload(); }, () => Task.FromException(new Operation.Exceptions.ActionAbortedException()) }))
                 {
-                    throw new BO.Workflow.Operation.Exceptions.ActionAbortedException();
+                    throw new Operation.Exceptions.ActionAbortedException();
                 }
             }
         }

@@ -51,7 +51,7 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
             if (!AllowsContainerAsExtraLoad())
             {
                 await ShowNotNeededInformation(containerItemMapping.ExtraLoad);
-                throw new BO.Workflow.Operation.Exceptions.ActionAbortedException();
+                throw new Operation.Exceptions.ActionAbortedException();
             }
             else
             {
@@ -77,7 +77,7 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
                     await base.AddContainerAsExtraload();
                 }
                 else
-                    throw new BO.Workflow.Operation.Exceptions.ActionAbortedException();
+                    throw new Operation.Exceptions.ActionAbortedException();
             }
         }
     }

@@ -7,6 +7,7 @@ using Vallalor.Babel.Interface;
 using Vallalor.Babel.Util;
 using PellaLix.Session.Service;
 using BabelGlobalUtil;
+using StringUtil = Vallalor.Babel.Util.StringUtil;
 
 namespace Vallalor.Babel.Workflow.Helper.Picking
 {

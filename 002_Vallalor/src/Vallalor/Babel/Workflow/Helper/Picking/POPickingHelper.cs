@@ -203,7 +203,7 @@ namespace Vallalor.Babel.Workflow.Helper.Picking
                     // Hashtable enumeration has no fixed order, so the candidates are sorted
                     // before they become buttons. This keeps button index and list index aligned.
                     multipleChoiceItems.Sort(new MultipleChoiceItemSortAscending());
-					string[] buttonTexts = BabelGlobalUtil.Util.StringUtil.GetMultipleChoiceTexts(multipleChoiceItems);
+					string[] buttonTexts = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(multipleChoiceItems);
 					IMultipleChoiceItem selectedItem = null;
                     Func<Task>[] buttonActions = buttonTexts
 						.Select((buttonText, index) => new Func<Task>(async () =>
@@ -531,7 +531,7 @@ namespace Vallalor.Babel.Workflow.Helper.Picking
                     else
                     {
                         icebinContentProducts.Sort(new MultipleChoiceItemSortAscending());
-						string[] buttonTexts = BabelGlobalUtil.Util.StringUtil.GetMultipleChoiceTexts(icebinContentProducts);
+						string[] buttonTexts = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(icebinContentProducts);
 						// Use a variable to capture the selected item
 						IMultipleChoiceItem selectedProduct = null;
 						Func<Task>[] buttonActions = buttonTexts

@@ -3,6 +3,7 @@ using Autofac;
 using PellaLix.Session.Service;
 using PellaLix.Session.Util;
 using Vallalor.Babel.BO;
+using IContainer = Vallalor.Babel.BO.IContainer;
 using Vallalor.Babel.Interface;
 using BabelGlobalInterface.Interface;
 using BabelGlobalUtil;

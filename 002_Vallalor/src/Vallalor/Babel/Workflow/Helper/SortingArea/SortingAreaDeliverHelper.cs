@@ -82,7 +82,7 @@ namespace Vallalor.Babel.Workflow.Helper.SortingArea
                         if (reason.Spras.Equals(this.languages.GetSapConnector(this.cultureInfo.TwoLetterISOLanguageName), StringComparison.OrdinalIgnoreCase))
                             orderReasons.Add(reason);
 
-                    string[] choices = orderReasons.GetMultipleChoiceTexts();
+                    string[] choices = BabelGlobalUtil.StringUtil.GetMultipleChoiceTexts(orderReasons);
                     IMultipleChoiceItem selectedItem = null;
 
                     // One callback per button; each captures its index and stores the matching
@@ -200,7 +200,7 @@ namespace Vallalor.Babel.Workflow.Helper.SortingArea
                         MassProduct massProduct = (MassProduct)(this.container as IceBin).Content.Clone();
                         massProduct.Quantity = -massProduct.Quantity;
 
-                        IDeliveringHelper helper = DeliveringHelperFactory.GetInstance(DeliveryItemType.Claim, delivery, massProduct);
+                        IUntrackedHelper helper = DeliveringHelperFactory.GetInstance(DeliveryItemType.Claim, delivery, massProduct);
                         helper.AddUntracked();
                     }
                 }

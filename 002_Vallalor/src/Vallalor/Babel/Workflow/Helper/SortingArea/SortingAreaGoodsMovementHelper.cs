@@ -100,7 +100,7 @@ namespace Vallalor.Babel.Workflow.Helper.SortingArea
                 {
                     string text = string.Format(manager.GetString("QUESTION_WRONG_CONTAINERSTATE"), container.Barcode, manager.GetString("FULL"), manager.GetString("EMPTY"));
 
-                    dialog.QueueDialog(IDialogService.DialogType.QUESTION, IDialogService.DialogButtons.YES | IDialogService.DialogButtons.NO, null, text,
+                    dialog.QueueDialog(IDialogService.DialogType.QUESTION, IDialogService.DialogButtons.YesNo, null, text,
                         new System.Func<System.Threading.Tasks.Task>[]
                         {
                             () => System.Threading.Tasks.Task.FromResult<UpdateException>(null),

@@ -1,5 +1,6 @@
 using System;
 using Vallalor.Babel.BO;
+using IContainer = Vallalor.Babel.BO.IContainer;
 using Vallalor.Babel.Config;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Process;

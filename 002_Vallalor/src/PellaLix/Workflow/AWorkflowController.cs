@@ -1,0 +1,34 @@
+using Autofac;
+using BabelGlobalUtil;
+using Vallalor.Babel;
+using Vallalor.Babel.Workflow;
+using Vallalor.Babel.Workflow.Command;
+
+namespace PellaLix.Workflow
+{
+    /// <summary>
+    /// Base of the workflow controllers: holds the command to run and the logger. Process()
+    /// runs the command without a transaction.
+    /// </summary>
+    public abstract class AWorkflowController : IWorkflowController
+    {
+        protected readonly ICommand command;
+        protected readonly ILoggingService log;
+
+        protected AWorkflowController(ICommand command)
+        {
+            this.command = command;
+            this.log = DIRegistration.Container.Resolve<ILoggingService>();
+        }
+
+        public void Process()
+        {
+            this.Process(false);
+        }
+
+        public virtual void Process(bool setTransaction)
+        {
+            this.command.Execute();
+        }
+    }
+}

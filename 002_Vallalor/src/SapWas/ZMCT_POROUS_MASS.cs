@@ -1,0 +1,45 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+namespace SapWas
+{
+
+    [GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "8.0.0")]
+    [XmlTypeAttribute(Namespace = "urn:sap-com:document:sap:rfc:functions")]
+    [DebuggerStepThroughAttribute()]
+    public class ZMCT_POROUS_MASS
+    {
+
+        private string dESCRIPTIONField;
+
+        private string pOROUSMASSAField;
+
+        [XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified, Order = 0)]
+        public string DESCRIPTION
+        {
+            get
+            {
+                return this.dESCRIPTIONField;
+            }
+            set
+            {
+                this.dESCRIPTIONField = value;
+            }
+        }
+
+        [XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified, Order = 1)]
+        public string POROUSMASSA
+        {
+            get
+            {
+                return this.pOROUSMASSAField;
+            }
+            set
+            {
+                this.pOROUSMASSAField = value;
+            }
+        }
+    }
+
+}

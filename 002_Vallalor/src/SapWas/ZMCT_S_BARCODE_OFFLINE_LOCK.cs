@@ -1,0 +1,15 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+namespace SapWas
+{
+
+    [GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "8.0.0")]
+    [XmlTypeAttribute(Namespace = "urn:sap-com:document:sap:rfc:functions")]
+    [DebuggerStepThroughAttribute()]
+    public class ZMCT_S_BARCODE_OFFLINE_LOCK
+    {
+    }
+
+}

@@ -1,0 +1,60 @@
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.Xml.Serialization;
+
+namespace SapWas
+{
+
+    [GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "8.0.0")]
+    [XmlTypeAttribute(Namespace = "urn:sap-com:document:sap:rfc:functions")]
+    [DebuggerStepThroughAttribute()]
+    public class ZMCT_S_UNLOAD_ITEM
+    {
+
+        private string cONTAINERSTATUSField;
+
+        private string iTEM_NUMBERField;
+
+        private string mATNRField;
+
+        [XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified, Order = 0)]
+        public string CONTAINERSTATUS
+        {
+            get
+            {
+                return this.cONTAINERSTATUSField;
+            }
+            set
+            {
+                this.cONTAINERSTATUSField = value;
+            }
+        }
+
+        [XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified, Order = 1)]
+        public string ITEM_NUMBER
+        {
+            get
+            {
+                return this.iTEM_NUMBERField;
+            }
+            set
+            {
+                this.iTEM_NUMBERField = value;
+            }
+        }
+
+        [XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified, Order = 2)]
+        public string MATNR
+        {
+            get
+            {
+                return this.mATNRField;
+            }
+            set
+            {
+                this.mATNRField = value;
+            }
+        }
+    }
+
+}

@@ -1,0 +1,52 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.ServiceModel;
+using System.Xml.Serialization;
+
+namespace SapWas
+{
+
+    [DebuggerStepThroughAttribute()]
+    [GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "8.0.0")]
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(WrapperName = "Z_MCT_SOAP_COMPLETE_REDUCE_QTY", WrapperNamespace = "urn:sap-com:document:sap:rfc:functions", IsWrapped = true)]
+    public class Z_MCT_SOAP_COMPLETE_REDUCE_QTYRequest
+    {
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 0)]
+        public ZMCT_ICEBINDATA PI_ICEBINDATA;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 1)]
+        public string PI_GM_NUMBER;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 2)]
+        public string PI_POSTING_DATE;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 3)]
+        public string PI_SESSIONID;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 4)]
+        [XmlArrayItemAttribute("item", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable = false)]
+        public ZMCT_S_GM_ITEM_SOAP[] PT_GM_ITEM_SOAP;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 5)]
+        [XmlArrayItemAttribute("item", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable = false)]
+        public BAPIRET2[] PT_RETURN;
+
+        public Z_MCT_SOAP_COMPLETE_REDUCE_QTYRequest()
+        {
+        }
+
+        public Z_MCT_SOAP_COMPLETE_REDUCE_QTYRequest(ZMCT_ICEBINDATA PI_ICEBINDATA, string PI_GM_NUMBER, string PI_POSTING_DATE, string PI_SESSIONID, ZMCT_S_GM_ITEM_SOAP[] PT_GM_ITEM_SOAP, BAPIRET2[] PT_RETURN)
+        {
+            this.PI_ICEBINDATA = PI_ICEBINDATA;
+            this.PI_GM_NUMBER = PI_GM_NUMBER;
+            this.PI_POSTING_DATE = PI_POSTING_DATE;
+            this.PI_SESSIONID = PI_SESSIONID;
+            this.PT_GM_ITEM_SOAP = PT_GM_ITEM_SOAP;
+            this.PT_RETURN = PT_RETURN;
+        }
+    }
+
+}

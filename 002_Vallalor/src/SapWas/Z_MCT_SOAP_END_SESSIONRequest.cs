@@ -1,0 +1,30 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.ServiceModel;
+using System.Xml.Serialization;
+
+namespace SapWas
+{
+
+    [DebuggerStepThroughAttribute()]
+    [GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "8.0.0")]
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(WrapperName = "Z_MCT_SOAP_END_SESSION", WrapperNamespace = "urn:sap-com:document:sap:rfc:functions", IsWrapped = true)]
+    public class Z_MCT_SOAP_END_SESSIONRequest
+    {
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 0)]
+        public string PI_SESSIONID;
+
+        public Z_MCT_SOAP_END_SESSIONRequest()
+        {
+        }
+
+        public Z_MCT_SOAP_END_SESSIONRequest(string PI_SESSIONID)
+        {
+            this.PI_SESSIONID = PI_SESSIONID;
+        }
+    }
+
+}

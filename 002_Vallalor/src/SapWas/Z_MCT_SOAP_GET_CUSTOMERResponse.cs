@@ -1,0 +1,46 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.ServiceModel;
+using System.Xml.Serialization;
+
+namespace SapWas
+{
+
+    [DebuggerStepThroughAttribute()]
+    [GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "8.0.0")]
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(WrapperName = "Z_MCT_SOAP_GET_CUSTOMERResponse", WrapperNamespace = "urn:sap-com:document:sap:rfc:functions", IsWrapped = true)]
+    public class Z_MCT_SOAP_GET_CUSTOMERResponse
+    {
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 0)]
+        [XmlArrayItemAttribute("item", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable = false)]
+        public ZMCT_S_CUSTOMERDATA[] PT_CUSTOMERDATA;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 1)]
+        [XmlArrayItemAttribute("item", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable = false)]
+        public ZMCT_S_CUSTOMER_CONTACT[] PT_CUSTOMER_CONTACT;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 2)]
+        [XmlArrayItemAttribute("item", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable = false)]
+        public ZMCT_S_CUSTOMER_KDMAT[] PT_CUSTOMER_KDMAT;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 3)]
+        [XmlArrayItemAttribute("item", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable = false)]
+        public BAPIRET2[] PT_RETURN;
+
+        public Z_MCT_SOAP_GET_CUSTOMERResponse()
+        {
+        }
+
+        public Z_MCT_SOAP_GET_CUSTOMERResponse(ZMCT_S_CUSTOMERDATA[] PT_CUSTOMERDATA, ZMCT_S_CUSTOMER_CONTACT[] PT_CUSTOMER_CONTACT, ZMCT_S_CUSTOMER_KDMAT[] PT_CUSTOMER_KDMAT, BAPIRET2[] PT_RETURN)
+        {
+            this.PT_CUSTOMERDATA = PT_CUSTOMERDATA;
+            this.PT_CUSTOMER_CONTACT = PT_CUSTOMER_CONTACT;
+            this.PT_CUSTOMER_KDMAT = PT_CUSTOMER_KDMAT;
+            this.PT_RETURN = PT_RETURN;
+        }
+    }
+
+}

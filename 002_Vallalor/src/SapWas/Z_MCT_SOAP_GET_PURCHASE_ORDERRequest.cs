@@ -1,0 +1,44 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.ServiceModel;
+using System.Xml.Serialization;
+
+namespace SapWas
+{
+
+    [DebuggerStepThroughAttribute()]
+    [GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "8.0.0")]
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(WrapperName = "Z_MCT_SOAP_GET_PURCHASE_ORDER", WrapperNamespace = "urn:sap-com:document:sap:rfc:functions", IsWrapped = true)]
+    public class Z_MCT_SOAP_GET_PURCHASE_ORDERRequest
+    {
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 0)]
+        public string PI_PO_NUMBER;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 1)]
+        public string PI_SESSIONID;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 2)]
+        [XmlArrayItemAttribute("item", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable = false)]
+        public ZMCT_S_PO_ITEM[] PT_PO_ITEM;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 3)]
+        [XmlArrayItemAttribute("item", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable = false)]
+        public BAPIRET2[] PT_RETURN;
+
+        public Z_MCT_SOAP_GET_PURCHASE_ORDERRequest()
+        {
+        }
+
+        public Z_MCT_SOAP_GET_PURCHASE_ORDERRequest(string PI_PO_NUMBER, string PI_SESSIONID, ZMCT_S_PO_ITEM[] PT_PO_ITEM, BAPIRET2[] PT_RETURN)
+        {
+            this.PI_PO_NUMBER = PI_PO_NUMBER;
+            this.PI_SESSIONID = PI_SESSIONID;
+            this.PT_PO_ITEM = PT_PO_ITEM;
+            this.PT_RETURN = PT_RETURN;
+        }
+    }
+
+}

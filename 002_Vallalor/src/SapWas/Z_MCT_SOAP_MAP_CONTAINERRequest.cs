@@ -1,0 +1,47 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.ServiceModel;
+using System.Xml.Serialization;
+
+namespace SapWas
+{
+
+    [DebuggerStepThroughAttribute()]
+    [GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "8.0.0")]
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(WrapperName = "Z_MCT_SOAP_MAP_CONTAINER", WrapperNamespace = "urn:sap-com:document:sap:rfc:functions", IsWrapped = true)]
+    public class Z_MCT_SOAP_MAP_CONTAINERRequest
+    {
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 0)]
+        public string PI_BARCODE2;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 1)]
+        public string PI_BARCODE1;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 2)]
+        public string PI_CONTAINERID;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 3)]
+        public string PI_SESSIONID;
+
+        [MessageBodyMemberAttribute(Namespace = "", Order = 4)]
+        [XmlArrayItemAttribute("item", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable = false)]
+        public BAPIRET2[] PT_RETURN;
+
+        public Z_MCT_SOAP_MAP_CONTAINERRequest()
+        {
+        }
+
+        public Z_MCT_SOAP_MAP_CONTAINERRequest(string PI_BARCODE2, string PI_BARCODE1, string PI_CONTAINERID, string PI_SESSIONID, BAPIRET2[] PT_RETURN)
+        {
+            this.PI_BARCODE2 = PI_BARCODE2;
+            this.PI_BARCODE1 = PI_BARCODE1;
+            this.PI_CONTAINERID = PI_CONTAINERID;
+            this.PI_SESSIONID = PI_SESSIONID;
+            this.PT_RETURN = PT_RETURN;
+        }
+    }
+
+}

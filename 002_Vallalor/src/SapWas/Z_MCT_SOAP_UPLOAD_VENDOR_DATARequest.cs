@@ -1,0 +1,22 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.ServiceModel;
+using System.Xml.Serialization;
+
+namespace SapWas
+{
+
+    [DebuggerStepThroughAttribute()]
+    [GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "8.0.0")]
+    [EditorBrowsableAttribute(EditorBrowsableState.Advanced)]
+    [MessageContractAttribute(WrapperName = "Z_MCT_SOAP_UPLOAD_VENDOR_DATA", WrapperNamespace = "urn:sap-com:document:sap:rfc:functions", IsWrapped = true)]
+    public class Z_MCT_SOAP_UPLOAD_VENDOR_DATARequest
+    {
+
+        public Z_MCT_SOAP_UPLOAD_VENDOR_DATARequest()
+        {
+        }
+    }
+
+}
