@@ -8,7 +8,6 @@ using BabelGlobalLocalization;
 using BabelGlobalUtil;
 using CommunityToolkit.Maui;
 using MauiIcons.Fluent;
-using Vallalor.Babel.BabelCore_XamlTypeInfo;
 using Vallalor.Babel.Handlers;
 using Vallalor.Babel.ImageManager;
 using Vallalor.Babel.Interface;
@@ -30,7 +29,6 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls.Hosting;
 using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Hosting;
-using Microsoft.UI.Xaml.Controls;
 using Vallalor.Babel.Windows.Images.Cylinder;
 
 namespace Vallalor.Babel
@@ -55,6 +53,7 @@ namespace Vallalor.Babel
 			{
 				handlers.AddHandler<Microsoft.Maui.Controls.Button, MultiLineButtonHandler>();
 			});
+#if WINDOWS
 			// Appends to the global button mapper, so every native button uses the system focus
 			// visual, including buttons built by the custom handler.
 			ButtonHandler.Mapper.AppendToMapping("FocusVisual", delegate (IButtonHandler handler, IButton view)
@@ -64,6 +63,7 @@ namespace Vallalor.Babel
 					button.UseSystemFocusVisuals = true;
 				}
 			});
+#endif
 			ContainerBuilder containerBuilder = new ContainerBuilder();
 			RegistrationModules(containerBuilder);
 			ServiceCollection services = new ServiceCollection();

@@ -1,6 +1,8 @@
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Handlers;
+#if WINDOWS
 using UI = Microsoft.UI;
+#endif
 
 namespace Vallalor.Babel.Handlers;
 
@@ -44,6 +46,7 @@ public static class EntryProperties
 /// </summary>
 public class MultiLineButtonHandler : Microsoft.Maui.Handlers.ButtonHandler
 {
+#if WINDOWS
     /// <summary>
     /// Create and configure the platform-specific Button view.
     /// </summary>
@@ -73,4 +76,5 @@ public class MultiLineButtonHandler : Microsoft.Maui.Handlers.ButtonHandler
         return platformButton;
 
     }
+#endif
 }

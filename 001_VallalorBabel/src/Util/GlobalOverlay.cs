@@ -2,13 +2,12 @@ using Autofac;
 using PellaLix.Action.Abstract;
 using BabelGlobalInterface.Interface;
 using BabelGlobalUtil;
-using BabelGlobalUtil.Action;
-using BabelGlobalUtil.Command;
-using BabelGlobalUtil.Constants;
 using BabelGlobalUtil.Dialog;
 using Vallalor.Babel;
 using Vallalor.Babel.Views;
+#if WINDOWS
 using UI = Microsoft.UI;
+#endif
 
 namespace Vallalor.Babel.Util
 {
@@ -210,6 +209,7 @@ namespace Vallalor.Babel.Util
                    }
                }
 
+#if WINDOWS
                if (currentDialogView?.Handler?.PlatformView is UI.Xaml.UIElement uiElement)
                {
                    try
@@ -222,6 +222,7 @@ namespace Vallalor.Babel.Util
 
                    }
                }
+#endif
            });
         }
 

@@ -1,9 +1,6 @@
 using Autofac;
 using PellaLix.Action.Abstract;
 using BabelGlobalInterface.Interface;
-using BabelGlobalUtil.Action.Abstract;
-using BabelGlobalUtil.Command;
-using UI = Microsoft.UI;
 
 namespace Vallalor.Babel.Util
 {

@@ -9,18 +9,12 @@ namespace Vallalor.Babel.Views
     using Microsoft.Maui.Controls.Shapes;
     using Microsoft.Maui.Storage;
     using Microsoft.Maui.Media;
-    using Microsoft.UI.Xaml.Input;
-    using Microsoft.UI;
-    using Windows.UI.Popups;
-    using WinRT.Interop;
-    using Windows.System;
-    using Windows.UI.Input;
     using EventArgs = System.EventArgs;
     using Microsoft.Maui.Handlers;
     using Microsoft.Maui.Platform;
     using BabelGlobalUtil.Dialog;
     using BabelGlobalInterface.Interface;
-    using BabelGlobalUtil.Constants;
+    using Vallalor.Babel.Util;
     using GlobalOverlay = Vallalor.Babel.Util.GlobalOverlay;
 
     /// <summary>

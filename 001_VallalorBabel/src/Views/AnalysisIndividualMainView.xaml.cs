@@ -1,19 +1,11 @@
 using Autofac;
 using PellaLix.Action;
-using PellaLix.Enum;
-using BabelGlobalInterface.Enum;
-using BabelGlobalInterface.Implementation;
 using BabelGlobalInterface.Interface;
-using Vallalor.Babel.Core;
 using Vallalor.Babel.Util;
 using MauiIcons.Fluent;
-using MauiIcons.Core;
 using Microsoft.Maui.Controls;
 using System;
 using System.Windows.Input;
-using PellaLix.Component;
-using PellaLix.Presentation;
-using Vallalor.Babel.Events;
 using Prism.Events;
 
 namespace Vallalor.Babel.Views

@@ -1,15 +1,8 @@
-using CommunityToolkit.Maui.Core;
-using Vallalor.Babel.Controllers;
 using Prism.Events;
 using PellaLix.Action;
-using PellaLix.Model.Biogas;
 using BabelGlobalInterface.Interface;
-using Vallalor.Babel.Events;
 using Vallalor.Babel.Util;
 using Microsoft.Extensions.DependencyInjection;
-using CommunityToolkit.Maui.Storage;
-using BabelGlobalInterface.Keyboard;
-using Vallalor.Babel.Controllers.InputPolicy;
 
 namespace Vallalor.Babel.Views;
 

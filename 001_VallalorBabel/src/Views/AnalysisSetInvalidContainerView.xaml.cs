@@ -5,7 +5,6 @@ using System.Windows.Input;
 using BabelGlobalInterface.Interface;
 using Prism.Events;
 using PellaLix.Action;
-using BabelGlobalInterface.Alert;
 using Command = Microsoft.Maui.Controls.Command;
 
 

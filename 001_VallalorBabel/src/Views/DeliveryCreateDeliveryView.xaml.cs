@@ -1,7 +1,6 @@
 #pragma warning disable CA1416
 
 using Vallalor.Babel.Util;
-using Vallalor.Babel.ViewModels;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Devices;
 using System.Collections.Generic;

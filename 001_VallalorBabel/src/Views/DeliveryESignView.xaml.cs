@@ -1,7 +1,5 @@
 using Vallalor.Babel.Printing;
-using Vallalor.Babel.Views.Windows;
 using PellaLix.Action;
-using PellaLix.Model;
 using BabelGlobalInterface.Interface;
 using Microsoft.Extensions.Logging;
 using Vallalor.Babel.Util;

@@ -2,7 +2,6 @@
 namespace Vallalor.Babel.Views;
 
 using PellaLix.Action;
-using PellaLix.Persistent;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Util;
 using Vallalor.Babel.Views;

@@ -4,7 +4,6 @@ using Vallalor.Babel.Util;
 using Prism.Events;
 namespace Vallalor.Babel.Views;
 
-using Vallalor.Babel.ViewModels;
 using PellaLix.Action;
 
 

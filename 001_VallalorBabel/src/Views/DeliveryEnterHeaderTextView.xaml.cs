@@ -1,9 +1,7 @@
 using Vallalor.Babel.Messages;
 using Vallalor.Babel.Util;
-using Vallalor.Babel.Vehicle.ModelView;
 using PellaLix.Action;
 using BabelGlobalInterface.Interface;
-using BabelGlobalLocalization.Strings;
 using Prism.Events;
 
 

@@ -1,5 +1,4 @@
 using System;
-using Vallalor.Babel.Presentationmodels.MVVM;
 using Vallalor.Babel.Util;
 using Microsoft.Maui.Controls;
 using PellaLix.Action;

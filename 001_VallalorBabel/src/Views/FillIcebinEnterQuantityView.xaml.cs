@@ -2,7 +2,6 @@ using System;
 using Vallalor.Babel.Util;
 using PellaLix;
 using PellaLix.Action;
-using BabelGlobalInterface.Interface.Communication;
 using BabelGlobalInterface.Interface;
 using Prism.Events;
 

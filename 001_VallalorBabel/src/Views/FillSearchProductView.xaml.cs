@@ -2,7 +2,6 @@ using BabelCore.Controls;
 using PellaLix.Action;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Util;
-using Vallalor.Babel.ViewModels;
 using Microsoft.Maui.Controls;
 using Prism.Events;
 using System.Windows.Input;
@@ -84,7 +83,7 @@ public partial class FillSearchProductView : ABaseContentPage
             SearchBarContainer.HeightRequest = -1; // Auto height
 
             // Animate from right side sliding in (300ms duration)
-            await Util.AnimationHelper.SlideInFromRightAsync(SearchBarContainer, fromX: 200, duration: 300);
+            await Util.AnimationHelper.SlideInFromRightAsync(SearchBarContainer, distance: 200, duration: 300);
         }
 
         // The flag flips only after the animation is awaited, so a second tap during an animation

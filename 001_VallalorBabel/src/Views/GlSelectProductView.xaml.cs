@@ -1,4 +1,3 @@
-using Vallalor.Babel.ViewModels;
 using BabelGlobalInterface.Interface;
 using Prism.Events;
 using System.Diagnostics.CodeAnalysis;

@@ -1,7 +1,6 @@
 using Autofac;
 using BabelGlobalInterface.Interface;
 using BabelGlobalUtil;
-using Vallalor.Babel.Settings;
 using System.Diagnostics;
 
 namespace Vallalor.Babel.Views

@@ -1,6 +1,5 @@
 using PellaLix.Action;
 using BabelGlobalInterface.Interface;
-using CommunityToolkit.Maui.Views;
 using Microsoft.Extensions.Logging;
 using Prism.Events;
 

@@ -1,9 +1,7 @@
 using Autofac;
 using PellaLix.Action;
 using BabelGlobalInterface.Interface;
-using BabelGlobalLocalization.Service;
 using Vallalor.Babel.Util;
-using Vallalor.Babel.Util.DryIoc;
 using Prism.Events;
 using System.Windows.Input;
 

@@ -1,7 +1,6 @@
 using PellaLix.Action;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Util;
-using Vallalor.Babel.ViewModel;
 using Prism.Events;
 using System.Diagnostics.CodeAnalysis;
 

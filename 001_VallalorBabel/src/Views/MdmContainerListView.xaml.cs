@@ -1,9 +1,7 @@
 using System.Windows.Input;
 using Autofac;
 using PellaLix.Action;
-using PellaLix.CardView;
 using BabelGlobalInterface.Interface;
-using BabelGlobalInterface.Messages.Dialog;
 using BabelGlobalUtil;
 using CommunityToolkit.Mvvm.Messaging;
 using Vallalor.Babel.CardView;

@@ -2,7 +2,6 @@ using Vallalor.Babel.Util;
 using PellaLix.Action;
 using BabelGlobalInterface.Interface;
 using Prism.Events;
-using Vallalor.Babel.Action;
 
 namespace Vallalor.Babel.Views;
 

@@ -1,27 +1,13 @@
 using Vallalor.Babel.Views;
 using System.ComponentModel;
 using System.Net.NetworkInformation;
-using Vallalor.Babel.Model;
-using Vallalor.Babel.Model.Menu;
-using Vallalor.Babel.Model.Reporting;
-using Vallalor.Babel.Mstrv01_PersistenceLayer.Performance;
-using Vallalor.Babel.Mstrv01_PersistenceLayer.Service;
-using Vallalor.Babel.Service.External;
-using Vallalor.Babel.Service.External.Dto;
 using Vallalor.Babel.Util.Focus;
-using Vallalor.Babel.View;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
 using Microsoft.Extensions.Logging;
 using BabelCore;
-using BabelCore.BaseViewModel;
-using BabelCore.Exception;
-using BabelCore.Menu;
-using BabelCore.Mstrv01_PersistenceLayer.Setting;
-using BabelCore.Mstrv01_PersistenceLayer.Trace;
-using BabelCore.Util;
 
 namespace Vallalor.Babel.Views;
 

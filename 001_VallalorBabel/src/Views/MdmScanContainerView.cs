@@ -5,7 +5,6 @@ using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Util;
 using Prism.Events;
 using Vallalor.Babel.Util.Focus;
-using BabelGlobalUtil.Manager;
 
 namespace Vallalor.Babel.Views {
     using Vallalor.Babel.Util;

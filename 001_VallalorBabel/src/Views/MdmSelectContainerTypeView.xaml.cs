@@ -1,10 +1,7 @@
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Util;
 using Prism.Events;
-using BabelGlobalInterface.Control;
 using PellaLix.Action;
-using Vallalor.Babel.Resources.Strings;
-using BabelGlobalInterface.Action;
 
 namespace Vallalor.Babel.Views;
 

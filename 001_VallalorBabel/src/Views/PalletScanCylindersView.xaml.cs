@@ -1,10 +1,7 @@
 using PellaLix.Data.Objects;
 using BabelGlobalInterface.Interface;
-using BabelGlobalUtil.Constants;
 using Prism.Events;
 using System.Windows.Input;
-using Vallalor.Babel.Util.Globals.ViewFactory;
-using Vallalor.Babel.Views.Templates;
 
 namespace Vallalor.Babel.Views;
 

@@ -2,8 +2,6 @@ using PellaLix.Action;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Util;
 using Prism.Events;
-using PellaLix.TechnicalAdditions;
-using Vallalor.Babel.Model;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using System.Windows.Input;

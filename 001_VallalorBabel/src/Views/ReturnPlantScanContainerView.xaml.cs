@@ -1,5 +1,4 @@
 using System.Windows.Input;
-using Vallalor.Babel.Model;
 using Vallalor.Babel.Util;
 using PellaLix.Action;
 using BabelGlobalInterface.Interface;

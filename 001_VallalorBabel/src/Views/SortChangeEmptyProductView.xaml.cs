@@ -2,12 +2,9 @@ using PellaLix.Action;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Util;
 using Prism.Events;
-using WinRT;
 
 namespace Vallalor.Babel.Views;
 
-[WinRTRuntimeClassName("Microsoft.UI.Xaml.Data.INotifyPropertyChanged")]
-[WinRTExposedType(typeof(WinRT.BabelCoreVtableClasses.Vallalor_Babel_Views_DeliverySelectProductClassViewWinRTTypeDetails))]
 public partial class SortChangeEmptyProductView : ABaseContentPage
 {
     private readonly SortChangeEmptyProductAction action;

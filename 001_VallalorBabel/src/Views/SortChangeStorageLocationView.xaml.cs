@@ -1,9 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Vallalor.Babel.ViewModel;
 using PellaLix.Action;
 using BabelGlobalInterface.Interface;
-using Vallalor.Babel.View.Interface.Content;
 using Vallalor.Babel.Util;
 using Prism.Events;
 

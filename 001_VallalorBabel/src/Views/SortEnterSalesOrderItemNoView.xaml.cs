@@ -1,10 +1,6 @@
 using PellaLix.Action;
 using BabelGlobalInterface.Interface;
-using BabelGlobalInterface.Protocol.BaseView.EventAggregation;
-using BabelGlobalInterface.Protocol.Localization;
-using BabelGlobalUtil.Constants;
 using BabelGlobalUtil.Localization;
-using Vallalor.Babel.Protocol;
 using Vallalor.Babel.Util;
 using Microsoft.Maui.Controls;
 using Prism.Events;

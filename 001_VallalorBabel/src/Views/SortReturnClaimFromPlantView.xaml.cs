@@ -1,7 +1,5 @@
 using PellaLix.Action;
-using PellaLix.UIModel.BaseObjects;
 using BabelGlobalInterface.Interface;
-using Vallalor.Babel.UIModel;
 using Vallalor.Babel.Util;
 using Prism.Events;
 

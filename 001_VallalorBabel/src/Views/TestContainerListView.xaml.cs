@@ -1,18 +1,12 @@
 using System.Windows.Input;
 using PellaLix.Action;
 using PellaLix.Action.Abstract;
-using PellaLix.Action.Util;
 using PellaLix.BO;
-using BabelCore.Action;
-using BabelGlobalInterface.Action;
 using BabelGlobalInterface.Interface;
 using BabelGlobalUtil;
 using Vallalor.Babel.Util;
 using Prism.Events;
-using BabelCore.Actions;
-using BabelCore.Control;
 using BabelCore.Controls;
-using PellaLix.Action.Util;
 
 namespace Vallalor.Babel.Views
 {
@@ -96,7 +90,7 @@ namespace Vallalor.Babel.Views
                 // its content again; it must be set before the slide-in or the animation runs on a
                 // collapsed grid.
                 SearchBarContainer.HeightRequest = -1;
-                await AnimationHelper.SlideInFromRightAsync(SearchBarContainer, slideDistance: 200, duration: 300);
+                await AnimationHelper.SlideInFromRightAsync(SearchBarContainer, distance: 200, duration: 300);
             }
             
             // Toggled after the animation awaits, so a second tap during an animation still sees

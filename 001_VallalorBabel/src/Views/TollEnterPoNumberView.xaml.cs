@@ -1,6 +1,5 @@
 using PellaLix.Action;
 using BabelGlobalInterface.Interface;
-using Vallalor.Babel.Presenter;
 using Vallalor.Babel.Util;
 using Prism.Events;
 

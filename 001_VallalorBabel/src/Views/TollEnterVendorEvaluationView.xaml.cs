@@ -1,5 +1,4 @@
 using Vallalor.Babel.Util;
-using Vallalor.Babel.ViewModels;
 using BabelGlobalInterface.Interface;
 using PellaLix.Action;
 using Prism.Events;

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Input;
 using PellaLix.Action;
-using PellaLix.Action.Base;
-using PellaLix.BO.Data.Action;
 using PellaLix.Data.CardView;
 using PellaLix.Data.Objects;
 using BabelGlobalInterface.Interface;

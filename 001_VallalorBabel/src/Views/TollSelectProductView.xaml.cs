@@ -1,6 +1,5 @@
 using Vallalor.Babel.Util;
 using Vallalor.Babel.Views;
-using Vallalor.Babel.Views.Auxiliaries;
 using PellaLix.Action;
 using PellaLix.Data;
 using BabelGlobalInterface.Interface;

@@ -5,7 +5,6 @@ using Vallalor.Babel.Util;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
-using Vallalor.Babel.Util.Ui;
 using PellaLix.Session;
 using PellaLix.Session.Util;
 using BabelGlobalInterface.Interface;

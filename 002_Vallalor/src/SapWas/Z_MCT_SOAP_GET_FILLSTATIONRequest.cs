@@ -15,7 +15,7 @@ namespace SapWas
     {
 
         [MessageBodyMemberAttribute(Namespace = "", Order = 0)]
-        public string PI_FILLSTATION;
+        public string PI_FILL_STATION;
 
         [MessageBodyMemberAttribute(Namespace = "", Order = 1)]
         public string PI_NO_DELETED;
@@ -50,9 +50,9 @@ namespace SapWas
         {
         }
 
-        public Z_MCT_SOAP_GET_FILLSTATIONRequest(string PI_FILLSTATION, string PI_NO_DELETED, string PI_NO_LOCK, string PI_SESSIONID, ZMCT_S_DESCRIPTION[] PT_DESCRIPTION, ZMCT_S_FILLSTATIONDATA[] PT_FILLSTATIONDATA, ZMCT_S_MATNR[] PT_MATNR, BAPIRET2[] PT_RETURN, ZMCT_S_UNAME[] PT_UNAME)
+        public Z_MCT_SOAP_GET_FILLSTATIONRequest(string PI_FILL_STATION, string PI_NO_DELETED, string PI_NO_LOCK, string PI_SESSIONID, ZMCT_S_DESCRIPTION[] PT_DESCRIPTION, ZMCT_S_FILLSTATIONDATA[] PT_FILLSTATIONDATA, ZMCT_S_MATNR[] PT_MATNR, BAPIRET2[] PT_RETURN, ZMCT_S_UNAME[] PT_UNAME)
         {
-            this.PI_FILLSTATION = PI_FILLSTATION;
+            this.PI_FILL_STATION = PI_FILL_STATION;
             this.PI_NO_DELETED = PI_NO_DELETED;
             this.PI_NO_LOCK = PI_NO_LOCK;
             this.PI_SESSIONID = PI_SESSIONID;

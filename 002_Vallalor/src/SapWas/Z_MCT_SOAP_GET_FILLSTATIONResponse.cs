@@ -15,7 +15,7 @@ namespace SapWas
     {
 
         [MessageBodyMemberAttribute(Namespace = "", Order = 0)]
-        public string PE_FILLSTATION_LOCKED;
+        public string PE_FILL_STATION_LOCKED;
 
         [MessageBodyMemberAttribute(Namespace = "", Order = 1)]
         [XmlArrayItemAttribute("item", Form = System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable = false)]
@@ -41,9 +41,9 @@ namespace SapWas
         {
         }
 
-        public Z_MCT_SOAP_GET_FILLSTATIONResponse(string PE_FILLSTATION_LOCKED, ZMCT_S_DESCRIPTION[] PT_DESCRIPTION, ZMCT_S_FILLSTATIONDATA[] PT_FILLSTATIONDATA, ZMCT_S_MATNR[] PT_MATNR, BAPIRET2[] PT_RETURN, ZMCT_S_UNAME[] PT_UNAME)
+        public Z_MCT_SOAP_GET_FILLSTATIONResponse(string PE_FILL_STATION_LOCKED, ZMCT_S_DESCRIPTION[] PT_DESCRIPTION, ZMCT_S_FILLSTATIONDATA[] PT_FILLSTATIONDATA, ZMCT_S_MATNR[] PT_MATNR, BAPIRET2[] PT_RETURN, ZMCT_S_UNAME[] PT_UNAME)
         {
-            this.PE_FILLSTATION_LOCKED = PE_FILLSTATION_LOCKED;
+            this.PE_FILL_STATION_LOCKED = PE_FILL_STATION_LOCKED;
             this.PT_DESCRIPTION = PT_DESCRIPTION;
             this.PT_FILLSTATIONDATA = PT_FILLSTATIONDATA;
             this.PT_MATNR = PT_MATNR;

@@ -18,7 +18,7 @@ namespace SapWas
         public string PI_COMPANY_CODE;
 
         [MessageBodyMemberAttribute(Namespace = "", Order = 1)]
-        public string PI_CUSTOMER_NUMBER;
+        public string PI_DATA_FLAG;
 
         [MessageBodyMemberAttribute(Namespace = "", Order = 2)]
         public string PI_DATE;
@@ -54,10 +54,10 @@ namespace SapWas
         {
         }
 
-        public Z_MCT_SOAP_GET_PRODUCTSRequest(string PI_COMPANY_CODE, string PI_CUSTOMER_NUMBER, string PI_DATE, string PI_SESSIONID, ZMCT_S_MATNR_FULL_EMPTY[] PT_MATNR_FULL_EMPTY, ZMCT_S_LANGUAGES[] PT_LANGUAGES, ZMCT_S_MATNR[] PT_MATNR, ZMCT_S_PRODUCT[] PT_PRODUCT, ZMCT_S_PRODUCTDESCRIPTION[] PT_PRODUCTDESCRIPTION, BAPIRET2[] PT_RETURN)
+        public Z_MCT_SOAP_GET_PRODUCTSRequest(string PI_COMPANY_CODE, string PI_DATA_FLAG, string PI_DATE, string PI_SESSIONID, ZMCT_S_MATNR_FULL_EMPTY[] PT_MATNR_FULL_EMPTY, ZMCT_S_LANGUAGES[] PT_LANGUAGES, ZMCT_S_MATNR[] PT_MATNR, ZMCT_S_PRODUCT[] PT_PRODUCT, ZMCT_S_PRODUCTDESCRIPTION[] PT_PRODUCTDESCRIPTION, BAPIRET2[] PT_RETURN)
         {
             this.PI_COMPANY_CODE = PI_COMPANY_CODE;
-            this.PI_CUSTOMER_NUMBER = PI_CUSTOMER_NUMBER;
+            this.PI_DATA_FLAG = PI_DATA_FLAG;
             this.PI_DATE = PI_DATE;
             this.PI_SESSIONID = PI_SESSIONID;
             this.PT_MATNR_FULL_EMPTY = PT_MATNR_FULL_EMPTY;

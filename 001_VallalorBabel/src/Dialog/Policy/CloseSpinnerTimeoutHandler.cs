@@ -79,12 +79,12 @@ namespace Vallalor.Babel.Dialog.Policy
                         // The first action exits the application. The dialog cannot be dismissed
                         // any other way. Failures are logged but not rethrown.
                         await this.dialog.Value.QueueDialog(
-                            type: IDialogService.DialogType.Confirmation,
-                            buttons: IDialogService.DialogButtons.Ok, // single button
+                            dialogType: IDialogService.DialogType.Confirmation,
+                            buttonType: IDialogService.DialogButtons.Ok, // single button
                             title: dialogTitle,
                             message: dialogMessage,
-                            buttonActions: [() => { this.navigator.Value.ExitApplication(); return Task.CompletedTask; }, () => Task.CompletedTask],
-                            onCancel: false
+                            actions: [() => { this.navigator.Value.ExitApplication(); return Task.CompletedTask; }, () => Task.CompletedTask],
+                            isCancellable: false
                         );
                     }
                     catch (Exception ex)

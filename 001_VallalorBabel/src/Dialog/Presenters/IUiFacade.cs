@@ -47,5 +47,8 @@ namespace Vallalor.Babel.Dialog.Presenters
 
         /// <summary>Gets the default cancel localized string.</summary>
         string GetDefaultCancel();
+
+        /// <summary>Turns an async button action into the plain action a dialog button calls.</summary>
+        Action WrapAsync(Func<Task> action);
     }
 }

@@ -450,7 +450,7 @@ namespace PellaLix.Action
                                 {
                                     string message = string.Format(manager.GetString("DIALOG_PROCESS_ORDER_OVERDELIVERY"),
                                         filling.ProcessOrder.ProcessOrderNumber,
-                                        filling.ProcessOrder.AllowedBookingQuantity.QuantityCutZeroDecimals());
+                                        StringUtil.QuantityCutZeroDecimals(filling.ProcessOrder.AllowedBookingQuantity));
 
                                     dialog.QueueDialog(IDialogService.DialogType.Confirm, null, message).
                                         GetAwaiter().GetResult();

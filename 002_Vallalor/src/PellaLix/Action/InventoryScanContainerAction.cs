@@ -21,6 +21,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using IContainer = Vallalor.Babel.BO.IContainer;
 
 namespace PellaLix.Action
 {
@@ -371,7 +372,7 @@ namespace PellaLix.Action
                             // Set before PickContainer runs so the pick sees the error decided
                             // above.
                             inventory.Error = inventoryError;
-                            PickContainer pickContainer = new PickContainer(new PickContainerOperation(this.manager, this.dialog, this.session), session.ScannedDeliverable, container, inventory.ContainerStatus, this);
+                            PickContainer pickContainer = new PickContainer(new PickContainerOperation(this.manager, this.dialog, this.session), session.ScannedDeliverable, container, inventory.ContainerStatus, this, false);
                             controller = this.CreateWorkflowController(pickContainer);
                             controller.Process();
                             this.InitData();

@@ -319,7 +319,7 @@ namespace PellaLix.Action
                         {
                             // A failed drop is logged, but false is still returned, so the cancel
                             // goes ahead.
-                            new WorkflowController(new DropOfflineTicket(new DropOfflineTicketOperation(imagesBackupManager, imageManager, log, persistenceConnection, sessionService), session.ScannedOfflineTicket)).Process(false);
+                            new WorkflowController(new DropOfflineTicket(new DropOfflineTicketOperation(imagesBackupManager, imageManager, log, persistenceConnection, sessionService), session.ScannedOfflineTicket, false)).Process(false);
                         }
                         catch (Exception ex)
                         {

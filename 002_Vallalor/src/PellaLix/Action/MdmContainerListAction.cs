@@ -422,8 +422,7 @@ namespace PellaLix.Action
                         await this.dialog.QueueDialog(
                             IDialogService.DialogType.Error,
                             null,
-                            exception.Returns.FormatMessages(),
-                            configureForm: null);
+                            StringUtil.FormatMessages(exception.Returns));
                     }
                     catch (ContainerLockedException exception)
                     {
@@ -432,8 +431,7 @@ namespace PellaLix.Action
                         await this.dialog.QueueDialog(
                             IDialogService.DialogType.Error,
                             null,
-                            exception.Message,
-                            configureForm: null);
+                            exception.Message);
                     }
                     catch
                     {

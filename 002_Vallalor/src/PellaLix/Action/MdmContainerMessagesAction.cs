@@ -462,8 +462,7 @@ namespace PellaLix.Action
                     {
                         await this.dialog.QueueDialog(
                             IDialogService.DialogType.Error,
-                            text: this.manager.GetString("ERROR_MISSING_MESSAGE_TEXT_TYPE"),
-                            configureForm: null);
+                            message: this.manager.GetString("ERROR_MISSING_MESSAGE_TEXT_TYPE"));
                         return;
                     }
 
@@ -656,8 +655,7 @@ namespace PellaLix.Action
                 {
                     await this.dialog.QueueDialog(
                         IDialogService.DialogType.Error,
-                        text: this.manager.GetString("WRONG_DATE_FORMAT"),
-                        configureForm: null);
+                        message: this.manager.GetString("WRONG_DATE_FORMAT"));
                     return false;
                 }
             }

@@ -455,7 +455,7 @@ namespace PellaLix.Action
             {
                 try
                 {
-                    ISearchCustomerOperation searchCustomerOperation = new SearchCustomerOperation(manager, dialog, session, sessionService);
+                    SearchCustomerOperation searchCustomerOperation = new SearchCustomerOperation(manager, dialog, session, sessionService);
                     SearchCustomer searchCustomer = new SearchCustomer(searchCustomerOperation, CustomerNumber, "WE");
                     IWorkflowController workflowController = new WorkflowController(searchCustomer);
                     workflowController.Process();
@@ -1260,7 +1260,7 @@ namespace PellaLix.Action
                 if (value == manufDate) return;
                 manufDate = value;
                 OnPropertyChanged(nameof(ManufDate));
-                FinishInputAsync(value, UserInputManufToDate, timeout: 3);
+                FinishInputAsync(value, UserInputManufToDate, delaySeconds: 3);
             }
         }
 
@@ -1272,7 +1272,7 @@ namespace PellaLix.Action
                 if (value == nextImpDate) return;
                 nextImpDate = value;
                 OnPropertyChanged(nameof(NextImpDate));
-                FinishInputAsync(value, UserInputNextTestDateToDate, timeout: 3);
+                FinishInputAsync(value, UserInputNextTestDateToDate, delaySeconds: 3);
             }
         }
 

@@ -158,7 +158,7 @@ namespace PellaLix.Action
                     // A BarcodeChangeFailedException puts the original barcode back on the pallet,
                     // the session and the screen. Any other exception only shows a dialog and
                     // leaves those values as they are.
-                    controller.Process(waitingForAnswer: false);
+                    controller.Process(false);
                 }
                 catch (BarcodeChangeFailedException)
                 {
@@ -169,7 +169,7 @@ namespace PellaLix.Action
                 {
                     dialog.QueueDialog(
                         IDialogService.DialogType.DialogError,
-                        text: string.Format("unexpected excepion occurs: {0}", ex.Message)).GetAwaiter().GetResult();
+                        message: string.Format("unexpected excepion occurs: {0}", ex.Message)).GetAwaiter().GetResult();
                 }
             }
             await Task.CompletedTask;
@@ -182,7 +182,7 @@ namespace PellaLix.Action
             {
                 dialog.QueueDialog(
                     IDialogService.DialogType.DialogError,
-                    text: manager.GetString("ERROR_UNEXPECTED")).GetAwaiter().GetResult();
+                    message: manager.GetString("ERROR_UNEXPECTED")).GetAwaiter().GetResult();
                 log.Debug(this, "unexpected error: session.ScannedPallet is null");
                 // This is cleared before stepping back, so the initialization tasks are not armed
                 // for this view when it is left this way.
@@ -333,7 +333,7 @@ namespace PellaLix.Action
                                                         new MapContainerOperation(session, sessionService), session.ScannedTemporaryContainer, session.ScannedContainer));
                                                 try
                                                 {
-                                                    controller1.Process(waitingForAnswer: false);
+                                                    controller1.Process(false);
                                                 }
                                                 catch (ActionAbortedException)
                                                 {

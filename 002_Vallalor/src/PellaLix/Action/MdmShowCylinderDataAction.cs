@@ -262,8 +262,8 @@ namespace PellaLix.Action
 					{ Transactions.Analysis, "mdmChangeBarcodeView" },
 					{ Transactions.Sorting, "sortScanContainersView" },
 					{ Transactions.StockTaking, "inventoryScanContainerView" },
-					{ Transactions.ProductRededication, "sortScanContainerView" },
-					{ Transactions.Picking, "pickFullContainerListAction" }
+					{ Transactions.ProductRededication, "sortScanContainersView" },
+					{ Transactions.Picking, "pickFullContainerListView" }
 				};
 
 				if (transactionViewMap.TryGetValue(session.Transaction.Transaction, out var viewName))

@@ -402,7 +402,7 @@ namespace PellaLix.Action
                     try
                     {
                         // gets container with scanned barcode
-                        IContainerOperation containerScanned = new ContainerScannedOperation(this.manager, this.dialog, this.session, this.sessionService);
+                        ContainerScannedOperation containerScanned = new ContainerScannedOperation(this.manager, this.dialog, this.session, this.sessionService);
                         // The workflow does not return the cylinder; the result is read from
                         // session.ScannedCylinder once it completes.
                         IWorkflowController workflowController = new WorkflowController(new ContainerScanned(containerScanned, barcodeAsString, ContainerType.Cylinder, string.Empty, true));

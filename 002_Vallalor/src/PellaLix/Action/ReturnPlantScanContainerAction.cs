@@ -240,7 +240,7 @@ namespace PellaLix.Action
                         // Process the scanned barcode.
                         var workflowController = new WorkflowController(
                             new ContainerScanned(new ContainerScannedOperation(manager, dialog, session, sessionService),
-                                barcodeAsString, ContainerType.None, string.Empty));
+                                barcodeAsString, ContainerType.None, string.Empty, false));
                         workflowController.Process(false);
 
                         IContainer cntr = session.ScannedContainer;

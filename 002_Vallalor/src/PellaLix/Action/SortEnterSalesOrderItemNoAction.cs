@@ -223,7 +223,7 @@ namespace PellaLix.Action
                                 try
                                 {
                                     IWorkflowController workflowController = new PellaLix.Workflow.WorkflowController(new CompleteSorting(new CompleteSortingOperation(sessionService, session),
-                                    session.ScannedDeliverable as IGoodsMovement));
+                                    session.ScannedDeliverable as IGoodsMovement, null, null));
 
                                     workflowController.Process();
                                 }

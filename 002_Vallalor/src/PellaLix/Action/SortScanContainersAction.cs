@@ -180,7 +180,7 @@ namespace PellaLix.Action
                 }
                 // The workflow's results are read back from the session below, as
                 // ScannedContainer, ScannedDeliverable and ScannedUntracked.
-                ContainerScanned cs = new(new ContainerScannedOperation(manager, dialog, session, sessionService), barcodeAsString);
+                ContainerScanned cs = new(new ContainerScannedOperation(manager, dialog, session, sessionService), barcodeAsString, ContainerType.None, string.Empty, false);
                 // Set scanned text box back to empty for next scan
                 ScannedBarcode = string.Empty;
 
@@ -286,7 +286,7 @@ namespace PellaLix.Action
             {
                 // Reached when the scan resolved to no container, or there is no goods movement.
                 // Only an untracked item in the session is handled here.
-                UntrackedCodeScanned? scannedItem = session?.ScannedUntracked;
+                IUntracked? scannedItem = session?.ScannedUntracked;
                 if (scannedItem != null)
                 {
                     GMAllowsUntrackedError? allowsUntracked = deliverable?.AllowsUntracked(scannedItem);
@@ -410,8 +410,8 @@ namespace PellaLix.Action
                                 {
                                     TaskCompletionSource<bool> tcs = new();
                                     await dialog.QueueDialog(IDialogService.DialogType.Warning, IDialogService.DialogButtons.Cancel, null, errMsg,
-                                        () => { tcs.TrySetResult(true); return Task.CompletedTask; },
-                                        () => { tcs.TrySetResult(false); return Task.CompletedTask; });
+                                        new Func<Task>[] { () => { tcs.TrySetResult(true); return Task.CompletedTask; },
+                                        () => { tcs.TrySetResult(false); return Task.CompletedTask; } });
                                     // The first callback continues completion and the second
                                     // aborts it, leaving the screen as it is.
                                     if (!await tcs.Task) return;
@@ -464,8 +464,8 @@ namespace PellaLix.Action
 
             await dialog.QueueDialog(IDialogService.DialogType.Warning, IDialogService.DialogButtons.Cancel,
                 null, manager.GetString("DIALOG_CANCEL_TRANSACTION"),
-                () => { tcs.TrySetResult(false); return Task.CompletedTask; },
-                () => { ClearScanQueue(); tcs.TrySetResult(true); return Task.CompletedTask; });
+                new Func<Task>[] { () => { tcs.TrySetResult(false); return Task.CompletedTask; },
+                () => { ClearScanQueue(); tcs.TrySetResult(true); return Task.CompletedTask; } });
             return await tcs.Task;
         }
 

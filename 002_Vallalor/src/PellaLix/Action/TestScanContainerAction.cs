@@ -115,7 +115,7 @@ namespace PellaLix.Action
                 {
                     // Looks up the scanned barcode; the result is read from
                     // session.ScannedContainer, not returned.
-                    ICommand cmd = new ContainerScanned(new ContainerScannedOperation(manager, dialog, session, sessionService), barcodeAsString, ContainerType.None, "X");
+                    ICommand cmd = new ContainerScanned(new ContainerScannedOperation(manager, dialog, session, sessionService), barcodeAsString, ContainerType.None, "X", false);
                     IWorkflowController wc = new WorkflowController(cmd);
                     wc.Process();
                     IContainer container = session.ScannedContainer;

@@ -190,7 +190,7 @@ namespace PellaLix.Action
             }
             else if (Batch.Trim().Equals(string.Empty))
             {
-                await dialog.QueueDialog(IDialogService.DialogType.Error, subject: manager.GetString("ENTER_BATCH"));
+                await dialog.QueueDialog(IDialogService.DialogType.Error, message: manager.GetString("ENTER_BATCH"));
             }
             else
             {
@@ -210,7 +210,7 @@ namespace PellaLix.Action
                 }
                 catch (WrongDateFormatException wdfe)
                 {
-                    await dialog.QueueDialog(IDialogService.DialogType.Error, subject: manager.GetString("WRONG_DATE_FORMAT") + ": " + wdfe.Date);
+                    await dialog.QueueDialog(IDialogService.DialogType.Error, message: manager.GetString("WRONG_DATE_FORMAT") + ": " + wdfe.Date);
                     log.Error(this, "TollEnterBatchAction - OkClicked", wdfe, nameof(OkClicked));
                     return;
                 }

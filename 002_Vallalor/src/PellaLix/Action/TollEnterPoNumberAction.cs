@@ -90,7 +90,7 @@ namespace PellaLix.Action
                 }
                 catch (WrongDateFormatException wdfe)
                 {
-                    dialog.QueueDialog(IDialogService.DialogType.Error, subject: manager.GetString("INVAL_BOOKING_DATE") + ": " + wdfe.Date).GetAwaiter().GetResult();
+                    dialog.QueueDialog(IDialogService.DialogType.Error, message: manager.GetString("INVAL_BOOKING_DATE") + ": " + wdfe.Date).GetAwaiter().GetResult();
                     return;
                 }
 

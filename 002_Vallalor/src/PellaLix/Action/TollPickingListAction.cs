@@ -1029,7 +1029,7 @@ namespace PellaLix.Action
                     IDialogService.DialogButtons.YESNO,
                     null,
                     manager.GetString("DIALOG_CANCEL_TRANSACTION"),
-                    new Func<Task>(async () =>
+                    new Func<Task>[] { new Func<Task>(async () =>
                     {
                 tcs.TrySetResult(false);
                 await Task.CompletedTask;
@@ -1038,7 +1038,7 @@ namespace PellaLix.Action
                     {
                 tcs.TrySetResult(true);
                 await Task.CompletedTask;
-                    }));
+                    }) });
             });
 
             // This completes only when one of the dialog callbacks runs, so the caller waits for

@@ -161,7 +161,7 @@ namespace PellaLix.Action
                 {
                 try
                 {
-                    ContainerScanned containerScanned = new ContainerScanned(new ContainerScannedOperation(manager, dialog, session, sessionService), barcodeAsString);
+                    ContainerScanned containerScanned = new ContainerScanned(new ContainerScannedOperation(manager, dialog, session, sessionService), barcodeAsString, ContainerType.None, string.Empty, false);
                     // Cleared before the workflow runs, so the input is empty again whatever the
                     // outcome.
                     ScannedBarcode = string.Empty;
@@ -333,14 +333,14 @@ namespace PellaLix.Action
                 // Each non-empty list adds one line. UNLOAD_OK appears only when all four lists
                 // are empty.
                 if (deficitBarcodes["01"].Count > 0)
-                    message.Append(string.Format(manager.GetString("UNLOAD_MISSING_BARCODES_EMPTY"), StringUtil.CreateBarcodeList(deficitBarcodes["01"])) + "\n");
+                    message.Append(string.Format(manager.GetString("UNLOAD_MISSING_BARCODES_EMPTY"), StringUtil.CreateBarcodeList(deficitBarcodes["01"], false)) + "\n");
                 if (deficitBarcodes["02"].Count > 0)
-                    message.Append(string.Format(manager.GetString("UNLOAD_MISSING_BARCODES_FULL"), StringUtil.CreateBarcodeList(deficitBarcodes["02"])) + "\n");
+                    message.Append(string.Format(manager.GetString("UNLOAD_MISSING_BARCODES_FULL"), StringUtil.CreateBarcodeList(deficitBarcodes["02"], false)) + "\n");
 
                 if (extenssionBarcodes["01"].Count > 0)
-                    message.Append(string.Format(manager.GetString("UNLOAD_EXTRA_BARCODES_EMPTY"), StringUtil.CreateBarcodeList(extenssionBarcodes["01"])) + "\n");
+                    message.Append(string.Format(manager.GetString("UNLOAD_EXTRA_BARCODES_EMPTY"), StringUtil.CreateBarcodeList(extenssionBarcodes["01"], false)) + "\n");
                 if (extenssionBarcodes["02"].Count > 0)
-                    message.Append(string.Format(manager.GetString("UNLOAD_EXTRA_BARCODES_FULL"), StringUtil.CreateBarcodeList(extenssionBarcodes["02"])));
+                    message.Append(string.Format(manager.GetString("UNLOAD_EXTRA_BARCODES_FULL"), StringUtil.CreateBarcodeList(extenssionBarcodes["02"], false)));
 
                 if (message.Length == 0)
                     message.Append(manager.GetString("UNLOAD_OK"));
@@ -359,7 +359,7 @@ namespace PellaLix.Action
             await dialog.ShowSpinnerAndRunTaskAsync(async () =>
             {
                 await dialog.QueueDialog(IDialogService.DialogType.QUESTION, IDialogService.DialogButtons.OK_ABORT, null,
-                        manager.GetString("DIALOG_CANCEL_TRANSACTION"), new Func<Task>(async () =>       // yes now delete and return to start page
+                        manager.GetString("DIALOG_CANCEL_TRANSACTION"), new Func<Task>[] { new Func<Task>(async () =>       // yes now delete and return to start page
                             {
                                 LeaveProcess();
                                  tcs.TrySetResult(false);
@@ -369,7 +369,7 @@ namespace PellaLix.Action
                              {
                                  tcs.TrySetResult(true);
                                  await Task.CompletedTask;
-                             }));
+                             }) });
 
             });
 
@@ -385,7 +385,7 @@ namespace PellaLix.Action
                     IDialogService.DialogButtons.OK_ABORT,
                     null,
                     manager.GetString("DIALOG_FINISH_TRANSACTION"),
-                    new Func<Task>(async () =>     // yes, finish transaction
+                    new Func<Task>[] { new Func<Task>(async () =>     // yes, finish transaction
                     {
                         IWorkflowController wfc = new WorkflowController(new CompleteUnloading(
                             new CompleteUnloadingOperation(manager, sessionService, dialog)));
@@ -410,7 +410,7 @@ namespace PellaLix.Action
                     new Func<Task>(async () => //no, continue with scanning
                     {
                         await Task.CompletedTask;
-                    }));
+                    }) });
             });
         }
         #endregion
@@ -424,7 +424,7 @@ namespace PellaLix.Action
             try
             {
                 new WorkflowController(new DropOfflineTicket(new DropOfflineTicketOperation(imagesBackupManager, imageManager, log,
-                                                    persistenceConnection, sessionService), session.ScannedOfflineTicket)).Process(false);
+                                                    persistenceConnection, sessionService), session.ScannedOfflineTicket, false)).Process(false);
             }
             catch (Exception e)
             {

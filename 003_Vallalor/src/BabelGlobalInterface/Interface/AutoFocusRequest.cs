@@ -7,6 +7,9 @@ public enum AutoFocusKind
     FirstFocusable = 2,
     ByAutomationId = 3,
     ByClassId = 4,
+
+    // Other names callers use.
+    FirstEditable = FirstEntry, ById = ByAutomationId,
 }
 
 /// <summary>

@@ -54,6 +54,9 @@ namespace BabelGlobalInterface.Interface
             Secondary,
             Destructive,
             None,
+
+            // Other names callers use.
+            Normal = Primary,
         }
 
         bool IsDialogQueueEmpty { get; }

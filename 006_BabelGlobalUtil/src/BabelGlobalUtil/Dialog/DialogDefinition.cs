@@ -1,5 +1,6 @@
 using BabelGlobalInterface.Interface;
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace BabelGlobalUtil.Dialog
@@ -23,5 +24,19 @@ namespace BabelGlobalUtil.Dialog
     public record DialogDefinition(IDialogService.DialogType DialogType, string Title, string Message,
         (string text, Func<Task> action, IDialogService.DialogButtonRole role)[] Buttons, string CancelButtonText,
         Func<Task>? OnCancel, string? NetValue, string? NetCurrency, string? TaxValue, string? TaxCurrency, string? GrossValue,
-        string? GrossCurrency, string? MessageImageResource = null);
+        string? GrossCurrency, string? MessageImageResource = null)
+    {
+        /// <summary>
+        /// For dialogs whose buttons and cancel carry plain actions; the price fields stay empty.
+        /// </summary>
+        public DialogDefinition(IDialogService.DialogType type, string title, string message,
+            (string text, Action action, IDialogService.DialogButtonRole role)[] buttons, string? cancelText = null,
+            Action? onCancel = null, string? messageImageResource = null)
+            : this(type, title, message, buttons.Select(b => (b.text, ToFunc(b.action), b.role)).ToArray(), cancelText,
+                  ToFunc(onCancel), null, null, null, null, null, null, messageImageResource)
+        {
+        }
+
+        private static Func<Task>? ToFunc(Action? action) => action == null ? null : () => { action(); return Task.CompletedTask; };
+    }
 }

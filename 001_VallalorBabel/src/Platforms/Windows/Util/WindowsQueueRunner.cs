@@ -1,6 +1,8 @@
 using BabelGlobalInterface.Interface;
 using BabelGlobalUtil.Util;
+#if WINDOWS
 using Windows.ApplicationModel.ExtendedExecution.Foreground;
+#endif
 
 namespace Vallalor.Babel.Platforms.Windows.Util
 {
@@ -10,7 +12,9 @@ namespace Vallalor.Babel.Platforms.Windows.Util
     /// </summary>
     public class WindowsQueueRunner : IQueueRunner
     {
+#if WINDOWS
         ExtendedExecutionForegroundSession session;
+#endif
         bool running;
 
         public async void EnsureRunning(IBackgroundTaskQueue queue)
@@ -21,6 +25,7 @@ namespace Vallalor.Babel.Platforms.Windows.Util
 
             running = true;
 
+#if WINDOWS
             session ??= new ExtendedExecutionForegroundSession()
             {
                 Reason = ExtendedExecutionForegroundReason.Unconstrained
@@ -29,6 +34,7 @@ namespace Vallalor.Babel.Platforms.Windows.Util
             // The request result is not checked; the queue runs whether or not the extension is
             // granted.
             var request = await session.RequestExtensionAsync();
+#endif
 
             _ = Task.Run(async () =>
             {
@@ -40,8 +46,10 @@ namespace Vallalor.Babel.Platforms.Windows.Util
                 
                 // When the queue reports no more work, the session is released and the flag
                 // cleared, so the next call starts a fresh session.
+#if WINDOWS
                 session.Dispose();
                 session = null;
+#endif
                 running = false;
             });
         }

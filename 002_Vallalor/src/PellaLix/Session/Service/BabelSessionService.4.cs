@@ -15,7 +15,6 @@ namespace PellaLix.Session.Service
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using static Vallalor.Babel.Util.IWirelessConnectionExtensions;
 
     public partial class BabelSessionService : IBabelSessionService, Extensions.IWasCallContext
     {

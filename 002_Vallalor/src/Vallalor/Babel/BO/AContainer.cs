@@ -11,7 +11,7 @@ namespace Vallalor.Babel.BO
     /// <summary>
     /// Base representation of a container.
 	/// </summary>
-	public class AContainer : ABoObject, IContainer
+	public class AContainer : ABoObject, IContainer, Vallalor.Babel.Persistence.IUndoObject
 	{
         #region Members
 

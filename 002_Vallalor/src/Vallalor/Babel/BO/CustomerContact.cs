@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Collections;
 using Vallalor.Babel.Util;
+using StringUtil = Vallalor.Babel.Util.StringUtil;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
 using BabelGlobalUtil;

@@ -10,6 +10,7 @@ using Vallalor.Babel.Persistence;
 using Vallalor.Babel.Printing.Layout;
 using Vallalor.Babel.Transaction;
 using Vallalor.Babel.Util;
+using StringUtil = Vallalor.Babel.Util.StringUtil;
 using SapWas;
 using BabelGlobalUtil;
 

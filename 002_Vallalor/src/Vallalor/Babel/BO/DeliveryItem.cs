@@ -8,6 +8,7 @@ using System.Globalization;
 using SapWas;
 using System.Linq;
 using Vallalor.Babel.Util;
+using StringUtil = Vallalor.Babel.Util.StringUtil;
 using Vallalor.Babel.BO.Util;
 using Vallalor.Babel.BO.Persistence;
 using Vallalor.Babel.Exceptions;
@@ -1493,7 +1494,7 @@ namespace Vallalor.Babel.BO
             {
                 // Stock items show the account reference document instead of the sales order, with
                 // leading zeros cut.
-                return (IsStock ? VgBelAcc : VgBel).CutLeadingZeros();
+                return StringUtil.CutLeadingZeros(IsStock ? VgBelAcc : VgBel);
             }
         }
 
@@ -1501,7 +1502,7 @@ namespace Vallalor.Babel.BO
         {
             get
             {
-                return (IsStock ? VgPosAcc : VgPos).CutLeadingZeros();
+                return StringUtil.CutLeadingZeros(IsStock ? VgPosAcc : VgPos);
             }
 
         }

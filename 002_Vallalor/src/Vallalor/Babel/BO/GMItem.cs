@@ -8,7 +8,7 @@ namespace Vallalor.Babel.BO
     /// Goods-movement item backed by a ZMCT_S_GM_ITEM_SOAP record. Properties read and write that
     /// record directly, so itemData carries every change.
     /// </summary>
-    public class GMItem : AItem, IItem, Util.IProductItem
+    public class GMItem : AItem, IItem, IProductItem
     {
         private ZMCT_S_GM_ITEM_SOAP data; // Kapselt die SAP GoodsMvmtitem Informationen
         private Product product;

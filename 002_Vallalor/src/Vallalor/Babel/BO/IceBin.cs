@@ -3,6 +3,7 @@ using Autofac;
 using BabelGlobalUtil;
 using Vallalor.Babel.BO.Persistence;
 using Vallalor.Babel.Util;
+using StringUtil = Vallalor.Babel.Util.StringUtil;
 using SapWas;
 
 namespace Vallalor.Babel.BO

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Autofac;
 using BabelGlobalUtil;
 using Vallalor.Babel.Util;
+using StringUtil = Vallalor.Babel.Util.StringUtil;
 using SapWas;
 
 namespace Vallalor.Babel.BO
@@ -375,7 +376,7 @@ namespace Vallalor.Babel.BO
             this.errorsModified = false;
         }
 
-        public virtual Util.DisplayType DisplayType
+        public virtual DisplayType DisplayType
         {
             get { return DisplayType.Inventory; }
         }

@@ -70,11 +70,11 @@ namespace Vallalor.Babel.BO
 			{
 				if (!this.stockType.Equals("3"))
 				{
-					return this.FromClaimed;
+					return FromClaimed;
 				}
 				else
 				{
-					return this.FromBlocked;
+					return FromBlocked;
 				}
 			}
 			set { }

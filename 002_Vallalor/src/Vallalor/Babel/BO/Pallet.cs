@@ -25,7 +25,7 @@ namespace Vallalor.Babel.BO
 			this.palletData.CONTAINERID = palletData.CONTAINERID;
 			this.palletData.MANDT = palletData.MANDT;
 			this.palletData.MAXCYLQTY = palletData.MAXCYLQTY;
-            cylinder = new CylinderList(this);
+            cylinder = new CylinderList(this, null);
         }
 
 		public Pallet()
@@ -38,7 +38,7 @@ namespace Vallalor.Babel.BO
 
             // New pallets get container type "03".
             ContainerType = "03";
-            cylinder = new CylinderList(this);
+            cylinder = new CylinderList(this, null);
         }
         #endregion ctor
 
@@ -145,7 +145,7 @@ namespace Vallalor.Babel.BO
             // snapshot null.
             if (!session.BabelIsOnline)
             {
-                Cylinder = new CylinderList(this);
+                Cylinder = new CylinderList(this, null);
                 foreach (Cylinder c in undoCylinder)
                 {
                     Cylinder.Add(c);

@@ -335,7 +335,7 @@ namespace Vallalor.Babel.BO
                 switch (param.PARAMETERNAME)
                 {
                     case FillingMaxAllowed:
-                        return Util.StringUtil.ConvertToInteger(param.PARAMETERVALUE);
+                        return Vallalor.Babel.Util.StringUtil.ConvertToInteger(param.PARAMETERVALUE);
                     default:
                         return 0;
                 }

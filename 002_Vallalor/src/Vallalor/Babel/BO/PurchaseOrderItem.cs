@@ -11,7 +11,7 @@ namespace Vallalor.Babel.BO
     /// Purchase order item backed by a backend row. QuantityActual is set from picked containers
     /// and adjusted by bulk quantities.
     /// </summary>
-    public class PurchaseOrderItem : AItem, IItem, Util.IProductItem, IMultipleChoiceItem
+    public class PurchaseOrderItem : AItem, IItem, IProductItem, IMultipleChoiceItem
     {
         private SapWas.ZMCT_S_PO_ITEM poItemData;
         private PurchaseOrder parent;
@@ -523,12 +523,12 @@ namespace Vallalor.Babel.BO
 
         public String DisplayedSalesOrder
         {
-            get { return SalesOrder.CutLeadingZeros(); }
+            get { return StringUtil.CutLeadingZeros(SalesOrder); }
         }
 
         public String DisplayedSalesOrderItem
         {
-            get { return SalesOrderItem.CutLeadingZeros(); }
+            get { return StringUtil.CutLeadingZeros(SalesOrderItem); }
         }
 
         public String DisplayedItemNumber

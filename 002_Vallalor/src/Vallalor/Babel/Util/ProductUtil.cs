@@ -3,6 +3,7 @@ using PellaLix.Session;
 using PellaLix.Session.Service;
 using Vallalor.Babel.BO;
 using BabelGlobalUtil;
+using IContainer = Vallalor.Babel.BO.IContainer;
 
 namespace Vallalor.Babel.Util
 {

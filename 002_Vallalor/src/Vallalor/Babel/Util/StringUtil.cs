@@ -270,6 +270,74 @@ namespace Vallalor.Babel.Util
         }
 
         /// <summary>
+        /// Converts a date string into a screen date string (DD.MM.YYYY) with leading zeros and dot
+        /// separators. Accepted are "D.M.YY", "DD.MM.YYYY" and the forms in between, and the digits
+        /// alone as DDMMYY or DDMMYYYY.
+        /// </summary>
+        /// <param name="date"></param>
+        /// <returns></returns>
+        public static string ConvertDate(string date)
+        {
+            if (string.IsNullOrWhiteSpace(date))
+                throw new WrongDateFormatException(date);
+
+            var span = date.AsSpan().Trim();
+            DateTime result;
+
+            if (span.IndexOf(DateSeparator) >= 0)
+            {
+                // Day, month and year, in this order.
+                Span<int> parts = stackalloc int[3];
+                int yearLength = 0;
+                int partCount = 0;
+
+                int start = 0;
+                // As in ConvertTime, the loop runs one step past the end so that the segment after
+                // the last separator is stored like the others.
+                for (int i = 0; i <= span.Length; i++)
+                {
+                    if (i == span.Length || span[i] == DateSeparator)
+                    {
+                        // An empty segment or a fourth segment is rejected.
+                        if (i == start || partCount == 3)
+                            throw new WrongDateFormatException(date);
+
+                        // Day and month have at most two digits, the year at most four.
+                        parts[partCount] = ParseNumber(span.Slice(start, i - start), partCount == 2 ? 4 : 2, date);
+                        if (partCount == 2)
+                            yearLength = i - start;
+                        partCount++;
+                        start = i + 1;
+                    }
+                }
+
+                if (partCount != 3)
+                    throw new WrongDateFormatException(date);
+
+                result = SafeCreateDate(ExpandYear(parts[2], yearLength), parts[1], parts[0], date);
+            }
+            else
+            {
+                switch (span.Length)
+                {
+                    case 6:
+                    case 8:
+                        {
+                            int d = ParseNumber(span.Slice(0, 2), 2, date);
+                            int m = ParseNumber(span.Slice(2, 2), 2, date);
+                            int y = ParseNumber(span.Slice(4), 4, date);
+                            result = SafeCreateDate(ExpandYear(y, span.Length - 4), m, d, date);
+                            break;
+                        }
+                    default:
+                        throw new WrongDateFormatException(date);
+                }
+            }
+
+            // The invariant culture keeps the dots and digits fixed whatever the UI culture is.
+            return result.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture);
+        }
+        /// <summary>
         /// Converts a date into internal date format (YYYYMMDD)
         /// </summary>
         /// <param name="dt"></param>

@@ -10,6 +10,7 @@ namespace Vallalor.Babel.Interface
         M3,
         Honeywell,
         Unknown,
+        CYLINDERSCANNER,
 
         // Other names callers use: the Evsanix camera scanner is the Android camera device.
         EvsanixBarcodeScannerUsb = AndroidWithCamera, C5 = AndroidWithCamera,

@@ -31,6 +31,7 @@ namespace Vallalor.Babel.Interface
             /// Spelled Unknow; keep the spelling, since callers match against it.
             /// </summary>
             Unknow,
+            NotConnected,
         }
     }
 }

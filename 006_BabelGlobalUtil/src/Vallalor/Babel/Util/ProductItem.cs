@@ -30,7 +30,18 @@ public enum DisplayType
     /// </summary>
     LIST = 4,
     EQG = 5,
-    EQG_CUST = 6
+    EQG_CUST = 6,
+
+    /// <summary>
+    /// Rows with no ordered quantity (inventory, goods movement material, palletisation); they get
+    /// no colour marker.
+    /// </summary>
+    Inventory = 7,
+    MaterialNr = 8,
+    Palletisation = 9,
+
+    // Other names callers use for the actual-of-ordered list row.
+    List = LIST, Normal = LIST, Default = LIST, OneColumnList = LIST
 }
 
 /// <summary>

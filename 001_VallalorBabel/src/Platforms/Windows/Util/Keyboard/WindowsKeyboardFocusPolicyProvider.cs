@@ -2,7 +2,9 @@ using Vallalor.Babel.Util;
 using Microsoft.Maui.Controls; // for ContentPage, Entry, etc.
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Platform;
+#if WINDOWS
 using Microsoft.UI.Xaml; // TextBox is Microsoft.UI.Xaml.Controls
+#endif
 using System;
 using BabelGlobalInterface.Interface;
 using AutoFocusKind = BabelGlobalInterface.Interface.AutoFocusKind;
@@ -60,6 +62,7 @@ public sealed class WindowsKeyboardFocusPolicyProvider : IKeyboardFocusPolicyPro
         // platform focus  
         EnsureHandler(entry);
 
+#if WINDOWS
         // avoid cast + focus issues; use the WinUI TextBox
         if (!string.IsNullOrEmpty(entry.Text) &&
             entry.Handler?.PlatformView is Microsoft.UI.Xaml.Controls.TextBox tb) {
@@ -70,6 +73,7 @@ public sealed class WindowsKeyboardFocusPolicyProvider : IKeyboardFocusPolicyPro
             // ignore
           }
         }
+#endif
         return true;
       };
 
@@ -116,6 +120,7 @@ public sealed class WindowsKeyboardFocusPolicyProvider : IKeyboardFocusPolicyPro
   private static async Task EnsureNativeLoadedAsync(Page page, CancellationToken ct) {
     // Without a native FrameworkElement there is no Loaded event to wait on, so a 50 ms delay is
     // used instead.
+#if WINDOWS
     if (page.Handler?.PlatformView is FrameworkElement fe) {
       if (fe.IsLoaded) return;
 
@@ -127,7 +132,9 @@ public sealed class WindowsKeyboardFocusPolicyProvider : IKeyboardFocusPolicyPro
       using var reg = ct.Register(() => { fe.Loaded -= onLoaded; tcs.TrySetCanceled(ct); });
       await tcs.Task;
     }
-    else {
+    else
+#endif
+    {
       // tiny delay is usually fine 
       await Task.Delay(50, ct);
     }

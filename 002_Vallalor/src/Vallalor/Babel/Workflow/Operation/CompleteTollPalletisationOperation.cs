@@ -33,7 +33,7 @@ namespace Vallalor.Babel.Workflow.Operation
                 throw new ActionAbortedException();
             }
 
-            _ = sessionService.UnlockAll();
+            sessionService.UnlockAll();
 
             // After palletising, the order is reloaded from the service and becomes the scanned
             // deliverable. Values entered locally (reference document, selected item, batch charge

@@ -22,7 +22,7 @@ namespace Vallalor.Babel.Workflow.Operation
 
             // Locks are released only after a successful posting; the abort exception leaves them
             // in place.
-            _ = sessionService.UnlockAll();
+            sessionService.UnlockAll();
         }
     }
 }

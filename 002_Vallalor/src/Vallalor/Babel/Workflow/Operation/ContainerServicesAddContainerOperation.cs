@@ -67,7 +67,7 @@ namespace Vallalor.Babel.Workflow.Operation
                         RemoveContainerFromPallet removeFromPallet = new RemoveContainerFromPallet(new RemoveContainerFromPalletOperation(dialog, session, sessionService), ((Cylinder)container).Pallet!, (Cylinder)container);
 
                         IWorkflowController workflowControllerRemoveFromPallet = CreateWorkflowController(removeFromPallet);
-                        _ = workflowControllerRemoveFromPallet.Process(false);
+                        workflowControllerRemoveFromPallet.Process(false);
                     }
                     catch (Exception exc)
                     {
@@ -84,7 +84,7 @@ namespace Vallalor.Babel.Workflow.Operation
                         BreakPallet breakPallet = new BreakPallet(new BreakPalletOperation(sessionService, dialog), ((Cylinder)container).Pallet!, false);
 
                         IWorkflowController workflowControllerBreakPallet = CreateWorkflowController(breakPallet);
-                        _ = workflowControllerBreakPallet.Process(false);
+                        workflowControllerBreakPallet.Process(false);
                     }
                     catch (Exception exc)
                     {

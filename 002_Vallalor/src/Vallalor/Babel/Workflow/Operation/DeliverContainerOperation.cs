@@ -5,6 +5,7 @@ using PellaLix.Session;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Interface;
+using Vallalor.Babel.Workflow.Helper;
 using Vallalor.Babel.Workflow.Helper.Delivering;
 using Vallalor.Babel.Workflow.Operation.Exceptions;
 using BabelGlobalInterface.Interface;

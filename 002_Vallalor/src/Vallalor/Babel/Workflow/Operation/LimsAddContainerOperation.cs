@@ -67,7 +67,7 @@ namespace Vallalor.Babel.Workflow.Operation
                 {
                     // With this parameter active, a mismatch is an error and the container is not
                     // added. Otherwise the user may move it to the required location.
-                    if (this.session.User.ParameterActive(ParameterNames.DELIVER_USE_SAP_STLOC_DET))
+                    if (this.session.User.ParameterActive(Parameter.DeliverUseSapStorageLocDetermination))
                     {
                         this.dialog.QueueDialog(IDialogService.DialogType.ERROR, null,
                         String.Format(this.manager.GetString("ERROR_WRONG_STORAGE_LOCATION"), container.Barcode, container.StorageLocText) + " " +
@@ -125,7 +125,7 @@ namespace Vallalor.Babel.Workflow.Operation
             LimsFilling filling = limsFillBatch.Filling;
 
             // filling overdelivery
-            if (!this.session.User.GetParameterValue(ParameterNames.FILLING_CHECK_OVERDELIVERY).Equals(String.Empty))
+            if (!this.session.User.GetParameterValue(Parameter.FillingCheckOverDelivery).Equals(String.Empty))
             {
                 // Count + 1 includes the container being scanned: with 9 already in the filling,
                 // 10 is checked.
@@ -133,7 +133,7 @@ namespace Vallalor.Babel.Workflow.Operation
                 {
                     this.dialog.QueueDialog(DialogType.ERROR, String.Format(this.manager.GetString("DIALOG_PROCESS_ORDER_OVERDELIVERY"), filling.ProcessOrder.ProcessOrderNumber, StringUtil.QuantityCutZeroDecimals(filling.ProcessOrder.AllowedBookingQuantity)), container.Barcode, null, null, false).GetAwaiter().GetResult();
 
-                    if (this.session.User.ParameterActive(ParameterNames.FILLING_CHECK_OVERDELIVERY))
+                    if (this.session.User.ParameterActive(Parameter.FillingCheckOverDelivery))
                     {
                         return false;
                     }

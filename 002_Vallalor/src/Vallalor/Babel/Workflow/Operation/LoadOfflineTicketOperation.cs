@@ -139,7 +139,7 @@ public class LoadOfflineTicketOperation
                             IDialogService.DialogType.NOTE,
                             null,
                             manager.GetString("DIALOG_CONTACT_SUPERVISOR"),
-                            imageKey: "icon_seak_pda.png"
+                            null, null, false, "icon_seak_pda.png"
                         );
                         isFeelingGood = false;
                         await System.Threading.Tasks.Task.CompletedTask;

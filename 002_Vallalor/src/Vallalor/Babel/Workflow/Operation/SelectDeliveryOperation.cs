@@ -48,7 +48,7 @@ namespace Vallalor.Babel.Workflow.Operation
                 {
                     throw new EmptyDeliveryNumberException();
                 }   
-                Delivery delivery = this.sessionService.GetDelivery(number, "X");
+                Delivery delivery = this.sessionService.GetDelivery(number, "X", false);
                 // A delivery that belongs to a shipment can be selected online only when the user
                 // holds the ShipmentDeliveryOnline transaction.
                 if(delivery != null && !delivery.ShipmentNumber.Equals(String.Empty) && !session.User.Credentials.IsValidTransaction(Transaction.Transactions.ShipmentDeliveryOnline))

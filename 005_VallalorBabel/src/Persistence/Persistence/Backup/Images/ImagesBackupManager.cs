@@ -1,3 +1,4 @@
+using Vallalor.Babel.ImageManager;
 using Vallalor.Babel.Util;
 using System.IO;
 using System.IO.Abstractions;

@@ -75,7 +75,8 @@ namespace Vallalor.Babel.Printing.Printer.Type
 
             try
             {
-                this.serialPort.Init(port, 19200);
+                // 19200 baud, no parity, 8 data bits, one stop bit.
+                this.serialPort.Init(port, 19200, 0, 8, 1);
                 // Example: 300 characters with factor 5 give a timeout of 1500.
                 this.serialPort.WriteTimeout = textSum * this.timeoutFactor;
                 this.serialPort.WriteBufferSize = textSum;

@@ -636,7 +636,7 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
         /// </summary>
         public virtual bool ShowExtraLoadQuestion()
         {
-            return ShowNotNeededDialog(null).GetAwaiter().GetResult();
+            return ShowNotNeededDialog((Func<Task>[])null).GetAwaiter().GetResult();
         }
 
         /// <summary>

@@ -812,7 +812,7 @@ namespace Vallalor.Babel.Workflow.Helper.Picking
 			PurchaseOrderItem item = purchaseOrder.SelectedItem;
 			// Without a selected line any type is accepted. A pallet fits a cylinder line, and an
 			// empty pallet also fits a pallet line.
-			if (item is null || ((container is not Pallet && item.Product.TypeOfContainer == container.TypeOfContainer)
+			if (item is null || ((container is not BO.Pallet && item.Product.TypeOfContainer == container.TypeOfContainer)
 				|| (container is Pallet && (item.Product.TypeOfContainer == ContainerType.Cylinder
 				|| ((Pallet)container).Cylinder.Count == 0 && item.Product.TypeOfContainer == ContainerType.Pallet))))
 			{

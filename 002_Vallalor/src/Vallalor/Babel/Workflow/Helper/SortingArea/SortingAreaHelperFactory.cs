@@ -221,7 +221,7 @@ namespace Vallalor.Babel.Workflow.Helper.SortingArea
             else if (container.LockType.Equals("04"))
             {
                 // A lock number that resolves to no cost center is treated as a production order.
-                if (sessionService.GetCostcenter(container.LockNumber) == null)
+                if (sessionService.GetCostcenter(container.LockNumber, false) == null)
                 {
                     clp.PositionType = ContainerListPositionType.ProductionOrder;
                 }
@@ -259,7 +259,7 @@ namespace Vallalor.Babel.Workflow.Helper.SortingArea
             }
             else if (container.LockType.Equals("04") && !container.LockNumber.Equals("") && container.IsFull)
             {
-                if (sessionService.GetCostcenter(container.LockNumber) == null)
+                if (sessionService.GetCostcenter(container.LockNumber, false) == null)
                 {
                     clp.PositionType = ContainerListPositionType.ProductionOrder;
                 }

@@ -1,6 +1,0 @@
-namespace Vallalor.Babel.Views;
-
-public partial class DeliveryCreateDeliveryOnProductionOrderView : ABaseContentPage
-{
-    
-}
