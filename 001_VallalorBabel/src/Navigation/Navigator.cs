@@ -5,6 +5,7 @@ using Vallalor.Babel.Navigation.Policy;
 using Vallalor.Babel.Navigation.Services;
 using Vallalor.Babel.Navigation.Strategy;
 using Vallalor.Babel.Navigation.Strategy.BackNavigationStrategy;
+using Vallalor.Babel.Util;
 using Vallalor.Babel.Views;
 
 namespace Vallalor.Babel.Navigation

@@ -1,3 +1,6 @@
+using Prism.Events;
+using BabelGlobalInterface.Interface;
+using PellaLix.Action;
 #pragma warning disable CA1416
 
 using Vallalor.Babel.Util;
@@ -9,6 +12,7 @@ namespace Vallalor.Babel.Views;
 
 public partial class DeliveryCreateDeliveryView : ABaseContentPage
 {
+    private readonly DeliveryCreateDeliveryAction action;
     private Label deliveryCreateDeliveryLabelCustomerNumber;
     private Entry deliveryCreateDeliveryEntryCustomerNumber;
     private Button deliveryCreateDeliveryButtonCustomerSearch;
@@ -41,9 +45,21 @@ public partial class DeliveryCreateDeliveryView : ABaseContentPage
     /// The whole layout is built in code; the fields assume a binding context that exposes the
     /// bound property names.
     /// </summary>
-    public DeliveryCreateDeliveryView()
+    [Inject]
+    public DeliveryCreateDeliveryView(DeliveryCreateDeliveryAction action, IKeyboardHelper keyboardHelper, IKeyListener keyListener, IKeyboardFocusPolicyProvider keyboardPolicyProvider, IEventAggregator eventAggregator) : base(action, keyboardHelper, keyboardPolicyProvider, keyListener, eventAggregator)
     {
         InitializeComponent();
+        BindingContext = this.action = action;
+    }
+
+    private void OnCustomerSearchClicked(object sender, EventArgs e)
+    {
+        action.SearchCustomerClicked();
+    }
+
+    private void OnOkClicked(object sender, EventArgs e)
+    {
+        action.OkClicked();
     }
 
     private void InitializeComponent()

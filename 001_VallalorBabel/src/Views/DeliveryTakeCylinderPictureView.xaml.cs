@@ -108,7 +108,7 @@ public partial class DeliveryTakeCylinderPictureView : ABaseContentPage
             return;
         }
 
-        FileResult photo = await MediaPicker.Default.CapturePhotoAsync();
+        var photo = await MediaPicker.Default.CapturePhotoAsync();
         if (photo == null)
         {
             return;

@@ -1,3 +1,7 @@
+using Prism.Events;
+using Vallalor.Babel.Util;
+using BabelGlobalInterface.Interface;
+using PellaLix.Action;
 using Vallalor.Babel.Views;
 using System.ComponentModel;
 using System.Net.NetworkInformation;
@@ -7,7 +11,6 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Layouts;
 using Microsoft.Extensions.Logging;
-using BabelCore;
 
 namespace Vallalor.Babel.Views;
 
@@ -16,6 +19,8 @@ namespace Vallalor.Babel.Views;
 /// </summary>
 public partial class MdmInputIcebinDataView : ABaseContentPage
 {
+    private readonly MdmInputIcebinDataAction action;
+
     #region Fields and Properties
 
     private Entry mdmInputIcebinDataEditTextContainerNumber;
@@ -38,17 +43,42 @@ public partial class MdmInputIcebinDataView : ABaseContentPage
 
 
     /// <summary>
-    /// Builds the controls from code and binds them to the view model fetched from
-    /// ViewModel.GetViewModel; the binding paths used in the layout must exist on that view model
-    /// or the controls stay empty.
+    /// Builds the controls from code and binds them to the action; the binding paths used in the
+    /// layout must exist on the action or the controls stay empty.
     /// </summary>
-    public MdmInputIcebinDataView()
+    [Inject]
+    public MdmInputIcebinDataView(MdmInputIcebinDataAction action, IKeyboardHelper keyboardHelper, IKeyListener keyListener, IKeyboardFocusPolicyProvider keyboardPolicyProvider, IEventAggregator eventAggregator) : base(action, keyboardHelper, keyboardPolicyProvider, keyListener, eventAggregator)
     {
         NavigationPage.SetTitleView(this, new HeaderControl());
         this.InitializeComponent();
         // The context is set after the layout is built, so every binding created there resolves
         // only from this point on.
-        this.BindingContext = ViewModel.GetViewModel<MdmInputIcebinDataViewModel>();
+        this.BindingContext = this.action = action;
+    }
+
+    private void OnSearchClicked(object sender, EventArgs e)
+    {
+        action.SearchCustomerClicked();
+    }
+
+    private void OnChangeBarcodeClicked(object sender, EventArgs e)
+    {
+        action.ChangeBarcodeClicked();
+    }
+
+    private void OnWorkInfoClicked(object sender, EventArgs e)
+    {
+        action.WorkInfoClicked();
+    }
+
+    private void OnMessageClicked(object sender, EventArgs e)
+    {
+        action.MaintainMessageClicked();
+    }
+
+    private void OnOkClicked(object sender, EventArgs e)
+    {
+        action.OkClicked();
     }
     #endregion Constructors
 

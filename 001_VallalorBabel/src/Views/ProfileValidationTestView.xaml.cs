@@ -11,7 +11,7 @@ namespace Vallalor.Babel.Views;
 public partial class ProfileValidationTestView : ABaseContentPage
 {
     private readonly ProfileValidationTestAction action;
-    private SubscriptionToken barcodeSubscription;
+    private IDisposable barcodeSubscription;
 
     [Inject]
     public ProfileValidationTestView(ProfileValidationTestAction action,

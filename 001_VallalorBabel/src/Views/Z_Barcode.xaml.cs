@@ -13,6 +13,7 @@ using BabelGlobalUtil;
 using Prism.Events;
 using BabelGlobalUtil.Events;
 
+using DeviceType = Vallalor.Babel.Interface.DeviceType;
 namespace Vallalor.Babel.Views;
 
 public partial class Z_Barcode : ContentView, IDisposable

@@ -7,6 +7,7 @@ using BabelGlobalUtil.Events;
 using BabelGlobalInterface.Interface;
 using PellaLix.Session.Util;
 
+using DeviceType = Vallalor.Babel.Interface.DeviceType;
 namespace Vallalor.Babel.Views;
 
 public partial class Z_ScanButton : ContentView

@@ -1,5 +1,6 @@
 using Autofac;
 using BabelGlobalUtil;
+using Vallalor.Babel.Util;
 
 namespace Vallalor.Babel.Navigation.Services
 {

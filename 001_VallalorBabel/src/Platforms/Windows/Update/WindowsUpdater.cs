@@ -64,7 +64,7 @@ public class WindowsUpdater : AUpdater
       shouldExit = true;
 
       // Start the MSIX installation
-      using (Process process = new()) {
+      using (System.Diagnostics.Process process = new()) {
         // UseShellExecute hands the .msix to its registered handler through the file association,
         // since the package is not an executable.
         process.StartInfo = new() { FileName = updateFile.FullName, UseShellExecute = true };

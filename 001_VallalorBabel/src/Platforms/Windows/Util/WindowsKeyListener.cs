@@ -1,11 +1,13 @@
 using BabelGlobalUtil;
 using BabelGlobalInterface.Interface;
 using Vallalor.Babel.Util;
+#if WINDOWS
 using Microsoft.UI.Xaml.Input;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml.Media;
 using Windows.System;
+#endif
 
 namespace Vallalor.Babel.Platforms.Windows.Util
 {
@@ -15,6 +17,7 @@ namespace Vallalor.Babel.Platforms.Windows.Util
     /// </summary>
     public sealed class WindowsKeyListener : IKeyListener
     {
+#if WINDOWS
         KeyEventHandler keyDownHandler;
         bool isHandlerAttached;
         UIElement keyTarget;
@@ -25,14 +28,17 @@ namespace Vallalor.Babel.Platforms.Windows.Util
         bool isEscAttached;
         FrameworkElement accelTargetElement;
         global::Windows.Foundation.TypedEventHandler<UIElement, ProcessKeyboardAcceleratorEventArgs> accelHandler;
+#endif
 
         Action onEsc, onEnter;
         Action onTab;
 
+#if WINDOWS
         UIElement enterTargetElement;
         KeyEventHandler enterPreviewHandler;
         global::Windows.Foundation.TypedEventHandler<UIElement, ProcessKeyboardAcceleratorEventArgs> enterAccelHandler;
         bool isEnterAttached;
+#endif
 
         [Inject]
         public WindowsKeyListener() { }
@@ -91,6 +97,7 @@ namespace Vallalor.Babel.Platforms.Windows.Util
 
         void AttachEscHandlerIfNeeded()
         {
+#if WINDOWS
             if (isEscAttached) return;
 
             window = BabelCore.WinUI.App.MainWindow;
@@ -125,10 +132,12 @@ namespace Vallalor.Babel.Platforms.Windows.Util
             escTargetElement = root;
             accelTargetElement = root;
             isEscAttached = true;
+#endif
         }
 
         void DetachEscHandler()
         {
+#if WINDOWS
             if (!isEscAttached) return;
 
             if (escTargetElement != null && escHandler != null)
@@ -145,10 +154,12 @@ namespace Vallalor.Babel.Platforms.Windows.Util
             window = null;
 
             isEscAttached = false;
+#endif
         }
 
         void AttachEnterHandlerIfNeeded()
         {
+#if WINDOWS
             if (isEnterAttached) return;
 
             var content = BabelCore.WinUI.App.MainWindow?.Content;
@@ -194,10 +205,12 @@ namespace Vallalor.Babel.Platforms.Windows.Util
 
             enterTargetElement = root;
             isEnterAttached = true;
+#endif
         }
 
         void DetachEnterHandler()
         {
+#if WINDOWS
             if (!isEnterAttached) return;
 
             if (enterTargetElement != null && enterPreviewHandler != null)
@@ -217,11 +230,13 @@ namespace Vallalor.Babel.Platforms.Windows.Util
             enterAccelHandler = null;
             enterTargetElement = null;
             isEnterAttached = false;
+#endif
         }
 
 
         void AttachPageTabHandlerIfNeeded()
         {
+#if WINDOWS
             if (isHandlerAttached) return;
 
             var content = BabelCore.WinUI.App.MainWindow?.Content;
@@ -233,17 +248,21 @@ namespace Vallalor.Babel.Platforms.Windows.Util
             content.AddHandler(UIElement.KeyDownEvent, keyDownHandler, handledEventsToo: true);
             keyTarget = content;
             isHandlerAttached = true;
+#endif
         }
 
         void DetachPageTabHandler()
         {
+#if WINDOWS
             if (!isHandlerAttached || keyTarget is null || keyDownHandler is null) return;
             keyTarget.RemoveHandler(UIElement.KeyDownEvent, keyDownHandler);
             keyDownHandler = null;
             keyTarget = null;
             isHandlerAttached = false;
+#endif
         }
 
+#if WINDOWS
         void OnKeyDown(object sender, KeyRoutedEventArgs e)
         {
             if (e.Key == VirtualKey.Tab)
@@ -254,7 +273,9 @@ namespace Vallalor.Babel.Platforms.Windows.Util
                 e.Handled = onTab != null;
             }
         }
+#endif
 
+#if WINDOWS
         /// <summary>
         /// Depth-first search that returns the first Page found, or null if there is none.
         /// </summary>
@@ -271,5 +292,6 @@ namespace Vallalor.Babel.Platforms.Windows.Util
             }
             return null;
         }
+#endif
     }
 }

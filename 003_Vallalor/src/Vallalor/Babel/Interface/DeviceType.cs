@@ -11,6 +11,8 @@ namespace Vallalor.Babel.Interface
         Honeywell,
         Unknown,
         CYLINDERSCANNER,
+        Fixedit,
+        WindowsKeyboardWedge,
 
         // Other names callers use: the Evsanix camera scanner is the Android camera device.
         EvsanixBarcodeScannerUsb = AndroidWithCamera, C5 = AndroidWithCamera,

@@ -337,7 +337,7 @@ namespace Vallalor.Babel.Printing.Layout
             {
                 Product product = item.Product;
                 string unit = product != null ? product.GetUnitDescription(CultureInfo.TwoLetterISOLanguageName) : item.Unit;
-                string description = product != null ? product.GetProductDescription(CultureInfo.TwoLetterISOLanguageName).Description : item.ProductDescription;
+                string description = product != null ? product.GetProductDescription(CultureInfo.TwoLetterISOLanguageName).Description : string.Empty;
 
                 InsertAtLineIndex(StringUtil.CutLeadingZeros(item.MatNr));
                 // The description ends before the quantity column.
