@@ -54,6 +54,13 @@ namespace SapServer
 				PT_RETURN = Check(r.PI_SESSIONID, out _) ?? Array.Empty<BAPIRET2>()
 			});
 			On<Z_MCT_SOAP_GET_PRODUCTSRequest>("Z_MCT_SOAP_GET_PRODUCTS", GetProducts);
+			// The other parts of this class (one file a group of jobs) add theirs in a method
+			// named Register<Group>.
+			foreach (var register in GetType().GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Where(m => m.Name.StartsWith("Register") && m.GetParameters().Length == 0))
+			{
+				register.Invoke(this, null);
+			}
 		}
 
 		private void On<TRequest>(string function, Func<TRequest, object> handle)

@@ -15,11 +15,29 @@ namespace SapServer
 		private readonly JsonObject root;
 		private readonly object gate = new object();
 
-		public World(string seedPath, string statePath)
+		/// <summary>
+		/// The seed is every world*.json in the seed folder (one file a group of jobs), their
+		/// tables joined; a state file, once written, replaces it.
+		/// </summary>
+		public World(string seedFolder, string statePath)
 		{
 			this.statePath = statePath;
-			string path = File.Exists(statePath) ? statePath : seedPath;
-			root = JsonNode.Parse(File.ReadAllText(path))!.AsObject();
+			if (File.Exists(statePath))
+			{
+				root = JsonNode.Parse(File.ReadAllText(statePath))!.AsObject();
+				return;
+			}
+			root = new JsonObject();
+			foreach (string seed in Directory.GetFiles(seedFolder, "world*.json").OrderBy(f => f))
+			{
+				foreach (var table in JsonNode.Parse(File.ReadAllText(seed))!.AsObject().ToList())
+				{
+					foreach (JsonNode record in table.Value!.AsArray().ToList())
+					{
+						Add(table.Key, record!.DeepClone().AsObject());
+					}
+				}
+			}
 		}
 
 		public object Gate => gate;
