@@ -1,6 +1,9 @@
+using System.Reflection;
 using Autofac;
 using BabelGlobalInterface.Interface;
 using BabelGlobalUtil;
+using Vallalor.Babel.BO.Persistence;
+using Vallalor.Babel.Config;
 
 namespace Vallalor.Babel
 {
@@ -22,8 +25,17 @@ namespace Vallalor.Babel
 
         protected override Window CreateWindow(IActivationState activationState)
         {
+            // The build's version (YYYY.MM.DD+HHMM) goes with every login, so SAP can refuse an
+            // outdated one.
+            DIRegistration.Container.Resolve<IBabelConfig>().Version = typeof(App).Assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>()!.InformationalVersion;
+            // Loads the offline ticket and what is stored with it, so an offline start logs in
+            // from the ticket; the queued writes are finished when the window closes.
+            IPersistenceConnection persistence = DIRegistration.Container.Resolve<IPersistenceConnection>();
+            persistence.StartUp();
             DIRegistration.Container.Resolve<INavigator>().FirstCall();
-            return new Window(MainView);
+            var window = new Window(MainView);
+            window.Destroying += (_, _) => persistence.ShutDown();
+            return window;
         }
     }
 }

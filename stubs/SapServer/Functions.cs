@@ -109,7 +109,7 @@ namespace SapServer
 				user = world.Find("users", "USERID", userId);
 				return null;
 			}
-			return Error("Session does not exist", "019");
+			return Error("Session does not exist", "069");
 		}
 
 		private BAPIRET2[] EndSession(string sessionId)
@@ -131,6 +131,14 @@ namespace SapServer
 			if (user == null || password != r.PI_PASSWORD)
 			{
 				response.PT_RETURN = Error("User or password wrong", "007");
+				return response;
+			}
+			// An app older than the oldest version SAP still serves is told its session can't
+			// start, which the app reads as "update first".
+			string minimum = World.Text(world.Table("settings").FirstOrDefault(), "MIN_VERSION");
+			if (r.PI_VERSION != string.Empty && string.CompareOrdinal(r.PI_VERSION, minimum) < 0)
+			{
+				response.PT_RETURN = Error($"Version {r.PI_VERSION} is outdated, please install {minimum} or newer", "069");
 				return response;
 			}
 			string userId = World.Text(user, "USERID");

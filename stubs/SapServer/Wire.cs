@@ -8,7 +8,7 @@ namespace SapServer
 	/// <summary>
 	/// The delimited text the app's SapHttpClientProtocol posts and reads:
 	/// "^!!^FUNCTION", then per parameter a "^^^^NAME" line followed by rows of '°'-terminated
-	/// cells, then "!^^!". Rows of a structure list its non-bool properties in PropertyInfoList
+	/// cells; a request ends with "!^^!". Rows of a structure list its non-bool properties in PropertyInfoList
 	/// order; numbers travel in German format.
 	/// </summary>
 	public static class Wire
@@ -113,7 +113,7 @@ namespace SapServer
 					text.Append(Row(value)).Append('\r');
 				}
 			}
-			text.Append(EndMark).Append('\r');
+			// Unlike a request, a reply has no end mark: the app would read it as one more row.
 			return text.ToString();
 		}
 

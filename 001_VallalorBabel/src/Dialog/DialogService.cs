@@ -182,8 +182,18 @@ namespace Vallalor.Babel.Dialog
         {
             EnsureOverlay();
             Action cancel = onCancel == null ? null : () => _ = onCancel();
+            // The overlay has a one-button view (Alert), a two-button view (Confirmation) and one
+            // for any number of buttons (MultipleChoice); a dialog of another kind takes the view
+            // its buttons fit.
+            IDialogService.DialogType view = type switch
+            {
+                IDialogService.DialogType.Pricing or IDialogService.DialogType.MultipleChoice => type,
+                _ when buttons.Length == 1 => IDialogService.DialogType.Alert,
+                _ when buttons.Length == 2 => IDialogService.DialogType.Confirmation,
+                _ => IDialogService.DialogType.MultipleChoice
+            };
             await uiDispatcher.BeginInvokeOnMainThreadAsync(() =>
-                GlobalOverlay.ShowDialog(type, title, message, buttons.Select(b => (b.Text, b.Tap, b.Role)).ToArray(), cancelText ?? string.Empty, cancel, messageImageResource: messageImageResource));
+                GlobalOverlay.ShowDialog(view, title, message, buttons.Select(b => (b.Text, b.Tap, b.Role)).ToArray(), cancelText ?? string.Empty, cancel, messageImageResource: messageImageResource));
         }
 
         public async Task ShowPricingDialogAsync(string title, string message, PricingPayload payload, (string Text, Action Tap, IDialogService.DialogButtonRole Role)[] buttons, string messageImageResource = null)

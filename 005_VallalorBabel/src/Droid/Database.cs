@@ -129,6 +129,10 @@ namespace Vallalor.Babel.Droid
                     // foreign_keys is a per-connection setting, so it must be set on every open.
                     // The tables declare no foreign keys.
                     connection.Execute("PRAGMA foreign_keys=ON;");
+                    // Some statements compare with double-quoted strings, which this SQLite build
+                    // reads as column names unless double-quoted string literals are switched on
+                    // (SQLITE_DBCONFIG_DQS_DML).
+                    SQLitePCL.raw.sqlite3_db_config(connection.Handle, 1013, 1, out _);
 
                     log.Debug("DB", $"Journal mode: {mode}");
                     // Tabellen prüfen

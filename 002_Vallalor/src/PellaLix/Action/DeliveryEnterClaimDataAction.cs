@@ -189,7 +189,7 @@ namespace PellaLix.Action
 
                         CreateClaim createClaim = new CreateClaim(createClaimOperation, deliveryNumberInternal, orderReason, "02");
 
-                        CreateWorkflowController(createClaim).Process(false);
+                        CreateWorkflowController(createClaim).Process();
                         // Reached only if the claim workflow did not throw.
                         Navigate("deliveryClaimedContainersView");
                     }

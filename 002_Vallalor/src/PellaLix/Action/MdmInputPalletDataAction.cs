@@ -158,7 +158,7 @@ namespace PellaLix.Action
                     // A BarcodeChangeFailedException puts the original barcode back on the pallet,
                     // the session and the screen. Any other exception only shows a dialog and
                     // leaves those values as they are.
-                    controller.Process(false);
+                    controller.Process();
                 }
                 catch (BarcodeChangeFailedException)
                 {
@@ -333,7 +333,7 @@ namespace PellaLix.Action
                                                         new MapContainerOperation(session, sessionService), session.ScannedTemporaryContainer, session.ScannedContainer));
                                                 try
                                                 {
-                                                    controller1.Process(false);
+                                                    controller1.Process();
                                                 }
                                                 catch (ActionAbortedException)
                                                 {

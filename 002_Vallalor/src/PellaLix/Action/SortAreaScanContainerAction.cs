@@ -662,7 +662,7 @@ namespace PellaLix.Action
                             };
 
                             IWorkflowController controller = new WorkflowController(new ContainerScanned(new ContainerScannedOperation(manager, dialog, session, sessionService), barcodeAsString, ContainerType.None, "X", true));
-                            controller.Process(false);
+                            controller.Process();
 
                             var validator = ValidatorFactory.instance.GetValidator(session.ScannedContainer);
                             validator.Validate(Transactions.SortingArea);
@@ -778,7 +778,7 @@ namespace PellaLix.Action
                     wasRemoved = true;
                 };
                 IWorkflowController controller = new WorkflowController(new SortAreaAddContainer(new SortAreaAddContainerOperation(manager, dialog, sessionManager, sessionService, removeAction), session.ScannedContainer, session.SortingArea, this));
-                controller.Process(false);
+                controller.Process();
 
                 if (wasRemoved)
                 {
@@ -866,7 +866,7 @@ namespace PellaLix.Action
                     try
                     {
                         IWorkflowController controller = new WorkflowController(new SortAreaComplete(new SortAreaCompleteOperation(log, sessionService), session.SortingArea));
-                        controller.Process(false);
+                        controller.Process();
                         // Navigation away only happens when completing succeeded; otherwise the
                         // screen stays.
                         Navigate("glSelectApplicationView");

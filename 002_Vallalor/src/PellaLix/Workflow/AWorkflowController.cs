@@ -8,7 +8,7 @@ namespace PellaLix.Workflow
 {
     /// <summary>
     /// Base of the workflow controllers: holds the command to run and the logger. Process()
-    /// runs the command without a transaction.
+    /// runs the command inside a local database transaction; Process(false) runs it without one.
     /// </summary>
     public abstract class AWorkflowController : IWorkflowController
     {
@@ -23,7 +23,7 @@ namespace PellaLix.Workflow
 
         public void Process()
         {
-            this.Process(false);
+            this.Process(true);
         }
 
         public virtual void Process(bool setTransaction)
