@@ -37,10 +37,10 @@ public sealed class UiThread
 	/// <summary>Called with every exception a work item lets out.</summary>
 	public Action<Exception> OnError { get; set; } = ex => Console.Error.WriteLine("[ui] " + ex);
 
-	public void Post(Action action, WorkKind kind = WorkKind.App)
+	public void Post(Action action, WorkKind kind = WorkKind.App, string name = null)
 	{
 		Interlocked.Increment(ref pending);
-		queue.Add(new WorkItem(action, kind));
+		queue.Add(new WorkItem(action, kind, name));
 	}
 
 	/// <summary>Runs a function on the UI thread and waits for its result.</summary>
@@ -61,11 +61,59 @@ public sealed class UiThread
 
 	public void Invoke(Action action) => Invoke(() => { action(); return 0; });
 
+	/// <summary>Like Invoke, but gives up after the timeout when the UI thread stays busy.</summary>
+	public bool TryInvoke<T>(Func<T> func, TimeSpan timeout, out T result)
+	{
+		var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+		Post(() =>
+		{
+			try { done.SetResult(func()); }
+			catch (Exception ex) { done.SetException(ex); }
+		}, WorkKind.Host);
+		if (done.Task.Wait(timeout))
+		{
+			result = done.Task.Result;
+			return true;
+		}
+		result = default;
+		return false;
+	}
+
+	/// <summary>What the UI thread runs now and for how long (for a UI thread that stays busy).</summary>
+	public string Busy
+	{
+		get
+		{
+			var (what, since) = running;
+			return what == null ? null : $"{what} for {(Environment.TickCount64 - since) / 1000.0:0.0} s";
+		}
+	}
+
+	private (string What, long Since) running;
+
+	/// <summary>Names the code behind a work item: the async method it resumes, or the delegate's method.</summary>
+	internal static string Describe(Delegate work, object state = null)
+	{
+		object target = state is Delegate inner ? inner.Target : state ?? work.Target;
+		Type type = target?.GetType();
+		if (type is { IsGenericType: true } && type.Name.StartsWith("AsyncStateMachineBox", StringComparison.Ordinal))
+		{
+			Type machine = type.GetGenericArguments().FirstOrDefault(t => t.Name.StartsWith("<", StringComparison.Ordinal));
+			if (machine != null)
+			{
+				return machine.DeclaringType?.Name + "." + machine.Name;
+			}
+		}
+		Delegate shown = state as Delegate ?? work;
+		return shown.Method.DeclaringType?.Name + "." + shown.Method.Name;
+	}
+
 	private void Run()
 	{
 		SynchronizationContext.SetSynchronizationContext(Context);
 		foreach (WorkItem item in queue.GetConsumingEnumerable())
 		{
+			running = (item.Kind == WorkKind.App ? item.Name ?? Describe(item.Action) : null, Environment.TickCount64);
 			try
 			{
 				item.Action();
@@ -83,13 +131,14 @@ public sealed class UiThread
 				try { AfterWork?.Invoke(); }
 				catch (Exception ex) { OnError(ex); }
 			}
+			running = (null, 0);
 			Interlocked.Decrement(ref pending);
 		}
 	}
 
 	public void MarkActivity() => Interlocked.Exchange(ref lastAppWorkTicks, Environment.TickCount64);
 
-	private readonly record struct WorkItem(Action Action, WorkKind Kind);
+	private readonly record struct WorkItem(Action Action, WorkKind Kind, string Name);
 }
 
 /// <summary>App work, a timer tick (not counted as activity, it may tick forever) or the host's own reads.</summary>
@@ -101,7 +150,7 @@ internal sealed class UiSynchronizationContext : SynchronizationContext
 
 	public UiSynchronizationContext(UiThread ui) => this.ui = ui;
 
-	public override void Post(SendOrPostCallback d, object state) => ui.Post(() => d(state));
+	public override void Post(SendOrPostCallback d, object state) => ui.Post(() => d(state), WorkKind.App, UiThread.Describe(d, state));
 
 	public override void Send(SendOrPostCallback d, object state) => ui.Invoke(() => d(state));
 

@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using BabelGlobalInterface.Interface;
+using BabelGlobalUtil.Dialog;
 using Vallalor.Babel.Dialog.Presenters;
 using Vallalor.Babel.Interface;
 using Vallalor.Babel.Util;
@@ -133,7 +134,21 @@ namespace Vallalor.Babel.Dialog
 
                 try
                 {
-                    await PresenterFor(command.Type).PresentAsync(command, this);
+                    // The spinner steps aside while a dialog is shown and comes back when it is
+                    // answered, if its task still runs; otherwise the dialog would lie above a
+                    // spinner that can then no longer be closed from the top.
+                    IAsyncDisposable suspension = spinnerTaskService.Value is SpinnerTaskService spinnerTasks ? await spinnerTasks.SuspendSpinnerAsync() : null;
+                    try
+                    {
+                        await PresenterFor(command.Type).PresentAsync(command, this);
+                    }
+                    finally
+                    {
+                        if (suspension != null)
+                        {
+                            await suspension.DisposeAsync();
+                        }
+                    }
                 }
                 catch (Exception ex)
                 {
