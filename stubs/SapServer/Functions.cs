@@ -35,6 +35,13 @@ namespace SapServer
 			{
 				PT_COMP_IDENTIFICATION = World.Rows<ZMCT_S_COMP_IDENTIFICATION>(world.Table("companies")),
 				PT_AUTOSERVICE = World.Rows<ZMCT_AUTOSERVICE>(world.Table("autoServices")),
+				PT_SOAP_BUKRS_SPEC_TEXT = World.Rows<ZMCT_S_SOAP_BUKRS_SPEC_TEXT>(world.Table("companyTexts")),
+				PT_LIST_CONFIG = World.Rows<ZMCT_LIST_CONFIG>(world.Table("listConfigs")),
+				PT_MANUFACODE = World.Rows<ZMCT_MANUFACODE>(world.Table("manufacturerCodes")),
+				PT_MDM_SCREENCONFIG = World.Rows<ZMCT_S_MDM_SCREENCONFIG>(world.Table("mdmScreenConfigs")),
+				PT_TEXTONCYL = World.Rows<ZMCT_S_TEXTONCYL>(world.Table("textOnCyls")),
+				PT_POROUS_MASS = World.Rows<ZMCT_POROUS_MASS>(world.Table("porousMasses")),
+				PT_TEST_CONFIG = World.Rows<ZMCT_TEST_CONFIG>(world.Table("testConfigs")),
 				PT_RETURN = Check(r.PI_SESSIONID, out _) ?? Array.Empty<BAPIRET2>()
 			});
 			On<Z_MCT_SOAP_GET_PARAMETERSRequest>("Z_MCT_SOAP_GET_PARAMETERS", r => new Z_MCT_SOAP_GET_PARAMETERSResponse
@@ -208,6 +215,8 @@ namespace SapServer
 				response.PT_RETURN = Error($"Fill station {r.PI_FILL_STATION} does not exist", "024");
 				return response;
 			}
+			// The app reads this answer as the station's calibration: any text marks it calibrated.
+			response.PE_FILL_STATION_LOCKED = World.Text(station, "CALIBRATION");
 			response.PT_FILLSTATIONDATA = new[] { World.Row<ZMCT_S_FILLSTATIONDATA>(station) };
 			response.PT_DESCRIPTION = new[] { World.Row<ZMCT_S_DESCRIPTION>(station) };
 			response.PT_MATNR = (station["PRODUCTS"]?.AsArray() ?? new JsonArray()).Select(m => new ZMCT_S_MATNR { MATNR = m!.ToString() }).ToArray();

@@ -58,6 +58,12 @@ namespace SapServer
 			root[table]!.AsArray().Add(record);
 		}
 
+		public void Remove(string table, JsonObject record)
+		{
+			Table(table);
+			root[table]!.AsArray().Remove(record);
+		}
+
 		public JsonObject Find(string table, string field, string value)
 		{
 			return Table(table).FirstOrDefault(r => Text(r, field) == value);

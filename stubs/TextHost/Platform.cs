@@ -58,21 +58,74 @@ internal sealed class HostServices : IServiceProvider
 	private readonly IServiceProvider inner;
 	private readonly IDispatcher dispatcher;
 	private readonly IAnimationManager animationManager;
+	private readonly Lazy<IMauiHandlersFactory> handlers;
 
 	public HostServices(IServiceProvider inner, UiThread ui)
 	{
 		this.inner = inner;
 		dispatcher = new HostDispatcherProvider(ui).GetForCurrentThread();
 		animationManager = new AnimationManager(new UiTicker(ui));
+		handlers = new(() => HostHandlersFactory.Wrap((IMauiHandlersFactory)inner.GetService(typeof(IMauiHandlersFactory))));
 	}
 
 	public object GetService(Type serviceType)
 	{
+		if (serviceType == typeof(IMauiHandlersFactory)) return handlers.Value;
 		if (serviceType == typeof(IDispatcher)) return dispatcher;
 		if (serviceType == typeof(IAnimationManager)) return animationManager;
 		if (serviceType == typeof(ITicker)) return animationManager.Ticker;
 		return inner.GetService(serviceType);
 	}
+}
+
+/// <summary>
+/// The handlers of views, as code that gives a view its handler by hand (ToHandler) gets them:
+/// there is no native control here, so a view gets a handler without one, which draws nothing and
+/// leaves the view as it is; everything else is asked of the app's own factory.
+/// </summary>
+public class HostHandlersFactory : DispatchProxy
+{
+	private IMauiHandlersFactory inner;
+
+	public static IMauiHandlersFactory Wrap(IMauiHandlersFactory inner)
+	{
+		IMauiHandlersFactory proxy = Create<IMauiHandlersFactory, HostHandlersFactory>();
+		((HostHandlersFactory)(object)proxy).inner = inner;
+		return proxy;
+	}
+
+	protected override object Invoke(MethodInfo method, object[] args)
+	{
+		Type type = args.OfType<Type>().FirstOrDefault() ?? args.OfType<IElement>().FirstOrDefault()?.GetType()
+			?? (method.IsGenericMethod ? method.GetGenericArguments()[0] : null);
+		if (type != null && typeof(IView).IsAssignableFrom(type))
+		{
+			if (method.Name == "GetHandler") return new HostViewHandler();
+			if (method.Name == "GetHandlerType") return typeof(HostViewHandler);
+		}
+		try
+		{
+			return method.Invoke(inner, args);
+		}
+		catch (TargetInvocationException e)
+		{
+			throw e.InnerException!;
+		}
+	}
+}
+
+/// <summary>
+/// A view's handler without a native control; it maps no properties, and its commands are those
+/// of every view (focus requests go to the element's FocusChangeRequested, as without a handler).
+/// </summary>
+internal sealed class HostViewHandler : ViewHandler<IView, object>
+{
+	public HostViewHandler()
+		: base(new PropertyMapper<IView, HostViewHandler>(), new CommandMapper<IView, HostViewHandler>(ViewCommandMapper))
+	{
+	}
+
+	protected override object CreatePlatformView() => new object();
 }
 
 /// <summary>The frame clock of animations: ticks on the UI thread while animations run.</summary>

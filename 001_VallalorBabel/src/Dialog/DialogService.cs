@@ -14,7 +14,7 @@ namespace Vallalor.Babel.Dialog
     /// modal stack; tasks with a spinner run through the ISpinnerTaskService, which queues them and
     /// uses this class as its ISpinnerUI.
     /// </summary>
-    public class DialogService : IDialogService, IUiFacade, ISpinnerUI
+    public class DialogService : IDialogService, IUiFacade, ISpinnerUI, IPalletDialog, IPricingDialog
     {
         private static bool overlayInitialized;
 
@@ -182,11 +182,41 @@ namespace Vallalor.Babel.Dialog
                 IDialogService.DialogButtons.ContainerProduct => new[] { "CONTAINER", "PRODUCT" },
                 IDialogService.DialogButtons.YesNoExit => new[] { "YES", "NO", "EXIT" },
                 IDialogService.DialogButtons.CashSalesRushOrderCancel => new[] { "CASH_SALES", "RUSH_ORDER", "CANCEL" },
-                IDialogService.DialogButtons.Cancel => new[] { "CANCEL" },
+                IDialogService.DialogButtons.Cancel => new[] { "PROCEED", "CANCEL" },
                 IDialogService.DialogButtons.RetryContinueExit => new[] { "RETRY", "CONTINUE", "EXIT" },
                 _ => new[] { "OK" },
             };
             return keys.Select(GetString).ToArray();
+        }
+
+        #endregion
+
+        #region IPalletDialog
+
+        /// <summary>
+        /// Offers the pallet choices the flags name, and cancel, and answers with the one chosen.
+        /// </summary>
+        public async Task<PalletDialogResult> QueuePalletDialog(byte buttons, string caption = null)
+        {
+            var defs = PalletDialogButtonHelper.GetButtonDefs(buttons, manager).Append((Text: GetString("CANCEL"), Result: PalletDialogResult.Cancel)).ToArray();
+            var answer = new TaskCompletionSource<PalletDialogResult>(TaskCreationOptions.RunContinuationsAsynchronously);
+            await QueueDialog(IDialogService.DialogType.MultipleChoice, null, caption, defs.Select(d => d.Text).ToArray(),
+                defs.Select(d => (Func<Task>)(() => { answer.TrySetResult(d.Result); return Task.CompletedTask; })).ToArray());
+            return await answer.Task;
+        }
+
+        #endregion
+
+        #region IPricingDialog
+
+        /// <summary>
+        /// Queued like the other dialogs; the pricing presenter shows the amounts.
+        /// </summary>
+        public Task QueuePricingDialog(string title = null, string message = null, string netValue = null, string netCurrency = null, string taxValue = null, string taxCurrency = null, string grossValue = null, string grossCurrency = null, string proceedingMessage = null, string[] buttonTexts = null, Func<Task>[] actions = null)
+        {
+            Enqueue(new DialogCommand(IDialogService.DialogType.Pricing, title, message, buttonTexts ?? new[] { GetString("OK") }, actions, null, false,
+                new PricingPayload(netValue, netCurrency, taxValue, taxCurrency, grossValue, grossCurrency, proceedingMessage)));
+            return Task.CompletedTask;
         }
 
         #endregion

@@ -30,6 +30,14 @@ public abstract class ABaseContentPage : ContentPage
     /// </summary>
     protected bool executeePerforme = true;
 
+    /// <summary>
+    /// Counts the appearances of all screens. A screen that a modal page (spinner, dialog) covered
+    /// keeps the count of that moment; seeing it unchanged on its next appearance means only the
+    /// modal page closed, no other screen came in between.
+    /// </summary>
+    private static int appearances;
+    private int coveredAt = -1;
+
     protected ABaseContentPage(AAction action, IKeyboardHelper keyboardHelper, IKeyboardFocusPolicyProvider keyboardPolicyProvider, IKeyListener keyListener, IEventAggregator eventAggregator)
     {
         this.action = action;
@@ -53,6 +61,14 @@ public abstract class ABaseContentPage : ContentPage
         action.OnAppearing();
         keyListener?.AddEnterKeyListener(EnterButtonListener);
 
+        // Uncovered by a closing modal page the screen is not arriving anew: its initialization
+        // tasks are not run again (the action re-arms them for a real arrival).
+        if (coveredAt == appearances)
+        {
+            action.SkipInitializationOnce = true;
+        }
+        coveredAt = -1;
+        appearances++;
         _ = FocusAndInitializeAsync();
     }
 
@@ -73,6 +89,7 @@ public abstract class ABaseContentPage : ContentPage
     {
         base.OnDisappearing();
 
+        coveredAt = Navigation.ModalStack.Count > 0 ? appearances : -1;
         keyListener?.RemoveEnterTabKeyListener();
         action.OnDisappearing();
     }

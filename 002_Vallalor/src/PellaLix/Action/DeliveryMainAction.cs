@@ -222,6 +222,21 @@ namespace PellaLix.Action
             }
             NavigationActionText = headerText;
             SetNavigationTitles();
+
+            DeliveryNumberLabelText = manager.GetString("CUSTOMERDETAILS_LABEL_DELIVERY");
+            DeliveryDateLabelText = manager.GetString("CUSTOMERDETAILS_LABEL_DELIVERYDATE");
+            CustomerNoLabelText = manager.GetString("CUSTOMERDETAILS_LABEL_CUSTOMERNUMBE");
+            NameLabelText = manager.GetString("CUSTOMERDETAILS_LABEL_NAME");
+            AddressLabelText = manager.GetString("CUSTOMERDETAILS_LABEL_ADRESS");
+            DeliveryButtonText = manager.GetString("CUSTOMERDETAILS_BUTTON_DELIVER");
+            ReturnButtonText = manager.GetString("CUSTOMERDETAILS_BUTTON_RETURN");
+            ClaimButtonText = manager.GetString("CUSTOMERDETAILS_BUTTON_CLAIM");
+            SpecialServicesButtonText = manager.GetString("CUSTOMERDETAILS_BUTTON_SERVICES");
+            HeaderTextButtonText = manager.GetString("DELIVERY_HEADER_TEXT");
+            TakeCylPictureButtonText = manager.GetString("DELIVERY_TAKE_PICTURE_MAIN_DELIVERY");
+            PreviewButtonText = manager.GetString("CUSTOMERDETAILS_BUTTON_PREVIEW");
+            FinishDeliveryButtonText = manager.GetString("CUSTOMERDETAILS_BUTTON_COMPLETE");
+            OtherDeliveryButtonText = manager.GetString("CUSTOMERDETAILS_BUTTON_OTHER_DELIVERY");
             
             // Online, the current stock is reset each time the screen is performed.
             // SelectedProduct is cleared so no product carries over into the next step.
@@ -615,6 +630,8 @@ namespace PellaLix.Action
                 // proceed stays false unless the first callback runs, so any other dialog outcome
                 // aborts the finish.
                 bool proceed = false;
+                // The queue call returns once the question is queued; the answer comes through the buttons.
+                var answered = new TaskCompletionSource<bool>();
 
                 await dialog.QueueDialog(
                     IDialogService.DialogType.Question,
@@ -626,15 +643,18 @@ namespace PellaLix.Action
                         async () =>
                         {
                             proceed = true;
+                            answered.TrySetResult(true);
                             await Task.CompletedTask;
                         },
                         async () =>
                         {
                             proceed = false;
+                            answered.TrySetResult(false);
                             await Task.CompletedTask;
                         }
                     }
                 );
+                await answered.Task;
 
                 if (!proceed) return;
 

@@ -255,6 +255,10 @@ namespace PellaLix.Session.Service
                 }
             }
 
+            unloadItems = unloadItemsList.ToArray();
+            unloadItemContainers = unloadItemContainerList.ToArray();
+            unloadUntrack = unloadUntrackList.ToArray();
+
             var result = this.WasCall("Z_MCT_SOAP_COMPLETE_UNLOADING", () =>
                 {
                     // Unlike the other calls, this call's return value is used as the method's

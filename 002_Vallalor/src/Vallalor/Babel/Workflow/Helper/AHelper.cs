@@ -205,9 +205,9 @@ namespace Vallalor.Babel.Workflow.Helper
             // Queue the dialog
             await dialog.QueueDialog(
                 DialogType.INFOQUESTION,
+                DialogButtons.YesNo,
                 null,
                 string.Format(manager.GetString("QUESTION_CONTAINER_NOT_NECESSARY"), container.Barcode, Deliverable.Number),
-                null,
                 resultActions.ToArray()
             );
 
@@ -249,9 +249,9 @@ namespace Vallalor.Babel.Workflow.Helper
             // Queue the dialog
             await dialog.QueueDialog(
                 DialogType.INFOQUESTION,
+                DialogButtons.YesNo,
                 null,
                 string.Format(manager.GetString("QUESTION_CONTAINER_NOT_NECESSARY"), barcodes, Deliverable.Number),
-                null,
                 resultActions.ToArray()
             );
 

@@ -120,6 +120,8 @@ public class LoadOfflineTicketOperation
     private void DriverHealthCheck()
     {
         bool isFeelingGood = false;
+        // The queue call returns once the question is queued; the answer comes through the buttons.
+        var answered = new System.Threading.Tasks.TaskCompletionSource<bool>();
         dialog
             .QueueDialog(
                 IDialogService.DialogType.QUESTION,
@@ -131,6 +133,7 @@ public class LoadOfflineTicketOperation
                     async () =>
                     {
                         isFeelingGood = true;
+                        answered.TrySetResult(true);
                         await System.Threading.Tasks.Task.CompletedTask;
                     },
                     async () =>
@@ -142,6 +145,7 @@ public class LoadOfflineTicketOperation
                             null, null, false, "icon_seak_pda.png"
                         );
                         isFeelingGood = false;
+                        answered.TrySetResult(false);
                         await System.Threading.Tasks.Task.CompletedTask;
                     },
                 },
@@ -150,6 +154,7 @@ public class LoadOfflineTicketOperation
             )
             .GetAwaiter()
             .GetResult();
+        answered.Task.GetAwaiter().GetResult();
         if (!isFeelingGood)
         {
             throw new ActionAbortedException();
