@@ -5,6 +5,10 @@ using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using SapServer;
 
+// One program at a time: the runs wait for the app to settle, and the tests that open the app's
+// database or container in this process share its process-wide state.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Babel.Tests
 {
     /// <summary>

@@ -100,6 +100,26 @@ namespace Babel.Tests
         }
 
         [Fact]
+        public void SortingAreaReturnsEmptiesOnANewDeliveryAndBooksTheCostCenterReturn()
+        {
+            using var app = AppRun.Start();
+            string output = app.Run(As("tap 18", "tap 3", "type 2 16000011", "enter", "type 2 16000012", "enter",
+                "type 2 16000013", "enter", "show", "tap 6"));
+            Assert.Contains("Sorting: empties", output);
+            Assert.Contains("list (3 items", output);
+            Assert.Contains("=== GlSelectApplicationView ===", AppRun.LastScreen(output));
+            JsonObject world = app.State();
+            JsonObject delivery = world["deliveries"]!.AsArray().Select(d => d!.AsObject())
+                .Single(d => (string)d["SHIPTO_PARTY"] == "0000260001");
+            Assert.Equal("01", (string)delivery["DELIVERY_TYPE"]);
+            Assert.Equal("06", (string)delivery["STATUS"]);
+            Assert.Equal(new[] { "16000011", "16000012" }, delivery["DELIVERED"]!.AsArray().Select(r => (string)r!["BARCODE"]).OrderBy(b => b));
+            Assert.Equal("0002", (string)Container(world, "16000011")["STORAGELOC"]);
+            Assert.Contains(world["sortings"]!.AsArray(), s => (string)s!["MOVE_TYPES"] == "202" && (string)s["CONTAINERIDS"] == "SORT-0013");
+            Assert.Equal("", (string)Container(world, "16000013")["LOCKTYPE"]);
+        }
+
+        [Fact]
         public void ReturnToPlantListsTheEndPlantAndPostsNothing()
         {
             using var app = AppRun.Start();
