@@ -67,7 +67,8 @@ public class ServiceModule : Module
 
         // Printing
         builder.RegisterType<PrinterFactory>().As<IPrinterFactory>().InstancePerDependency();
-        builder.RegisterType<PrintLayoutFactory>().As<IPrintLayoutFactory>().InstancePerDependency();
+        // Its layout table is static and filled by the constructor, which can run once a process.
+        builder.RegisterType<PrintLayoutFactory>().As<IPrintLayoutFactory>().SingleInstance();
         builder.RegisterType<PrintContainerTagOperation>().As<IPrintContainerTagOperation>().InstancePerDependency();
 
         // Parameter objects of the SAP services and of every action. KeyListener and

@@ -1,0 +1,138 @@
+using System.Globalization;
+using System.Text.Json.Nodes;
+using SapWas;
+
+namespace SapServer
+{
+	/// <summary>
+	/// This part: stock-taking, LIMS and toll manufacturing.
+	/// A physical inventory document is a record of "inventories" (PHYSINVENTORY, FISCAL_YEAR,
+	/// PLANT, STORAGE_LOCATION, STOCK_TYPE, CONTAINERSTATUS, CHECKS = the mask of container checks
+	/// the app applies, COUNTED = "X" once counted) with its items in "inventoryItems"
+	/// (ZMCT_S_INVENTORYITEM fields, COUNTED_QTY once counted, COUNTED_CONTAINERS the ids counted).
+	/// </summary>
+	public partial class Functions
+	{
+		private const string MovementInventory = "11";
+
+		private void RegisterStock()
+		{
+			On<Z_MCT_SOAP_GET_INVENTORYRequest>("Z_MCT_SOAP_GET_INVENTORY", GetInventory);
+			On<Z_MCT_SOAP_SET_INVENTORYRequest>("Z_MCT_SOAP_SET_INVENTORY", SetInventory);
+		}
+
+		private JsonObject FindInventory(string number, string fiscalYear)
+		{
+			return world.Table("inventories").FirstOrDefault(i => World.Text(i, "PHYSINVENTORY") == number && World.Text(i, "FISCAL_YEAR") == fiscalYear);
+		}
+
+		private List<JsonObject> InventoryItems(JsonObject inventory)
+		{
+			return world.Table("inventoryItems").Where(i => World.Text(i, "PHYSINVENTORY") == World.Text(inventory, "PHYSINVENTORY")).ToList();
+		}
+
+		/// <summary>
+		/// The document's items. The app reads the count position as the mask of container checks.
+		/// </summary>
+		private object GetInventory(Z_MCT_SOAP_GET_INVENTORYRequest r)
+		{
+			var response = new Z_MCT_SOAP_GET_INVENTORYResponse
+			{
+				PE_FISCAL_YEAR = string.Empty, PE_INVENTORY_NUMBER = string.Empty, PE_STORAGE_LOCATION = string.Empty,
+				PT_INVENTORYITEM = Array.Empty<ZMCT_S_INVENTORYITEM>(), PT_RETURN = Check(r.PI_SESSIONID, out _)
+			};
+			if (response.PT_RETURN != null)
+			{
+				return response;
+			}
+			JsonObject inventory = FindInventory(r.PI_INVENTORY_NUMBER, r.PI_FISCAL_YEAR);
+			if (inventory == null)
+			{
+				response.PT_RETURN = Error($"Physical inventory document {r.PI_INVENTORY_NUMBER} does not exist in fiscal year {r.PI_FISCAL_YEAR}", "301", "M7");
+				return response;
+			}
+			if (World.Text(inventory, "STORAGE_LOCATION") != r.PI_STORAGE_LOCATION)
+			{
+				response.PT_RETURN = Error($"Physical inventory document {r.PI_INVENTORY_NUMBER} is for storage location {World.Text(inventory, "STORAGE_LOCATION")}", "302", "M7");
+				return response;
+			}
+			if (World.Text(inventory, "COUNTED") == "X")
+			{
+				response.PT_RETURN = Error($"Physical inventory document {r.PI_INVENTORY_NUMBER} has already been counted", "303", "M7");
+				return response;
+			}
+			response.PE_ITEM_COUNT = int.Parse(World.Text(inventory, "CHECKS") is string checks && checks != string.Empty ? checks : "0", CultureInfo.InvariantCulture);
+			response.PE_FISCAL_YEAR = World.Text(inventory, "FISCAL_YEAR");
+			response.PE_INVENTORY_NUMBER = World.Text(inventory, "PHYSINVENTORY");
+			response.PE_STORAGE_LOCATION = World.Text(inventory, "STORAGE_LOCATION");
+			response.PT_INVENTORYITEM = World.Rows<ZMCT_S_INVENTORYITEM>(InventoryItems(inventory));
+			response.PT_RETURN = Array.Empty<BAPIRET2>();
+			return response;
+		}
+
+		/// <summary>
+		/// Posts the count: each correctly counted container gets an inventory movement and its
+		/// item the number of containers counted; an item sent without containers is counted with
+		/// the quantity sent. The document is then counted.
+		/// </summary>
+		private object SetInventory(Z_MCT_SOAP_SET_INVENTORYRequest r)
+		{
+			var items = r.PT_INVENTORYITEM ?? Array.Empty<ZMCT_S_INVENTORYITEM>();
+			var counted = r.PT_INVENTORYITEM_CONTAINER ?? Array.Empty<ZMCT_S_INVENTORYITEM_CONTAINER>();
+			var response = new Z_MCT_SOAP_SET_INVENTORYResponse { PT_INVENTORYITEM = items, PT_INVENTORYITEM_CONTAINER = counted, PT_RETURN = Check(r.PI_SESSIONID, out JsonObject user) };
+			if (response.PT_RETURN != null)
+			{
+				return response;
+			}
+			JsonObject inventory = FindInventory(r.PI_INVENTORY_NUMBER, r.PI_FISCAL_YEAR);
+			if (inventory == null)
+			{
+				response.PT_RETURN = Error($"Physical inventory document {r.PI_INVENTORY_NUMBER} does not exist in fiscal year {r.PI_FISCAL_YEAR}", "301", "M7");
+				return response;
+			}
+			if (World.Text(inventory, "COUNTED") == "X")
+			{
+				response.PT_RETURN = Error($"Physical inventory document {r.PI_INVENTORY_NUMBER} has already been counted", "303", "M7");
+				return response;
+			}
+			var records = InventoryItems(inventory);
+			JsonObject Item(string item) => records.FirstOrDefault(i => World.Text(i, "ITEM") == item);
+			foreach (var row in counted)
+			{
+				if (Item(row.ITEM) == null)
+				{
+					response.PT_RETURN = Error($"Item {row.ITEM} does not exist in physical inventory document {r.PI_INVENTORY_NUMBER}", "304", "M7");
+					return response;
+				}
+				if (FindContainer(null, row.CONTAINERID) == null)
+				{
+					response.PT_RETURN = ContainerNotFound(null, row.CONTAINERID);
+					return response;
+				}
+			}
+			foreach (var row in counted.Where(c => c.MOVEMENTSTATUS == "01"))
+			{
+				JsonObject item = Item(row.ITEM);
+				JsonObject container = FindContainer(null, row.CONTAINERID);
+				BookMovement(container, MovementInventory, user);
+				container["INVENTORYMISSED"] = string.Empty;
+				var ids = item["COUNTED_CONTAINERS"]?.AsArray() ?? new JsonArray();
+				ids.Add(row.CONTAINERID);
+				item["COUNTED_CONTAINERS"] = ids;
+				item["COUNTED_QTY"] = ids.Count;
+			}
+			foreach (var row in items)
+			{
+				JsonObject item = Item(row.ITEM);
+				if (item != null)
+				{
+					item["COUNTED_QTY"] = row.QUANTITY;
+				}
+			}
+			inventory["COUNTED"] = "X";
+			world.Save();
+			response.PT_RETURN = Array.Empty<BAPIRET2>();
+			return response;
+		}
+	}
+}
