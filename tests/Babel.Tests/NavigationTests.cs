@@ -6,6 +6,7 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using TextHost;
 using Vallalor.Babel;
+using Vallalor.Babel.BO.Persistence;
 using Vallalor.Babel.Navigation;
 using Xunit;
 
@@ -53,6 +54,8 @@ namespace Babel.Tests
                         problems.Add($"{name}: {ex.GetBaseException().Message}");
                     }
                 }
+                // As the window's Destroying does: the database writer thread is one a process.
+                DIRegistration.Container.Resolve<IPersistenceConnection>().ShutDown();
                 return problems;
             });
             Assert.True(navigation_has_views(), "navigation.xml holds no view");
