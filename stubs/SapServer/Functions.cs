@@ -42,6 +42,7 @@ namespace SapServer
 				PT_TEXTONCYL = World.Rows<ZMCT_S_TEXTONCYL>(world.Table("textOnCyls")),
 				PT_POROUS_MASS = World.Rows<ZMCT_POROUS_MASS>(world.Table("porousMasses")),
 				PT_TEST_CONFIG = World.Rows<ZMCT_TEST_CONFIG>(world.Table("testConfigs")),
+				PT_SHIPPING_INSTRUCTION = World.Rows<ZMCT_S_SHIPPING_INSTRUCTION>(world.Table("shippingInstructions")),
 				PT_RETURN = Check(r.PI_SESSIONID, out _) ?? Array.Empty<BAPIRET2>()
 			});
 			On<Z_MCT_SOAP_GET_PARAMETERSRequest>("Z_MCT_SOAP_GET_PARAMETERS", r => new Z_MCT_SOAP_GET_PARAMETERSResponse

@@ -331,7 +331,18 @@ namespace SapServer
 				JsonObject product = world.Find("products", "PRODUCTNUMBER", item.MATNR);
 				string emptyMaterial = World.Text(orders[item], "MATNR_EMPTY");
 				container["STATUS"] = "02";
-				container["MATNR_FULL"] = item.MATNR;
+				if (World.Text(container, "CONTAINERTYPE") == TypeIceBin)
+				{
+					// An ice bin keeps its own products; the filled product is its content.
+					container["CONTENTMATNR"] = item.MATNR;
+					container["ACTUALAMOUNT"] = item.FILLED_QUANTITY + item.RESIDUAL_QUANTITY;
+					container["AMOUNTUNIT"] = string.IsNullOrEmpty(item.AMEIN) ? item.MEINS ?? string.Empty : item.AMEIN;
+					container["FILLDATE"] = day.ToString("dd.MM.yyyy");
+				}
+				else
+				{
+					container["MATNR_FULL"] = item.MATNR;
+				}
 				if (emptyMaterial != string.Empty)
 				{
 					container["MATNR_EMPTY"] = emptyMaterial;

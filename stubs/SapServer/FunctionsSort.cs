@@ -99,7 +99,8 @@ namespace SapServer
 		/// material, when sent, becomes the other one), 101 writes the gas off (the container is
 		/// empty in unrestricted stock afterwards), 551/553/555 scrap the container (deletion
 		/// flag), 201/261 issue it to the cost center/order and 541 to the vendor (lock type 04/02),
-		/// 202/262/501 receive it into the item's plant and storage location. Every container is
+		/// 202/262/501 receive it into the item's plant and storage location; an item's sales order
+		/// and item (entered for configurable items) become the container's. Every container is
 		/// checked first (known, not locked by another session, in the item's plant and the stock
 		/// the movement takes it from, not scrapped); nothing is booked when one fails. Missing
 		/// movements sent along are booked as the container's return on their date.
@@ -118,9 +119,10 @@ namespace SapServer
 			{
 				return response;
 			}
+			// An empty movement (toll manufacturing always posts its stock correction first) books nothing.
 			if (items.Length == 0)
 			{
-				response.PT_RETURN = Error("The goods movement has no items", "040");
+				response.PT_RETURN = Array.Empty<BAPIRET2>();
 				return response;
 			}
 
@@ -227,6 +229,11 @@ namespace SapServer
 			if (!string.IsNullOrEmpty(item.MOVE_STLOC))
 			{
 				container["STORAGELOC"] = item.MOVE_STLOC;
+			}
+			if (!string.IsNullOrEmpty(item.SALES_ORD))
+			{
+				container["AUFNR"] = item.SALES_ORD;
+				container["POSNR"] = item.S_ORD_ITEM ?? string.Empty;
 			}
 			if (!string.IsNullOrEmpty(item.MOVE_MAT))
 			{

@@ -10,6 +10,9 @@ namespace SapServer
 	/// PLANT, STORAGE_LOCATION, STOCK_TYPE, CONTAINERSTATUS, CHECKS = the mask of container checks
 	/// the app applies, COUNTED = "X" once counted) with its items in "inventoryItems"
 	/// (ZMCT_S_INVENTORYITEM fields, COUNTED_QTY once counted, COUNTED_CONTAINERS the ids counted).
+	/// A LIMS document is a record of "limsDocuments" (ZMCT_S_PROCESS_ORDER fields, the sales order
+	/// ORDER_NUMBER and ORDER_POSITION by which its completion names it, STATUS COMPLETED once done,
+	/// CONTAINERS the ids prepared for it); a prepared container is assigned to its order (AUFNR, POSNR).
 	/// </summary>
 	public partial class Functions
 	{
@@ -19,6 +22,8 @@ namespace SapServer
 		{
 			On<Z_MCT_SOAP_GET_INVENTORYRequest>("Z_MCT_SOAP_GET_INVENTORY", GetInventory);
 			On<Z_MCT_SOAP_SET_INVENTORYRequest>("Z_MCT_SOAP_SET_INVENTORY", SetInventory);
+			On<Z_MCT_SOAP_GET_LIMS_DOCUMENTRequest>("Z_MCT_SOAP_GET_LIMS_DOCUMENT", GetLimsDocument);
+			On<Z_MCT_SOAP_COMPLETE_LIMSRequest>("Z_MCT_SOAP_COMPLETE_LIMS", CompleteLims);
 		}
 
 		private JsonObject FindInventory(string number, string fiscalYear)
@@ -130,6 +135,105 @@ namespace SapServer
 				}
 			}
 			inventory["COUNTED"] = "X";
+			world.Save();
+			response.PT_RETURN = Array.Empty<BAPIRET2>();
+			return response;
+		}
+
+		/// <summary>
+		/// The LIMS document of a sales order item; null when there is none.
+		/// </summary>
+		private JsonObject FindLimsDocument(string salesOrder, string item)
+		{
+			return world.Table("limsDocuments").FirstOrDefault(d => WithoutLeadingZeros(World.Text(d, "ORDER_NUMBER")) == WithoutLeadingZeros(salesOrder)
+				&& WithoutLeadingZeros(World.Text(d, "ORDER_POSITION")) == WithoutLeadingZeros(item));
+		}
+
+		/// <summary>
+		/// The open LIMS document of a process order, or else of a sales order item, with the numbers
+		/// in SAP's internal format (process order 12 digits, sales order 10, item 6).
+		/// </summary>
+		private object GetLimsDocument(Z_MCT_SOAP_GET_LIMS_DOCUMENTRequest r)
+		{
+			var response = new Z_MCT_SOAP_GET_LIMS_DOCUMENTResponse { PT_PROCESS_ORDER = Array.Empty<ZMCT_S_PROCESS_ORDER>(), PT_RETURN = Check(r.PI_SESSIONID, out _) };
+			if (response.PT_RETURN != null)
+			{
+				return response;
+			}
+			JsonObject document = !string.IsNullOrEmpty(r.PI_ORDER_NUMBER)
+				? world.Table("limsDocuments").FirstOrDefault(d => WithoutLeadingZeros(World.Text(d, "PROCESS_ORDER")) == WithoutLeadingZeros(r.PI_ORDER_NUMBER))
+				: FindLimsDocument(r.PI_SALES_ORDER_NUMBER, r.PI_SALES_ITEM);
+			string name = !string.IsNullOrEmpty(r.PI_ORDER_NUMBER) ? $"process order {WithoutLeadingZeros(r.PI_ORDER_NUMBER)}" : $"sales order {WithoutLeadingZeros(r.PI_SALES_ORDER_NUMBER)} item {WithoutLeadingZeros(r.PI_SALES_ITEM)}";
+			if (document == null)
+			{
+				response.PT_RETURN = Error($"No LIMS document exists for {name}", "050");
+				return response;
+			}
+			if (World.Text(document, "STATUS") == OrderCompleted)
+			{
+				response.PT_RETURN = Error($"The LIMS document for {name} is already completed", "051");
+				return response;
+			}
+			ZMCT_S_PROCESS_ORDER order = World.Row<ZMCT_S_PROCESS_ORDER>(document);
+			order.PROCESS_ORDER = WithoutLeadingZeros(order.PROCESS_ORDER).PadLeft(12, '0');
+			order.ORDER_NUMBER = string.IsNullOrEmpty(order.ORDER_NUMBER) ? string.Empty : WithoutLeadingZeros(order.ORDER_NUMBER).PadLeft(10, '0');
+			order.ORDER_POSITION = string.IsNullOrEmpty(order.ORDER_POSITION) ? string.Empty : WithoutLeadingZeros(order.ORDER_POSITION).PadLeft(6, '0');
+			response.PT_PROCESS_ORDER = new[] { order };
+			response.PT_RETURN = Array.Empty<BAPIRET2>();
+			return response;
+		}
+
+		/// <summary>
+		/// Completes the LIMS documents named by the sales order items sent: each container sent is
+		/// assigned to its document's order, and the document is completed with its containers.
+		/// Nothing is booked when one row is wrong.
+		/// </summary>
+		private object CompleteLims(Z_MCT_SOAP_COMPLETE_LIMSRequest r)
+		{
+			var rows = r.PT_LIMS_PREPDATA ?? Array.Empty<ZMCT_S_LIMS_PREPDATA>();
+			var response = new Z_MCT_SOAP_COMPLETE_LIMSResponse { PT_LIMS_PREPDATA = rows, PT_RETURN = Check(r.PI_SESSIONID, out _) };
+			if (response.PT_RETURN != null)
+			{
+				return response;
+			}
+			if (rows.Length == 0)
+			{
+				response.PT_RETURN = Error("No containers were sent for the LIMS document", "052");
+				return response;
+			}
+			foreach (var row in rows)
+			{
+				JsonObject document = FindLimsDocument(row.ORDER_NUMBER, row.ORDER_ITEM);
+				if (document == null)
+				{
+					response.PT_RETURN = Error($"No LIMS document exists for sales order {WithoutLeadingZeros(row.ORDER_NUMBER)} item {WithoutLeadingZeros(row.ORDER_ITEM)}", "050");
+					return response;
+				}
+				if (World.Text(document, "STATUS") == OrderCompleted)
+				{
+					response.PT_RETURN = Error($"The LIMS document for sales order {WithoutLeadingZeros(row.ORDER_NUMBER)} item {WithoutLeadingZeros(row.ORDER_ITEM)} is already completed", "051");
+					return response;
+				}
+				if (FindContainer(null, row.CONTAINERID) == null)
+				{
+					response.PT_RETURN = ContainerNotFound(null, row.CONTAINERID);
+					return response;
+				}
+			}
+			foreach (var row in rows)
+			{
+				JsonObject document = FindLimsDocument(row.ORDER_NUMBER, row.ORDER_ITEM);
+				JsonObject container = FindContainer(null, row.CONTAINERID);
+				container["AUFNR"] = World.Text(document, "PROCESS_ORDER");
+				container["POSNR"] = World.Text(document, "ORDER_POSITION");
+				var ids = document["CONTAINERS"]?.AsArray() ?? new JsonArray();
+				ids.Add(row.CONTAINERID);
+				document["CONTAINERS"] = ids;
+			}
+			foreach (var row in rows)
+			{
+				FindLimsDocument(row.ORDER_NUMBER, row.ORDER_ITEM)["STATUS"] = OrderCompleted;
+			}
 			world.Save();
 			response.PT_RETURN = Array.Empty<BAPIRET2>();
 			return response;

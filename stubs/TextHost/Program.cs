@@ -15,6 +15,7 @@
 //   TEXTHOST_TRACE=1   (environment) also prints every page appearing/disappearing
 using System.Diagnostics;
 using System.Globalization;
+using Autofac;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using TextHost;
@@ -269,6 +270,15 @@ string Run(string command, string[] words, string line)
 	}
 }
 
+// A job the app runs behind its spinner may work a while without the UI or SAP (the local
+// database); it has settled when the job ends or waits for the answer to a dialog.
+bool JobRunning()
+{
+	var container = BabelGlobalUtil.DIRegistration.Container;
+	return container?.Resolve<BabelGlobalInterface.Interface.ISpinnerTaskService>() is BabelGlobalUtil.Dialog.SpinnerTaskService jobs && jobs.HasPendingOperations()
+		&& container.Resolve<BabelGlobalInterface.Interface.IDialogService>().IsDialogQueueEmpty;
+}
+
 // Waits for the app to settle, then prints the screen and returns its numbered elements.
 List<Target> Show(int factor = 1)
 {
@@ -280,7 +290,7 @@ List<Target> Show(int factor = 1)
 	while (clock.Elapsed.TotalSeconds < waitCap * factor && !quit.IsCancellationRequested)
 	{
 		Thread.Sleep(50);
-		if (ui.Pending > 0 || ui.MillisecondsSinceAppWork < QuietMs || http.InFlight > 0)
+		if (ui.Pending > 0 || ui.MillisecondsSinceAppWork < QuietMs || http.InFlight > 0 || JobRunning())
 		{
 			last = null;
 			continue;

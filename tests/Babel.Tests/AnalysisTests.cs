@@ -18,7 +18,7 @@ namespace Babel.Tests
         public void QmAnalysisWithOneValueOutsideItsLimitsIsWarnedAndRecordedAsRejected()
         {
             using var app = AppRun.Start();
-            string output = app.Run(AsUser("tap 12", "type 2 15000001", "enter 2", "tap 3", "type 3 99.998", "type 4 5.2", "tap 5"));
+            string output = app.Run(AsUser("tap 12", "type 2 15000001", "enter 2", "tap 3", "type 3 99.998", "type 4 5.2", "tap 5", "tap 7", "tap 7"));
             string batch = output.Substring(output.IndexOf("> enter 2", StringComparison.Ordinal));
             batch = batch.Substring(0, batch.IndexOf("> tap 3", StringComparison.Ordinal));
             Assert.Contains("=== AnalysisBatchMainView ===", batch);
@@ -33,6 +33,19 @@ namespace Babel.Tests
             Assert.Equal(("99.998", "A"), (values["PURITY"]["MEAN_VALUE"]!.ToString(), values["PURITY"]["VALUATION"]!.ToString()));
             Assert.Equal(("5.2", "R"), (values["H2O"]["MEAN_VALUE"]!.ToString(), values["H2O"]["VALUATION"]!.ToString()));
             Assert.Equal(analysis["ANALYSISNUMBER"]!.ToString(), Record(world, "analysisBatches", "BATCHNUMBER", "AR2601")["ANALYSISNUMBER"]!.ToString());
+        }
+
+        /// <summary>
+        /// Cancel on the out-of-limits warning stops the completion: the caller waits for the answer.
+        /// </summary>
+        [Fact]
+        public void CancelOnTheOutOfLimitsWarningRecordsNothing()
+        {
+            using var app = AppRun.Start();
+            string output = app.Run(AsUser("tap 12", "type 2 15000001", "enter 2", "tap 3", "type 3 99.998", "type 4 5.2", "tap 5", "tap 6"));
+            Assert.Contains("=== AnalysisEnterValuesQmView ===", AppRun.LastScreen(output));
+            Assert.DoesNotContain("--- dialog ---", AppRun.LastScreen(output));
+            Assert.DoesNotContain(app.State()["analyses"]?.AsArray() ?? new JsonArray(), a => a!["BATCHNUMBER"]?.ToString() == "AR2601");
         }
 
         [Fact]

@@ -28,8 +28,13 @@ namespace Babel.Tests
         {
             using var app = AppRun.Start();
             string output = app.Run(As("tap 9", "type 3 100010", "wait", "wait", "pick 5 1", "tap 6", "wait",
-                "type 3 10000011", "tap 4", "wait", "type 3 10000012", "tap 4", "wait", "tap 6", "wait"));
+                "type 3 10000031", "tap 4", "wait", "tap 7",
+                "type 3 10000011", "tap 4", "wait", "type 3 10000012", "tap 4", "wait", "tap 6", "wait",
+                "type 2 14000021", "enter", "wait"));
 
+            // The cylinder past its test date is refused with the app's message (ALERT_EXPIRED_TEST_DATE).
+            Assert.Contains("The test date has expired (01.02.2024).", output);
+            Assert.Contains("=== FillPalletisingView ===", output);
             Assert.Contains("=== FillInputStationProductView ===", AppRun.LastScreen(output));
             JsonObject world = app.State();
             foreach (string barcode in new[] { "10000011", "10000012" })
@@ -38,7 +43,9 @@ namespace Babel.Tests
                 Assert.Equal("02", cylinder["STATUS"]!.ToString());
                 Assert.Equal("100010", cylinder["MATNR_FULL"]!.ToString());
                 Assert.Equal("13", cylinder["FILLCOUNTER"]!.ToString());
+                Assert.Equal("14000021", cylinder["BARCODE_SUPER"]!.ToString());
             }
+            Assert.Equal("01", Container(world, "10000031")["STATUS"]!.ToString());
             Assert.Equal("01", Container(world, "10000013")["STATUS"]!.ToString());
             Assert.Equal("2", Order(world, "8000040001")["IGMNG"]!.ToString());
         }

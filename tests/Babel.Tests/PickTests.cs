@@ -19,10 +19,11 @@ namespace Babel.Tests
             using var app = AppRun.Start();
             string output = app.Run("type 3 PICKER", "type 4 picker", "tap 8", "tap 4",
                 "type 2 8000030001", "enter 2", "tap 5",
-                "type 2 13000001", "enter 2",
+                "type 2 13000001", "enter 2", "type 2 200100", "enter 2", "type 2 3", "tap 4",
                 "type 2 13000004", "enter 2", "tap 10",
                 "type 2 13000002", "enter 2", "tap 9", "tap 11");
             Assert.Contains("Container 13000004 is not needed", output);
+            Assert.Contains("Cylinder cap | Quantity | 3 | Ordered | 5", output);
             Assert.Contains("=== LoadEnterSapDocNumberView ===", AppRun.LastScreen(output));
 
             JsonObject state = app.State();
@@ -30,6 +31,7 @@ namespace Babel.Tests
             Assert.Equal("4900003001", Find(state, "deliveries", "DELIVERY_NUMBER", "8000030001")["UNLOAD_NUMBER"]?.ToString());
             var containers = unloading["CONTAINERS"]!.AsArray().Select(c => c!["BARCODE"] + "/" + c["EXCEPT_STATUS"]).ToList();
             Assert.Equal(new[] { "13000001/3", "13000002/3", "13000003/1" }, containers);
+            Assert.Equal("3", unloading["UNTRACKED"]![0]!["SCANNED_QUANTITY"]?.ToString());
             JsonObject empty = Find(state, "containers", "BARCODE", "13000001");
             Assert.Equal("0002", empty["STORAGELOC"]?.ToString());
             Assert.Equal(string.Empty, empty["CUSTOMERNUMBER"]?.ToString());

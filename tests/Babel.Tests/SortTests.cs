@@ -21,16 +21,22 @@ namespace Babel.Tests
         }
 
         [Fact]
-        public void MenuSetMovementsBookToBlockedToClaimedAndScrapGas()
+        public void MenuSetMovementsScrapTheContainerAndBookToBlockedToClaimedAndScrapGas()
         {
             using var app = AppRun.Start();
             string output = app.Run(As(
+                "tap 28", "pick 2 1", "tap 3", "type 2 16000007", "enter", "tap 7", "back",
                 "tap 26", "type 2 16000003", "enter", "tap 7", "type 2 16000001", "enter", "tap 7",
                 "tap 27", "type 2 16000002", "enter", "tap 7",
                 "tap 25", "type 2 16000009", "enter", "tap 7"));
+            Assert.Contains("Scrap: Faulty", output);
+            string toBlocked = output.Substring(output.IndexOf("\n> tap 26", System.StringComparison.Ordinal));
+            Assert.DoesNotContain("Scrap: Faulty", toBlocked);
             Assert.Contains("Stock type is Blocked stock, required is Unrestricted stock.", output);
             Assert.Contains("=== GlSelectApplicationView ===", AppRun.LastScreen(output));
             JsonObject world = app.State();
+            Assert.Equal("X", (string)Container(world, "16000007")["DELETIONFLAG"]);
+            Assert.Contains(world["sortings"]!.AsArray(), s => (string)s!["MOVE_TYPES"] == "553" && (string)s["HEADER_TEXT"] == "Faulty");
             Assert.Equal("3", (string)Container(world, "16000001")["STOCKTYPE"]);
             Assert.Equal("3", (string)Container(world, "16000003")["STOCKTYPE"]);
             Assert.Equal("4", (string)Container(world, "16000002")["STOCKTYPE"]);
@@ -50,15 +56,22 @@ namespace Babel.Tests
         }
 
         [Fact]
-        public void OutOfBlockedStockRefusesAClaimedContainerAndFreesTheBlockedOne()
+        public void OutOfBlockedStockRefusesAClaimedContainerFreesTheBlockedOneAndAsksTheNewSalesOrderItem()
         {
             using var app = AppRun.Start();
             string output = app.Run(As("tap 21", "pick 2 0", "tap 5", "type 2 16000004", "enter", "tap 7",
-                "type 2 16000003", "enter", "tap 7"));
+                "type 2 16000003", "enter", "tap 7",
+                "pick 2 1", "tap 5", "type 2 16000014", "enter", "tap 7", "type 2 8000060002", "type 3 000020", "tap 4", "tap 6"));
             Assert.Contains("Stock type is Claimed stock, required is Blocked stock.", output);
+            Assert.Contains("Sales order item 8000060001/000010 is not valid for container 16000014", output);
+            Assert.Contains("=== SortOutOfBlockedView ===", AppRun.LastScreen(output));
             JsonObject world = app.State();
             Assert.Equal("1", (string)Container(world, "16000003")["STOCKTYPE"]);
             Assert.Equal("4", (string)Container(world, "16000004")["STOCKTYPE"]);
+            JsonObject ordered = Container(world, "16000014");
+            Assert.Equal("1", (string)ordered["STOCKTYPE"]);
+            Assert.Equal("8000060002", (string)ordered["AUFNR"]);
+            Assert.Equal("000020", (string)ordered["POSNR"]);
         }
 
         [Fact]
@@ -70,33 +83,18 @@ namespace Babel.Tests
         }
 
         [Fact]
-        public void ChangeEmptyProductRededicatesTheEmptyContainer()
+        public void ChangeEmptyProductAndProductRededicationChangeTheContainersProducts()
         {
             using var app = AppRun.Start();
-            app.Run(As("tap 23", "type 2 100021", "tap 3", "type 2 16000007", "enter", "tap 7"));
-            JsonObject container = Container(app.State(), "16000007");
-            Assert.Equal("100021", (string)container["MATNR_EMPTY"]);
-            Assert.Equal("100020", (string)container["MATNR_FULL"]);
-        }
-
-        [Fact]
-        public void ProductRededicationChangesTheFullProduct()
-        {
-            using var app = AppRun.Start();
-            app.Run(As("tap 24", "type 2 100020", "tap 3", "type 2 10000002", "enter", "tap 7"));
-            JsonObject container = Container(app.State(), "10000002");
-            Assert.Equal("100020", (string)container["MATNR_FULL"]);
-            Assert.Equal("100021", (string)container["MATNR_EMPTY"]);
-        }
-
-        [Fact]
-        public void ScrapContainerScrapsItWithTheReason()
-        {
-            using var app = AppRun.Start();
-            app.Run(As("tap 28", "pick 2 1", "tap 3", "type 2 16000007", "enter", "tap 7"));
+            app.Run(As("tap 23", "type 2 100021", "tap 3", "type 2 16000007", "enter", "tap 7", "back",
+                "tap 24", "type 2 100020", "tap 3", "type 2 10000002", "enter", "tap 7"));
             JsonObject world = app.State();
-            Assert.Equal("X", (string)Container(world, "16000007")["DELETIONFLAG"]);
-            Assert.Contains(world["sortings"]!.AsArray(), s => (string)s!["MOVE_TYPES"] == "553" && (string)s["HEADER_TEXT"] == "Faulty");
+            JsonObject empty = Container(world, "16000007");
+            Assert.Equal("100021", (string)empty["MATNR_EMPTY"]);
+            Assert.Equal("100020", (string)empty["MATNR_FULL"]);
+            JsonObject full = Container(world, "10000002");
+            Assert.Equal("100020", (string)full["MATNR_FULL"]);
+            Assert.Equal("100021", (string)full["MATNR_EMPTY"]);
         }
 
         [Fact]

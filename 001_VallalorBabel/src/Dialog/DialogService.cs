@@ -9,14 +9,15 @@ namespace Vallalor.Babel.Dialog
 {
     /// <summary>
     /// Dialogs and the spinner. Queued dialogs are shown one after another on the GlobalOverlay by
-    /// the presenter of their type; a queue call returns once the dialog is queued, and the answer
-    /// reaches the caller through the button actions. The spinner is a SpinnerDialogPage on the
+    /// the presenter of their type; a queue call completes when the dialog is answered and its
+    /// button action has run. The spinner is a SpinnerDialogPage on the
     /// modal stack; tasks with a spinner run through the ISpinnerTaskService, which queues them and
     /// uses this class as its ISpinnerUI.
     /// </summary>
     public class DialogService : IDialogService, IUiFacade, ISpinnerUI, IPalletDialog, IPricingDialog
     {
         private static bool overlayInitialized;
+        private static readonly AsyncLocal<bool> inButtonAction = new();
 
         private readonly IUIDispatcherService uiDispatcher;
         private readonly IBabelResourceManager manager;
@@ -62,8 +63,9 @@ namespace Vallalor.Babel.Dialog
 
         public Task QueueDialog(IDialogService.DialogType dialogType, string title, string message, string[] buttonTexts, Func<Task>[] actions, bool isCancellable, string messageImageResource)
         {
-            Enqueue(new DialogCommand(dialogType, title, message, buttonTexts ?? new[] { GetString("OK") }, actions, null, isCancellable, null, messageImageResource));
-            return Task.CompletedTask;
+            var command = new DialogCommand(dialogType, title, message, buttonTexts ?? new[] { GetString("OK") }, actions, null, isCancellable, null, messageImageResource);
+            Enqueue(command);
+            return Answered(command);
         }
 
         public Task QueueDialog(IDialogService.DialogType dialogType, IDialogService.DialogButtons buttonType, string title = null, string message = null, Func<Task>[] actions = null, bool isCancellable = false)
@@ -97,6 +99,16 @@ namespace Vallalor.Babel.Dialog
         public void QueueDialogSync(IDialogService.DialogType dialogType, IDialogService.DialogButtons buttonType, string title, string message, string[] buttonTexts, Func<Task>[] actions, bool isCancellable, string messageImageResource)
         {
             _ = QueueDialog(dialogType, title, message, buttonTexts ?? ButtonTexts(buttonType), actions, isCancellable, messageImageResource);
+        }
+
+        /// <summary>
+        /// Completes when the dialog is answered and its button action has run. Inside a button
+        /// action it completes at once: the next dialog shows only after that action, so waiting
+        /// there for its answer would never end.
+        /// </summary>
+        private static Task Answered(DialogCommand command)
+        {
+            return inButtonAction.Value ? Task.CompletedTask : command.Completion.Task;
         }
 
         private void Enqueue(DialogCommand command)
@@ -214,9 +226,10 @@ namespace Vallalor.Babel.Dialog
         /// </summary>
         public Task QueuePricingDialog(string title = null, string message = null, string netValue = null, string netCurrency = null, string taxValue = null, string taxCurrency = null, string grossValue = null, string grossCurrency = null, string proceedingMessage = null, string[] buttonTexts = null, Func<Task>[] actions = null)
         {
-            Enqueue(new DialogCommand(IDialogService.DialogType.Pricing, title, message, buttonTexts ?? new[] { GetString("OK") }, actions, null, false,
-                new PricingPayload(netValue, netCurrency, taxValue, taxCurrency, grossValue, grossCurrency, proceedingMessage)));
-            return Task.CompletedTask;
+            var command = new DialogCommand(IDialogService.DialogType.Pricing, title, message, buttonTexts ?? new[] { GetString("OK") }, actions, null, false,
+                new PricingPayload(netValue, netCurrency, taxValue, taxCurrency, grossValue, grossCurrency, proceedingMessage));
+            Enqueue(command);
+            return Answered(command);
         }
 
         #endregion
@@ -277,6 +290,7 @@ namespace Vallalor.Babel.Dialog
         {
             return async () =>
             {
+                inButtonAction.Value = true;
                 try
                 {
                     await action();

@@ -145,13 +145,17 @@ namespace Vallalor.Babel.Util
         }
 
         /// <summary>
-        /// Fades the dialog out and closes the overlay that shows it.
+        /// Fades the dialog out and closes the overlay while it still shows this dialog; the
+        /// overlay page is shared, and the next dialog may already have taken it.
         /// </summary>
         public async Task Close()
         {
             await this.FadeTo(0, 200, Easing.CubicIn);
             IsVisible = false;
-            GlobalOverlay.CloseDialog();
+            if (Parent?.Parent is Page)
+            {
+                GlobalOverlay.CloseDialog();
+            }
         }
 
         /// <summary>

@@ -120,6 +120,7 @@ public partial class GlSelectApplicationView : ABaseContentPage
     protected override void OnAppearing()
     {
         HeaderControl.IsFromGlLogin = false;
+        executeePerforme = true;
         base.OnAppearing();
     }
 

@@ -46,6 +46,14 @@ namespace Vallalor.Babel.Views
         }
 
         /// <summary>
+        /// The chosen row's first detail is its material number.
+        /// </summary>
+        private void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            action.SelectedMatNr = (e.CurrentSelection.FirstOrDefault() as global::ProductList)?.Details.FirstOrDefault()?.Value;
+        }
+
+        /// <summary>
         /// OkClicked is called synchronously, so the click handler returns as soon as the action
         /// returns.
         /// </summary>

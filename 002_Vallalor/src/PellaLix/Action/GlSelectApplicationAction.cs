@@ -528,6 +528,7 @@ namespace PellaLix.Action
         {
             session.Transaction.Transaction = Transactions.Sorting;
             session.ScannedDeliverable = new ToBlockedStockMovement();
+            session.SortingTitle = string.Empty;
             Navigate("sortScanContainersView");
         }
 
@@ -698,6 +699,7 @@ namespace PellaLix.Action
         {
             session.Transaction.Transaction = Transactions.Sorting;
             session.ScannedDeliverable = new ScrapMovement("101", "1", false);
+            session.SortingTitle = string.Empty;
             Navigate("sortScanContainersView");
         }
 

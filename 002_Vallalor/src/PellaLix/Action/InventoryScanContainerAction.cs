@@ -395,7 +395,8 @@ namespace PellaLix.Action
                             if (((InventoryItem)inventoryItem).MatNr.Equals(session.ScannedUntracked.ProductNumber))
                             {
                                 // ScannedUntracked stays set for the quantity screen and for
-                                // AddProduct on initialization.
+                                // AddProduct on initialization, re-armed for the return here.
+                                this.requiresTasksOnInitialization = true;
                                 Navigate("glEnterQuantityView");
                                 return;
                             }

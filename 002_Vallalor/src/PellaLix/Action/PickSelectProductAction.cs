@@ -2,6 +2,7 @@ using PellaLix.Action.Abstract;
 using PellaLix.Data.Objects;
 using Vallalor.Babel.BO;
 using Vallalor.Babel.BO.Persistence;
+using Vallalor.Babel.BO.Util;
 using Vallalor.Babel.Dialog;
 using Vallalor.Babel.Exceptions;
 using Vallalor.Babel.Util;
@@ -43,7 +44,7 @@ namespace PellaLix.Action
         {
             get
             {
-                var query = new List<DeliveryItem>();
+                var query = new List<QuantityCacheItem>();
 
                 // Uses DeliveryToProcess when set. Otherwise ScannedDeliverable is cast to
                 // Delivery, which throws if it is another type.
@@ -59,12 +60,12 @@ namespace PellaLix.Action
                             // processing mode is set and the product is a cylinder.
                             if (!(session.PalletProcessingMode.Equals(PalletDialogResult.None) || !item.Product.IsCylinder))
                             {
-                                query.Add(item);
+                                query.Add(new QuantityCacheItem(item));
                             }
                         }
                         else
                         {
-                            query.Add(item);
+                            query.Add(new QuantityCacheItem(item));
                         }
                     }
                 }
@@ -74,6 +75,8 @@ namespace PellaLix.Action
         #endregion
 
         protected override string DisplayMemberAction { get => "ProductDescription"; }
+
+        protected override string ViewName => "GlSelectProductView";
 
         protected override string ValueMemberAction { get => "MatNr"; }
 

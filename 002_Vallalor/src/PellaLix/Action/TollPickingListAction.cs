@@ -45,6 +45,11 @@ namespace PellaLix.Action
         private int isOkRunning;
 
         /// <summary>
+        /// Set while the reload after a return is the last initialization pass.
+        /// </summary>
+        private bool reloaded;
+
+        /// <summary>
         /// Gets a value indicating whether scanning is enabled.
         /// </summary>
         protected override bool EnableScanning => true;
@@ -358,14 +363,18 @@ namespace PellaLix.Action
             await base.PerformTasksOnInitializationAsync().ConfigureAwait(false);
 
             // for ActionAbort
-            if (skipped)
+            if (skipped && !reloaded)
             {
                 // This re-arms initialization and runs the base a second time, so
                 // TasksOnInitialization reloads the order after returning from another view.
+                // The closing spinner of that pass marks the flag again; reloaded lets that
+                // mark pass once instead of starting another reload.
+                reloaded = true;
                 requiresTasksOnInitialization = true;
                 await base.PerformTasksOnInitializationAsync().ConfigureAwait(false);
                 return;
             }
+            reloaded = false;
         }
 
         /// <summary>

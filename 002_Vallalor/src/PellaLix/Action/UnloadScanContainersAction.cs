@@ -221,6 +221,8 @@ namespace PellaLix.Action
                     // und trotzdem ein Leergut übrig bleibt nach dem Abbuchen.
                     if(session.ScannedUntracked != null)
                     {
+                        // Coming back from the quantity view books the untracked in TasksOnInitialization.
+                        requiresTasksOnInitialization = true;
                         Navigate("glEnterQuantityView");
                         return;
                     }

@@ -493,6 +493,14 @@ public abstract class AAction : INotifyPropertyChanged, IDisposable
     protected virtual bool SupportsScanQueueDuringSpinner => false;
 
     /// <summary>
+    /// The class name of this action's page; a page named otherwise overrides it.
+    /// </summary>
+    // Maps the class name to its view name by convention, for example "CollectAction" to
+    // "CollectView". Replace changes every occurrence, so "ActionListAction" becomes
+    // "ViewListView".
+    protected virtual string ViewName => GetType().Name.Replace("Action", "View");
+
+    /// <summary>
     /// Determines if the current action is the top-most page in the stack.
     /// </summary>
     private bool IsTopMostPage()
@@ -501,10 +509,7 @@ public abstract class AAction : INotifyPropertyChanged, IDisposable
         {
             // Check if the current view in navigator matches the action name
             string currentView = navigator.GetCurrentView();
-            // Maps the class name to its view name by convention, for example "CollectAction" to
-            // "CollectView". Replace changes every occurrence, so "ActionListAction" becomes
-            // "ViewListView".
-            string actionViewName = GetType().Name.Replace("Action", "View");
+            string actionViewName = ViewName;
 
             bool isTopMost = currentView == actionViewName;
             log.Debug(this, $"IsTopMostPage check: CurrentView={currentView}, ThisView={actionViewName}, IsTopMost={isTopMost}");

@@ -544,7 +544,8 @@ namespace PellaLix.Action.Abstract
             catch (ContainerNotNeededException)
             {
                 // The scanned container is not needed for any listed item, so the product is
-                // chosen manually.
+                // chosen manually; coming back rebuilds the list.
+                requiresTasksOnInitialization = true;
                 Navigate("pickSelectProductView");
             }
             catch (GotoMdmException)
