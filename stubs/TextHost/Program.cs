@@ -271,12 +271,13 @@ string Run(string command, string[] words, string line)
 }
 
 // A job the app runs behind its spinner may work a while without the UI or SAP (the local
-// database); it has settled when the job ends or waits for the answer to a dialog.
+// database); it has settled when the job and its spinner end, or a dialog waits for an answer.
 bool JobRunning()
 {
 	var container = BabelGlobalUtil.DIRegistration.Container;
-	return container?.Resolve<BabelGlobalInterface.Interface.ISpinnerTaskService>() is BabelGlobalUtil.Dialog.SpinnerTaskService jobs && jobs.HasPendingOperations()
-		&& container.Resolve<BabelGlobalInterface.Interface.IDialogService>().IsDialogQueueEmpty;
+	var dialogs = container.Resolve<BabelGlobalInterface.Interface.ISpinnerUI>();
+	bool working = container.Resolve<BabelGlobalInterface.Interface.ISpinnerTaskService>() is BabelGlobalUtil.Dialog.SpinnerTaskService jobs && jobs.HasPendingOperations();
+	return (working || dialogs.IsSpinnerActive) && !Vallalor.Babel.Util.GlobalOverlay.IsDialogDisplayed;
 }
 
 // Waits for the app to settle, then prints the screen and returns its numbered elements.
@@ -290,7 +291,7 @@ List<Target> Show(int factor = 1)
 	while (clock.Elapsed.TotalSeconds < waitCap * factor && !quit.IsCancellationRequested)
 	{
 		Thread.Sleep(50);
-		if (ui.Pending > 0 || ui.MillisecondsSinceAppWork < QuietMs || http.InFlight > 0 || JobRunning())
+		if (ui.Pending > 0 || ui.MillisecondsSinceAppWork < QuietMs || http.InFlight > 0 || !ui.TryInvoke(JobRunning, TimeSpan.FromSeconds(1), out bool running) || running)
 		{
 			last = null;
 			continue;

@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Runtime.ExceptionServices;
 using BabelGlobalInterface.Interface;
 using BabelGlobalUtil.Dialog;
 using Vallalor.Babel.Dialog.Presenters;
@@ -262,9 +263,18 @@ namespace Vallalor.Babel.Dialog
                     string.Empty, null, payload.NetValue, payload.NetCurrency, payload.TaxValue, payload.TaxCurrency, payload.GrossValue, payload.GrossCurrency, messageImageResource));
         }
 
-        public Task ShowSpinnerAndRunTaskAsync(Func<CancellationToken, Task> task, string message, int timeoutMs, bool showSpinner, string spinnerImageResource = null)
+        /// <summary>
+        /// What the task throws comes back to the caller once the spinner is gone: callers rethrow
+        /// exceptions out of their task on purpose (e.g. an unknown barcode) and catch them here.
+        /// </summary>
+        public async Task ShowSpinnerAndRunTaskAsync(Func<CancellationToken, Task> task, string message, int timeoutMs, bool showSpinner, string spinnerImageResource = null)
         {
-            return spinnerTaskService.Value.ShowSpinnerAndRunTaskAsync(task, timeoutMs, message ?? GetString("SPINNER_DIALOG_TEXT"), showSpinner, null, spinnerImageResource);
+            Exception failure = null;
+            await spinnerTaskService.Value.ShowSpinnerAndRunTaskAsync(task, timeoutMs, message ?? GetString("SPINNER_DIALOG_TEXT"), showSpinner, (_, error) => failure = error, spinnerImageResource);
+            if (failure != null)
+            {
+                ExceptionDispatchInfo.Throw(failure);
+            }
         }
 
         public void CloseTopDialog()

@@ -1346,11 +1346,11 @@ namespace Vallalor.Babel.BO
                 switch (this.session.Transaction.Transaction)
                 {
                     case Transactions.OnlineDelivery:
-                    case Transactions.IndividualDelivery:
-                    case Transactions.DeliveryOfReturnsPO:
-                    case Transactions.InboundDelivery:
-                    case Transactions.CreateReturnsPurchaseOrder:
-                    case Transactions.SoftwareUpdate:
+                    case Transactions.OnlineDeliveryReturn:
+                    case Transactions.OnlineDeliveryClaim:
+                    case Transactions.OfflineDelivery:
+                    case Transactions.OfflineDeliveryReturn:
+                    case Transactions.OfflineDeliveryClaim:
                         // Whole values come back with scale 0, so 3.000 displays as 3, while 2.500
                         // is returned unchanged. Delivery-type transactions show the delivered
                         // quantity; all others show the picked quantity.

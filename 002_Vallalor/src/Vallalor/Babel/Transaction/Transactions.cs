@@ -73,11 +73,6 @@ namespace Vallalor.Babel.Transaction
         ExcludeMedicalDevices,
         ExcludeDrugs,
         ExcludeStandardMaterials,
-        IndividualDelivery,
-        DeliveryOfReturnsPO,
-        InboundDelivery,
-        CreateReturnsPurchaseOrder,
-        SoftwareUpdate,
         /// <summary>
         /// Stands for no transaction.
         /// </summary>
