@@ -203,19 +203,22 @@ namespace SapServer
 			return response;
 		}
 
+		/// <summary>
+		/// The SAP answer for a fill station that does not exist; null when it does.
+		/// </summary>
+		private BAPIRET2[] FillStationNotFound(string fillStation)
+		{
+			return world.Find("fillStations", "FILLSTATION", fillStation) == null ? Error($"Fill station {fillStation} does not exist", "024") : null;
+		}
+
 		private object GetFillStation(Z_MCT_SOAP_GET_FILLSTATIONRequest r)
 		{
-			var response = new Z_MCT_SOAP_GET_FILLSTATIONResponse { PE_FILL_STATION_LOCKED = string.Empty, PT_RETURN = Check(r.PI_SESSIONID, out _) };
+			var response = new Z_MCT_SOAP_GET_FILLSTATIONResponse { PE_FILL_STATION_LOCKED = string.Empty, PT_RETURN = Check(r.PI_SESSIONID, out _) ?? FillStationNotFound(r.PI_FILL_STATION) };
 			if (response.PT_RETURN != null)
 			{
 				return response;
 			}
 			JsonObject station = world.Find("fillStations", "FILLSTATION", r.PI_FILL_STATION);
-			if (station == null)
-			{
-				response.PT_RETURN = Error($"Fill station {r.PI_FILL_STATION} does not exist", "024");
-				return response;
-			}
 			// The app reads this answer as the station's calibration: any text marks it calibrated.
 			response.PE_FILL_STATION_LOCKED = World.Text(station, "CALIBRATION");
 			response.PT_FILLSTATIONDATA = new[] { World.Row<ZMCT_S_FILLSTATIONDATA>(station) };

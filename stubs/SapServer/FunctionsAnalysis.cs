@@ -74,21 +74,10 @@ namespace SapServer
 				PE_CUSTOMER_BATCH_NR = string.Empty, PE_DATE = string.Empty, PE_FILLING_STATION = string.Empty, PE_MATNR = string.Empty,
 				PE_PACKAGING_RELEASE = string.Empty, PE_QM = string.Empty, PE_USER = string.Empty,
 				PT_CONT_IDENTIFICATION = Array.Empty<ZMCT_S_CONT_IDENTIFICATION>(),
-				PT_RETURN = Check(r.PI_SESSIONID, out _)
+				PT_RETURN = CheckSessionAndContainer(r.PI_SESSIONID, null, r.PI_CONTAINERID, out _, out JsonObject container)
 			};
 			if (response.PT_RETURN != null)
 			{
-				return response;
-			}
-			JsonObject container = FindContainer(null, r.PI_CONTAINERID);
-			if (container == null)
-			{
-				response.PT_RETURN = ContainerNotFound(null, r.PI_CONTAINERID);
-				return response;
-			}
-			if (ContainerLockedByOther(container, r.PI_SESSIONID) is BAPIRET2[] locked)
-			{
-				response.PT_RETURN = locked;
 				return response;
 			}
 			string barcode = World.Text(container, "BARCODE");
@@ -123,11 +112,7 @@ namespace SapServer
 			response.PE_PACKAGING_RELEASE = World.Text(batch, "PACKAGING_RELEASE");
 			response.PE_QM = World.Text(batch, "QM");
 			response.PE_USER = World.Text(batch, "FILLUSER");
-			response.PT_CONT_IDENTIFICATION = members.Select(c => new ZMCT_S_CONT_IDENTIFICATION
-			{
-				CONTAINERID = World.Text(c, "CONTAINERID"),
-				BARCODE = World.Text(c, "BARCODE")
-			}).ToArray();
+			response.PT_CONT_IDENTIFICATION = ContainerIdentifications(members);
 			response.PT_RETURN = Array.Empty<BAPIRET2>();
 			return response;
 		}
@@ -239,15 +224,9 @@ namespace SapServer
 			var containers = new List<(JsonObject Container, ZMCT_S_GM_ITEM_SOAP Item)>();
 			foreach (ZMCT_S_GM_ITEM_CONTAINER link in response.PT_GM_ITEM_CONTAINER)
 			{
-				JsonObject container = FindContainer(link.BARCODE, null);
-				if (container == null)
+				response.PT_RETURN = CheckContainer(link.BARCODE, null, r.PI_SESSIONID, out JsonObject container);
+				if (response.PT_RETURN != null)
 				{
-					response.PT_RETURN = ContainerNotFound(link.BARCODE, null);
-					return response;
-				}
-				if (ContainerLockedByOther(container, r.PI_SESSIONID) is BAPIRET2[] locked)
-				{
-					response.PT_RETURN = locked;
 					return response;
 				}
 				ZMCT_S_GM_ITEM_SOAP item = response.PT_GM_ITEM_SOAP.FirstOrDefault(i => i.ITEM_NUMBER == link.ITEM_NUMBER);
@@ -392,25 +371,13 @@ namespace SapServer
 			{
 				PE_GM_NUMBER = string.Empty,
 				PT_GM_ITEM_SOAP = r.PT_GM_ITEM_SOAP ?? Array.Empty<ZMCT_S_GM_ITEM_SOAP>(),
-				PT_RETURN = Check(r.PI_SESSIONID, out JsonObject user)
+				PT_RETURN = CheckSessionAndContainer(r.PI_SESSIONID, null, r.PI_ICEBINDATA?.CONTAINERID ?? string.Empty, out JsonObject user, out JsonObject iceBin)
 			};
 			if (response.PT_RETURN != null)
 			{
 				return response;
 			}
-			string id = r.PI_ICEBINDATA?.CONTAINERID ?? string.Empty;
-			JsonObject iceBin = FindContainer(null, id);
-			if (iceBin == null)
-			{
-				response.PT_RETURN = ContainerNotFound(null, id);
-				return response;
-			}
 			string barcode = World.Text(iceBin, "BARCODE");
-			if (ContainerLockedByOther(iceBin, r.PI_SESSIONID) is BAPIRET2[] locked)
-			{
-				response.PT_RETURN = locked;
-				return response;
-			}
 			if (World.Text(iceBin, "CONTAINERTYPE") != TypeIceBin || World.Text(iceBin, "STATUS") != "02")
 			{
 				response.PT_RETURN = Error(World.Text(iceBin, "CONTAINERTYPE") != TypeIceBin ? $"Container {barcode} is not an ice bin" : $"Ice bin {barcode} is empty");
@@ -483,24 +450,13 @@ namespace SapServer
 		/// </summary>
 		private object CompleteBatchLabel(Z_MCT_SOAP_COMPLETE_BATCHLABELRequest r)
 		{
-			var response = new Z_MCT_SOAP_COMPLETE_BATCHLABELResponse { PT_RETURN = Check(r.PI_SESSIONID, out JsonObject user) };
+			var response = new Z_MCT_SOAP_COMPLETE_BATCHLABELResponse { PT_RETURN = CheckSessionAndContainer(r.PI_SESSIONID, null, r.PI_CONTAINERID, out JsonObject user, out JsonObject container) };
 			if (response.PT_RETURN != null)
 			{
 				return response;
 			}
-			JsonObject container = FindContainer(null, r.PI_CONTAINERID);
-			if (container == null)
-			{
-				response.PT_RETURN = ContainerNotFound(null, r.PI_CONTAINERID);
-				return response;
-			}
 			string barcode = World.Text(container, "BARCODE");
 			string batchNumber = World.Text(container, "BATCHNUMBER");
-			if (ContainerLockedByOther(container, r.PI_SESSIONID) is BAPIRET2[] locked)
-			{
-				response.PT_RETURN = locked;
-				return response;
-			}
 			string error = string.IsNullOrWhiteSpace(r.PI_REPRINT_REASON) ? "Enter a reason for the reprint"
 				: World.Text(container, "STATUS") != "02" ? $"Container {barcode} is empty: no batch label to print"
 				: batchNumber == string.Empty ? $"Container {barcode} carries no batch"

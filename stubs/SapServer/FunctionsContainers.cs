@@ -101,6 +101,87 @@ namespace SapServer
 		}
 
 		/// <summary>
+		/// Null for a container that exists and no other session holds (with the container), else
+		/// the SAP answer why.
+		/// </summary>
+		public BAPIRET2[] CheckContainer(string barcode, string containerId, string sessionId, out JsonObject container)
+		{
+			container = FindContainer(barcode, containerId);
+			return container == null ? ContainerNotFound(barcode, containerId) : ContainerLockedByOther(container, sessionId);
+		}
+
+		/// <summary>
+		/// Null for a live session and a container that exists and no other session holds (with
+		/// the user and the container), else the SAP answer why.
+		/// </summary>
+		private BAPIRET2[] CheckSessionAndContainer(string sessionId, string barcode, string containerId, out JsonObject user, out JsonObject container)
+		{
+			container = null;
+			return Check(sessionId, out user) ?? CheckContainer(barcode, containerId, sessionId, out container);
+		}
+
+		/// <summary>
+		/// Null when the container with this id, or else with this barcode, exists; else the SAP
+		/// answer that it does not.
+		/// </summary>
+		public BAPIRET2[] CheckContainerExists(string barcode, string containerId)
+		{
+			return FindContainer(barcode, containerId) == null ? ContainerNotFound(barcode, containerId) : null;
+		}
+
+		/// <summary>
+		/// Null when every container named by id (else barcode) exists and no other session holds
+		/// it (with the containers in the order named), else the SAP answer for the first that fails.
+		/// </summary>
+		public BAPIRET2[] CheckContainers(IEnumerable<ZMCT_S_CONT_IDENTIFICATION> idents, string sessionId, out List<JsonObject> containers)
+		{
+			containers = new List<JsonObject>();
+			foreach (var ident in idents)
+			{
+				if (CheckContainer(ident.BARCODE, ident.CONTAINERID, sessionId, out JsonObject container) is BAPIRET2[] error)
+				{
+					return error;
+				}
+				containers.Add(container);
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The identification rows (id and barcode) of containers.
+		/// </summary>
+		public static ZMCT_S_CONT_IDENTIFICATION[] ContainerIdentifications(IEnumerable<JsonObject> containers)
+		{
+			return containers.Select(c => new ZMCT_S_CONT_IDENTIFICATION { CONTAINERID = World.Text(c, "CONTAINERID"), BARCODE = World.Text(c, "BARCODE") }).ToArray();
+		}
+
+		/// <summary>
+		/// The SAP answers for the content rows whose pallet or cylinder does not exist.
+		/// </summary>
+		public List<BAPIRET2> ContentNotFound(IEnumerable<ZMCT_S_CONCONTENT_BC> content)
+		{
+			return content.Where(c => c != null && (FindContainer(c.BARCODE_SUPER, null) == null || FindContainer(c.BARCODE_SUB, null) == null))
+				.SelectMany(c => ContainerNotFound(FindContainer(c.BARCODE_SUPER, null) == null ? c.BARCODE_SUPER : c.BARCODE_SUB, null)).ToList();
+		}
+
+		/// <summary>
+		/// Puts each cylinder of the content rows on its pallet, with a palletise movement (15) when
+		/// it joins. The caller saves the world.
+		/// </summary>
+		public void BookContent(IEnumerable<ZMCT_S_CONCONTENT_BC> content, JsonObject user)
+		{
+			foreach (var row in content)
+			{
+				JsonObject cylinder = row == null ? null : FindContainer(row.BARCODE_SUB, null);
+				if (cylinder != null && World.Text(cylinder, "BARCODE_SUPER") != row.BARCODE_SUPER)
+				{
+					cylinder["BARCODE_SUPER"] = row.BARCODE_SUPER;
+					BookMovement(cylinder, "15", user);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Appends a movement of the given type (ZMCT movement types: 02 deliver, 03 return, 08 sort,
 		/// 09 receive, 10 fill, 15 palletise, ...) for the container as it is now, and makes it the
 		/// container's last movement. Extra fields (DELIVERYNUMBER, CUSTOMERNUMBER, ...) may be
@@ -516,15 +597,9 @@ namespace SapServer
 				ZMCT_S_CONT_IDENTIFICATION ident = i < r.PT_CONT_IDENTIFICATION.Length ? r.PT_CONT_IDENTIFICATION[i] : new ZMCT_S_CONT_IDENTIFICATION();
 				string id = string.IsNullOrEmpty(data.CONTAINERID) ? ident.CONTAINERID : data.CONTAINERID;
 				string barcode = string.IsNullOrEmpty(ident.BARCODE) ? data.BARCODE : ident.BARCODE;
-				JsonObject record = FindContainer(barcode, id);
-				if (record == null)
+				response.PT_RETURN = CheckContainer(barcode, id, r.PI_SESSIONID, out JsonObject record);
+				if (response.PT_RETURN != null)
 				{
-					response.PT_RETURN = ContainerNotFound(barcode, id);
-					return response;
-				}
-				if (ContainerLockedByOther(record, r.PI_SESSIONID) is BAPIRET2[] locked)
-				{
-					response.PT_RETURN = locked;
 					return response;
 				}
 				records.Add(record);

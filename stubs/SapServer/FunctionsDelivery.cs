@@ -117,6 +117,21 @@ namespace SapServer
 			}).ToArray();
 		}
 
+		/// <summary>
+		/// The untracked quantity rows of a delivery item as SAP sends them (DELIVERY_NUMBER and
+		/// ITEM_NUMBER filled in).
+		/// </summary>
+		public static IEnumerable<ZMCT_S_DELIVERYITEM_MASSPROD> MassProductRows(JsonObject delivery, JsonObject item)
+		{
+			return (item["MASSPROD"] as JsonArray ?? new JsonArray()).Select(mass =>
+			{
+				ZMCT_S_DELIVERYITEM_MASSPROD row = World.Row<ZMCT_S_DELIVERYITEM_MASSPROD>(mass!.AsObject());
+				row.DELIVERY_NUMBER = World.Text(delivery, "DELIVERY_NUMBER");
+				row.ITEM_NUMBER = World.Text(item, "ITEM_NUMBER");
+				return row;
+			});
+		}
+
 		#endregion
 
 		/// <summary>
@@ -215,13 +230,7 @@ namespace SapServer
 					containers.Add(container);
 					ContainerContent(container).Where(c => !containers.Contains(c)).ToList().ForEach(containers.Add);
 				}
-				foreach (JsonNode mass in item["MASSPROD"] as JsonArray ?? new JsonArray())
-				{
-					ZMCT_S_DELIVERYITEM_MASSPROD row = World.Row<ZMCT_S_DELIVERYITEM_MASSPROD>(mass!.AsObject());
-					row.DELIVERY_NUMBER = number;
-					row.ITEM_NUMBER = itemNumber;
-					massProducts.Add(row);
-				}
+				massProducts.AddRange(MassProductRows(delivery, item));
 			}
 			var saved = new List<ZMCT_S_CONT_IDENTIFICATION>();
 			foreach (JsonNode barcode in delivery["SAVED_BARCODES"] as JsonArray ?? new JsonArray())
@@ -438,17 +447,10 @@ namespace SapServer
 				.ToList();
 			foreach (var (row, _) in containerRows)
 			{
-				JsonObject container = FindContainer(row.BARCODE, null);
-				if (container == null)
+				if (CheckContainer(row.BARCODE, null, r.PI_SESSIONID, out JsonObject container) is BAPIRET2[] error)
 				{
-					response.PT_CONTAINER_RETURN = ContainerNotFound(row.BARCODE, null);
-					response.PT_DELIVERY_RETURN = Error($"Delivery not booked: no container found for barcode {row.BARCODE}", "024");
-					return response;
-				}
-				if (ContainerLockedByOther(container, r.PI_SESSIONID) is BAPIRET2[] locked)
-				{
-					response.PT_CONTAINER_RETURN = locked;
-					response.PT_DELIVERY_RETURN = Error($"Delivery not booked: container {row.BARCODE} is locked", "024");
+					response.PT_CONTAINER_RETURN = error;
+					response.PT_DELIVERY_RETURN = Error(container == null ? $"Delivery not booked: no container found for barcode {row.BARCODE}" : $"Delivery not booked: container {row.BARCODE} is locked", "024");
 					return response;
 				}
 			}

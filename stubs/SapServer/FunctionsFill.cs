@@ -39,6 +39,18 @@ namespace SapServer
 			return world.Table("processOrders").FirstOrDefault(o => WithoutLeadingZeros(World.Text(o, "PROCESS_ORDER")) == WithoutLeadingZeros(number));
 		}
 
+		/// <summary>
+		/// The SAP answer for a process order that does not exist, is completed or, when a fill
+		/// station is given, is planned for another one; null for an order open to fill.
+		/// </summary>
+		private static BAPIRET2[] ProcessOrderNotOpen(JsonObject order, string number, string fillStation)
+		{
+			return order == null ? Error($"Process order {number} does not exist", "040")
+				: World.Text(order, "STATUS") == OrderCompleted ? Error($"Process order {number} is already completed", "041")
+				: !string.IsNullOrEmpty(fillStation) && World.Text(order, "FILLSTATION") != fillStation ? Error($"Process order {number} is not planned for fill station {fillStation}", "042")
+				: null;
+		}
+
 		private static decimal OrderQuantity(JsonObject order, string field)
 		{
 			return decimal.TryParse(World.Text(order, field), NumberStyles.Number, CultureInfo.InvariantCulture, out decimal quantity) ? quantity : 0m;
@@ -92,28 +104,18 @@ namespace SapServer
 			{
 				return response;
 			}
-			if (!string.IsNullOrEmpty(r.PI_FILL_STATION) && world.Find("fillStations", "FILLSTATION", r.PI_FILL_STATION) == null)
+			response.PT_RETURN = string.IsNullOrEmpty(r.PI_FILL_STATION) ? null : FillStationNotFound(r.PI_FILL_STATION);
+			if (response.PT_RETURN != null)
 			{
-				response.PT_RETURN = Error($"Fill station {r.PI_FILL_STATION} does not exist", "024");
 				return response;
 			}
 			List<JsonObject> orders;
 			if (!string.IsNullOrEmpty(r.PI_PROCESS_ORDER_NUMBER))
 			{
 				JsonObject order = FindProcessOrder(r.PI_PROCESS_ORDER_NUMBER);
-				if (order == null)
+				response.PT_RETURN = ProcessOrderNotOpen(order, r.PI_PROCESS_ORDER_NUMBER, r.PI_FILL_STATION);
+				if (response.PT_RETURN != null)
 				{
-					response.PT_RETURN = Error($"Process order {r.PI_PROCESS_ORDER_NUMBER} does not exist", "040");
-					return response;
-				}
-				if (World.Text(order, "STATUS") == OrderCompleted)
-				{
-					response.PT_RETURN = Error($"Process order {r.PI_PROCESS_ORDER_NUMBER} is already completed", "041");
-					return response;
-				}
-				if (!string.IsNullOrEmpty(r.PI_FILL_STATION) && World.Text(order, "FILLSTATION") != r.PI_FILL_STATION)
-				{
-					response.PT_RETURN = Error($"Process order {r.PI_PROCESS_ORDER_NUMBER} is not planned for fill station {r.PI_FILL_STATION}", "042");
 					return response;
 				}
 				if (!string.IsNullOrEmpty(r.PI_MATNR) && World.Text(order, "MATNR") != r.PI_MATNR)
@@ -147,15 +149,9 @@ namespace SapServer
 		/// </summary>
 		private object GetAutoBatch(Z_MCT_SOAP_GET_AUTO_BATCHRequest r)
 		{
-			var response = new Z_MCT_SOAP_GET_AUTO_BATCHResponse { PE_REF_CUST_BATCH = string.Empty, PT_RETURN = Check(r.PI_SESSIONID, out _) };
+			var response = new Z_MCT_SOAP_GET_AUTO_BATCHResponse { PE_REF_CUST_BATCH = string.Empty, PT_RETURN = Check(r.PI_SESSIONID, out _) ?? FillStationNotFound(r.PI_FILL_STATION) };
 			if (response.PT_RETURN != null)
 			{
-				return response;
-			}
-			JsonObject station = world.Find("fillStations", "FILLSTATION", r.PI_FILL_STATION);
-			if (station == null)
-			{
-				response.PT_RETURN = Error($"Fill station {r.PI_FILL_STATION} does not exist", "024");
 				return response;
 			}
 			string stationCode = r.PI_FILL_STATION.Length > 2 ? r.PI_FILL_STATION.Substring(r.PI_FILL_STATION.Length - 2) : r.PI_FILL_STATION.PadLeft(2, '0');
@@ -234,15 +230,10 @@ namespace SapServer
 			var response = new Z_MCT_SOAP_COMPLETE_FILLINGResponse
 			{
 				PT_CONCONTENT_BC = r.PT_CONCONTENT_BC, PT_FILLBATCH_ITEM = r.PT_FILLBATCH_ITEM, PT_FILLBATCHITEM_CONTAINER = r.PT_FILLBATCHITEM_CONTAINER,
-				PT_CONTAINER_RETURN = Array.Empty<BAPIRET2>(), PT_RETURN = Check(r.PI_SESSIONID, out JsonObject user)
+				PT_CONTAINER_RETURN = Array.Empty<BAPIRET2>(), PT_RETURN = Check(r.PI_SESSIONID, out JsonObject user) ?? FillStationNotFound(r.PI_FILL_STATION)
 			};
 			if (response.PT_RETURN != null)
 			{
-				return response;
-			}
-			if (world.Find("fillStations", "FILLSTATION", r.PI_FILL_STATION) == null)
-			{
-				response.PT_RETURN = Error($"Fill station {r.PI_FILL_STATION} does not exist", "024");
 				return response;
 			}
 			var items = (r.PT_FILLBATCH_ITEM ?? Array.Empty<ZMCT_S_FILLBATCH_ITEM>()).Where(i => i != null).ToList();
@@ -255,19 +246,9 @@ namespace SapServer
 			foreach (var item in items)
 			{
 				JsonObject order = FindProcessOrder(item.PROCESS_ORDER);
-				if (order == null)
+				response.PT_RETURN = ProcessOrderNotOpen(order, item.PROCESS_ORDER, r.PI_FILL_STATION);
+				if (response.PT_RETURN != null)
 				{
-					response.PT_RETURN = Error($"Process order {item.PROCESS_ORDER} does not exist", "040");
-					return response;
-				}
-				if (World.Text(order, "STATUS") == OrderCompleted)
-				{
-					response.PT_RETURN = Error($"Process order {item.PROCESS_ORDER} is already completed", "041");
-					return response;
-				}
-				if (World.Text(order, "FILLSTATION") != r.PI_FILL_STATION)
-				{
-					response.PT_RETURN = Error($"Process order {item.PROCESS_ORDER} is not planned for fill station {r.PI_FILL_STATION}", "042");
 					return response;
 				}
 				orders[item] = order;
@@ -278,15 +259,9 @@ namespace SapServer
 			var filled = new List<(JsonObject Container, ZMCT_S_FILLBATCH_ITEM Item)>();
 			foreach (var row in rows)
 			{
-				JsonObject container = FindContainer(row.BARCODE, row.CONTAINERID);
-				if (container == null)
+				if (CheckContainer(row.BARCODE, row.CONTAINERID, r.PI_SESSIONID, out JsonObject container) is BAPIRET2[] error)
 				{
-					containerErrors.AddRange(ContainerNotFound(row.BARCODE, row.CONTAINERID));
-					continue;
-				}
-				if (ContainerLockedByOther(container, r.PI_SESSIONID) is BAPIRET2[] locked)
-				{
-					containerErrors.AddRange(locked);
+					containerErrors.AddRange(error);
 					continue;
 				}
 				if (string.IsNullOrEmpty(row.PROCESS_ORDER))
@@ -301,13 +276,7 @@ namespace SapServer
 				}
 				filled.Add((container, item));
 			}
-			foreach (var content in r.PT_CONCONTENT_BC ?? Array.Empty<ZMCT_S_CONCONTENT_BC>())
-			{
-				if (content != null && (FindContainer(content.BARCODE_SUPER, null) == null || FindContainer(content.BARCODE_SUB, null) == null))
-				{
-					containerErrors.AddRange(ContainerNotFound(FindContainer(content.BARCODE_SUPER, null) == null ? content.BARCODE_SUPER : content.BARCODE_SUB, null));
-				}
-			}
+			containerErrors.AddRange(ContentNotFound(r.PT_CONCONTENT_BC ?? Array.Empty<ZMCT_S_CONCONTENT_BC>()));
 			if (containerErrors.Count > 0)
 			{
 				response.PT_CONTAINER_RETURN = containerErrors.ToArray();
@@ -374,15 +343,7 @@ namespace SapServer
 					});
 				}
 			}
-			foreach (var content in r.PT_CONCONTENT_BC ?? Array.Empty<ZMCT_S_CONCONTENT_BC>())
-			{
-				JsonObject cylinder = content == null ? null : FindContainer(content.BARCODE_SUB, null);
-				if (cylinder != null && World.Text(cylinder, "BARCODE_SUPER") != content.BARCODE_SUPER)
-				{
-					cylinder["BARCODE_SUPER"] = content.BARCODE_SUPER;
-					BookMovement(cylinder, "15", user);
-				}
-			}
+			BookContent(r.PT_CONCONTENT_BC ?? Array.Empty<ZMCT_S_CONCONTENT_BC>(), user);
 			world.Save();
 			response.PT_RETURN = Array.Empty<BAPIRET2>();
 			return response;
@@ -404,21 +365,10 @@ namespace SapServer
 				response.PT_RETURN = Error($"Fill counter {r.PI_COUNTER} is not valid", "047");
 				return response;
 			}
-			var containers = new List<JsonObject>();
-			foreach (var ident in idents)
+			response.PT_RETURN = CheckContainers(idents, r.PI_SESSIONID, out List<JsonObject> containers);
+			if (response.PT_RETURN != null)
 			{
-				JsonObject container = FindContainer(ident.BARCODE, ident.CONTAINERID);
-				if (container == null)
-				{
-					response.PT_RETURN = ContainerNotFound(ident.BARCODE, ident.CONTAINERID);
-					return response;
-				}
-				if (ContainerLockedByOther(container, r.PI_SESSIONID) is BAPIRET2[] locked)
-				{
-					response.PT_RETURN = locked;
-					return response;
-				}
-				containers.Add(container);
+				return response;
 			}
 			foreach (JsonObject container in containers)
 			{

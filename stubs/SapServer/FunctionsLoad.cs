@@ -92,13 +92,7 @@ namespace SapServer
 							ITEM_NUMBER = World.Text(item, "ITEM_NUMBER")
 						});
 					}
-					foreach (JsonNode mass in item["MASSPROD"] as JsonArray ?? new JsonArray())
-					{
-						ZMCT_S_DELIVERYITEM_MASSPROD row = World.Row<ZMCT_S_DELIVERYITEM_MASSPROD>(mass!.AsObject());
-						row.DELIVERY_NUMBER = World.Text(delivery, "DELIVERY_NUMBER");
-						row.ITEM_NUMBER = World.Text(item, "ITEM_NUMBER");
-						massProducts.Add(row);
-					}
+					massProducts.AddRange(MassProductRows(delivery, item));
 				}
 			}
 			response.PT_SHIPMENT = new[] { World.Row<ZMCT_S_SHIPMENT>(shipment) };

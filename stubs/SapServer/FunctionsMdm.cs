@@ -47,28 +47,17 @@ namespace SapServer
 				response.PT_RETURN = Error("Enter a container ID or a barcode", "014");
 				return response;
 			}
-			var containers = new List<JsonObject>();
-			foreach (var ident in idents)
+			response.PT_RETURN = CheckContainers(idents, r.PI_SESSIONID, out List<JsonObject> containers);
+			if (response.PT_RETURN != null)
 			{
-				JsonObject container = FindContainer(ident.BARCODE, ident.CONTAINERID);
-				if (container == null)
-				{
-					response.PT_RETURN = ContainerNotFound(ident.BARCODE, ident.CONTAINERID);
-					return response;
-				}
-				if (ContainerLockedByOther(container, r.PI_SESSIONID) is BAPIRET2[] locked)
-				{
-					response.PT_RETURN = locked;
-					return response;
-				}
-				containers.Add(container);
+				return response;
 			}
 			foreach (var container in containers)
 			{
 				SetTestingDate(container, r.PI_TESTING_DATE ?? string.Empty);
 			}
 			world.Save();
-			response.PT_CONT_IDENTIFICATION = containers.Select(c => new ZMCT_S_CONT_IDENTIFICATION { CONTAINERID = World.Text(c, "CONTAINERID"), BARCODE = World.Text(c, "BARCODE") }).ToArray();
+			response.PT_CONT_IDENTIFICATION = ContainerIdentifications(containers);
 			response.PT_RETURN = Array.Empty<BAPIRET2>();
 			return response;
 		}
@@ -112,23 +101,15 @@ namespace SapServer
 		/// </summary>
 		private object CompleteTesting(Z_MCT_SOAP_COMPLETE_TESTINGRequest r)
 		{
-			var response = new Z_MCT_SOAP_COMPLETE_TESTINGResponse { PT_CONTAINER_RETURN = Check(r.PI_SESSIONID, out JsonObject user), PT_TESTING_RETURN = Array.Empty<BAPIRET2>() };
+			var response = new Z_MCT_SOAP_COMPLETE_TESTINGResponse
+			{
+				PT_CONTAINER_RETURN = CheckSessionAndContainer(r.PI_SESSIONID, null, r.PI_CONTAINERID, out JsonObject user, out JsonObject container), PT_TESTING_RETURN = Array.Empty<BAPIRET2>()
+			};
 			if (response.PT_CONTAINER_RETURN != null)
 			{
 				return response;
 			}
 			response.PT_CONTAINER_RETURN = Array.Empty<BAPIRET2>();
-			JsonObject container = FindContainer(null, r.PI_CONTAINERID);
-			if (container == null)
-			{
-				response.PT_CONTAINER_RETURN = ContainerNotFound(null, r.PI_CONTAINERID);
-				return response;
-			}
-			if (ContainerLockedByOther(container, r.PI_SESSIONID) is BAPIRET2[] locked)
-			{
-				response.PT_CONTAINER_RETURN = locked;
-				return response;
-			}
 			if (r.PI_ACTION == "P")
 			{
 				if (SapDate(r.PI_NEXT_IMP_DATE) == null)
@@ -161,15 +142,9 @@ namespace SapServer
 		/// </summary>
 		private object MapHistory(Z_MCT_SOAP_MAP_HISTORYRequest r)
 		{
-			var response = new Z_MCT_SOAP_MAP_HISTORYResponse { PT_RETURN = Check(r.PI_SESSIONID, out _) };
+			var response = new Z_MCT_SOAP_MAP_HISTORYResponse { PT_RETURN = Check(r.PI_SESSIONID, out _) ?? CheckContainerExists(null, r.PI_CONTAINERID) };
 			if (response.PT_RETURN != null)
 			{
-				return response;
-			}
-			JsonObject container = FindContainer(null, r.PI_CONTAINERID);
-			if (container == null)
-			{
-				response.PT_RETURN = ContainerNotFound(null, r.PI_CONTAINERID);
 				return response;
 			}
 			var movements = world.Table("movements").Where(m => World.Text(m, "BARCODE") == r.PI_TEMP_BARCODE && World.Text(m, "CONTAINERID") != r.PI_CONTAINERID).ToList();
@@ -189,17 +164,12 @@ namespace SapServer
 
 		private object SetRfidTag(Z_MCT_SOAP_SET_RFID_TAGRequest r)
 		{
-			var response = new Z_MCT_SOAP_SET_RFID_TAGResponse { PT_RETURN = Check(r.PI_SESSIONID, out _) };
+			var response = new Z_MCT_SOAP_SET_RFID_TAGResponse { PT_RETURN = Check(r.PI_SESSIONID, out _) ?? CheckContainerExists(null, r.PI_CONTAINERID) };
 			if (response.PT_RETURN != null)
 			{
 				return response;
 			}
 			JsonObject container = FindContainer(null, r.PI_CONTAINERID);
-			if (container == null)
-			{
-				response.PT_RETURN = ContainerNotFound(null, r.PI_CONTAINERID);
-				return response;
-			}
 			JsonObject other = world.Find("containers", "RFID_TAG", r.PI_RFID_TAG ?? string.Empty);
 			if (!string.IsNullOrEmpty(r.PI_RFID_TAG) && other != null && other != container)
 			{
@@ -233,15 +203,9 @@ namespace SapServer
 		/// </summary>
 		private object SetContainerMessage(Z_MCT_SOAP_SET_CONTAINER_MSGRequest r)
 		{
-			var response = new Z_MCT_SOAP_SET_CONTAINER_MSGResponse { PE_MESSAGE_ID = string.Empty, PT_RETURN = Check(r.PI_SESSIONID, out _) };
+			var response = new Z_MCT_SOAP_SET_CONTAINER_MSGResponse { PE_MESSAGE_ID = string.Empty, PT_RETURN = Check(r.PI_SESSIONID, out _) ?? CheckContainerExists(null, r.PI_CONTAINERID) };
 			if (response.PT_RETURN != null)
 			{
-				return response;
-			}
-			JsonObject container = FindContainer(null, r.PI_CONTAINERID);
-			if (container == null)
-			{
-				response.PT_RETURN = ContainerNotFound(null, r.PI_CONTAINERID);
 				return response;
 			}
 			var own = world.Table("containerMessages").Where(m => World.Text(m, "CONTAINERID") == r.PI_CONTAINERID).ToList();

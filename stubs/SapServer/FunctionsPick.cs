@@ -211,15 +211,9 @@ namespace SapServer
 			var unloaded = new List<(ZMCT_S_UNLOAD_ITEM_CONTAINER Row, JsonObject Container)>();
 			foreach (ZMCT_S_UNLOAD_ITEM_CONTAINER row in (r.PT_UNLOAD_ITEM_CONTAINER ?? Array.Empty<ZMCT_S_UNLOAD_ITEM_CONTAINER>()).Where(c => c.EXCEPT_STATUS == "2" || c.EXCEPT_STATUS == "3"))
 			{
-				JsonObject container = FindContainer(row.BARCODE, row.CONTAINERID);
-				if (container == null)
+				response.PT_RETURN = CheckContainer(row.BARCODE, row.CONTAINERID, r.PI_SESSIONID, out JsonObject container);
+				if (response.PT_RETURN != null)
 				{
-					response.PT_RETURN = ContainerNotFound(row.BARCODE, row.CONTAINERID);
-					return response;
-				}
-				if (ContainerLockedByOther(container, r.PI_SESSIONID) is BAPIRET2[] locked)
-				{
-					response.PT_RETURN = locked;
 					return response;
 				}
 				unloaded.Add((row, container));

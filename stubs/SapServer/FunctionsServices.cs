@@ -28,29 +28,16 @@ namespace SapServer
 		}
 
 		/// <summary>
-		/// The containers named by id (else barcode), or the error for the first one that does not
-		/// exist or that another session holds.
+		/// The session's user and the containers named by id (else barcode), each once, or the error
+		/// for a session that does not exist, for the first container that does not exist or that
+		/// another session holds, or when none is named.
 		/// </summary>
-		private BAPIRET2[] FindContainers(ZMCT_S_CONT_IDENTIFICATION[] idents, string sessionId, out List<JsonObject> containers)
+		private BAPIRET2[] CheckSessionAndContainers(string sessionId, ZMCT_S_CONT_IDENTIFICATION[] idents, out JsonObject user, out List<JsonObject> containers)
 		{
 			containers = new List<JsonObject>();
-			foreach (var ident in idents ?? Array.Empty<ZMCT_S_CONT_IDENTIFICATION>())
-			{
-				JsonObject container = FindContainer(ident.BARCODE, ident.CONTAINERID);
-				if (container == null)
-				{
-					return ContainerNotFound(ident.BARCODE, ident.CONTAINERID);
-				}
-				if (ContainerLockedByOther(container, sessionId) is BAPIRET2[] locked)
-				{
-					return locked;
-				}
-				if (!containers.Contains(container))
-				{
-					containers.Add(container);
-				}
-			}
-			return containers.Count == 0 ? Error("Enter a container ID or a barcode", "014") : null;
+			BAPIRET2[] error = Check(sessionId, out user) ?? CheckContainers(idents ?? Array.Empty<ZMCT_S_CONT_IDENTIFICATION>(), sessionId, out containers);
+			containers = containers.Distinct().ToList();
+			return error ?? (containers.Count == 0 ? Error("Enter a container ID or a barcode", "014") : null);
 		}
 
 		/// <summary>
@@ -62,13 +49,8 @@ namespace SapServer
 			{
 				PE_CONTAINER_LIST_ID = string.Empty,
 				PT_CONT_IDENTIFICATION = r.PT_CONT_IDENTIFICATION ?? Array.Empty<ZMCT_S_CONT_IDENTIFICATION>(),
-				PT_RETURN = Check(r.PI_SESSIONID, out JsonObject user)
+				PT_RETURN = CheckSessionAndContainers(r.PI_SESSIONID, r.PT_CONT_IDENTIFICATION, out JsonObject user, out List<JsonObject> containers)
 			};
-			if (response.PT_RETURN != null)
-			{
-				return response;
-			}
-			response.PT_RETURN = FindContainers(r.PT_CONT_IDENTIFICATION, r.PI_SESSIONID, out List<JsonObject> containers);
 			if (response.PT_RETURN != null)
 			{
 				return response;
@@ -90,11 +72,7 @@ namespace SapServer
 			});
 			world.Save();
 			response.PE_CONTAINER_LIST_ID = listId;
-			response.PT_CONT_IDENTIFICATION = containers.Select(c => new ZMCT_S_CONT_IDENTIFICATION
-			{
-				CONTAINERID = World.Text(c, "CONTAINERID"),
-				BARCODE = World.Text(c, "BARCODE")
-			}).ToArray();
+			response.PT_CONT_IDENTIFICATION = ContainerIdentifications(containers);
 			response.PT_RETURN = Array.Empty<BAPIRET2>();
 			return response;
 		}
@@ -147,13 +125,8 @@ namespace SapServer
 			{
 				PT_CONT_IDENTIFICATION = r.PT_CONT_IDENTIFICATION ?? Array.Empty<ZMCT_S_CONT_IDENTIFICATION>(),
 				PT_MATNR = r.PT_MATNR ?? Array.Empty<ZMCT_S_MATNR>(),
-				PT_RETURN = Check(r.PI_SESSIONID, out JsonObject user)
+				PT_RETURN = CheckSessionAndContainers(r.PI_SESSIONID, r.PT_CONT_IDENTIFICATION, out JsonObject user, out List<JsonObject> containers)
 			};
-			if (response.PT_RETURN != null)
-			{
-				return response;
-			}
-			response.PT_RETURN = FindContainers(r.PT_CONT_IDENTIFICATION, r.PI_SESSIONID, out List<JsonObject> containers);
 			if (response.PT_RETURN != null)
 			{
 				return response;
@@ -198,11 +171,7 @@ namespace SapServer
 				}
 			}
 			world.Save();
-			response.PT_CONT_IDENTIFICATION = containers.Select(c => new ZMCT_S_CONT_IDENTIFICATION
-			{
-				CONTAINERID = World.Text(c, "CONTAINERID"),
-				BARCODE = World.Text(c, "BARCODE")
-			}).ToArray();
+			response.PT_CONT_IDENTIFICATION = ContainerIdentifications(containers);
 			response.PT_RETURN = Array.Empty<BAPIRET2>();
 			return response;
 		}

@@ -25,17 +25,12 @@ namespace SapServer
 		/// </summary>
 		private object GetLastCustomerMovement(Z_MCT_SOAP_GET_LAST_CUST_MVTRequest r)
 		{
-			var response = new Z_MCT_SOAP_GET_LAST_CUST_MVTResponse { PE_MOVEMENT = new ZMCT_MOVEMENT(), PT_RETURN = Check(r.PI_SESSIONID, out _) };
+			var response = new Z_MCT_SOAP_GET_LAST_CUST_MVTResponse { PE_MOVEMENT = new ZMCT_MOVEMENT(), PT_RETURN = Check(r.PI_SESSIONID, out _) ?? CheckContainerExists(r.PI_BARCODE, null) };
 			if (response.PT_RETURN != null)
 			{
 				return response;
 			}
 			JsonObject container = FindContainer(r.PI_BARCODE, null);
-			if (container == null)
-			{
-				response.PT_RETURN = ContainerNotFound(r.PI_BARCODE, null);
-				return response;
-			}
 			var types = new List<string>();
 			if (r.PI_DELIVER_MVT == "X") types.Add("02");
 			if (r.PI_RETURN_MVT == "X") types.Add("03");
@@ -136,15 +131,9 @@ namespace SapServer
 					response.PT_RETURN = Error($"Item {row.ITEM_NUMBER} of container {row.BARCODE} is not in the goods movement", "041");
 					return response;
 				}
-				JsonObject container = FindContainer(row.BARCODE, null);
-				if (container == null)
+				response.PT_RETURN = CheckContainer(row.BARCODE, null, r.PI_SESSIONID, out JsonObject container);
+				if (response.PT_RETURN != null)
 				{
-					response.PT_RETURN = ContainerNotFound(row.BARCODE, null);
-					return response;
-				}
-				if (ContainerLockedByOther(container, r.PI_SESSIONID) is BAPIRET2[] locked)
-				{
-					response.PT_RETURN = locked;
 					return response;
 				}
 				string moveType = string.IsNullOrEmpty(item.MOVE_TYPE) ? r.PI_GOODS_MOVEMENT_NUMBER ?? string.Empty : item.MOVE_TYPE;

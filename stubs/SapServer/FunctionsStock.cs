@@ -31,6 +31,14 @@ namespace SapServer
 			return world.Table("inventories").FirstOrDefault(i => World.Text(i, "PHYSINVENTORY") == number && World.Text(i, "FISCAL_YEAR") == fiscalYear);
 		}
 
+		/// <summary>
+		/// The SAP answer for a physical inventory document that does not exist; null when it does.
+		/// </summary>
+		private BAPIRET2[] InventoryNotFound(string number, string fiscalYear)
+		{
+			return FindInventory(number, fiscalYear) == null ? Error($"Physical inventory document {number} does not exist in fiscal year {fiscalYear}", "301", "M7") : null;
+		}
+
 		private List<JsonObject> InventoryItems(JsonObject inventory)
 		{
 			return world.Table("inventoryItems").Where(i => World.Text(i, "PHYSINVENTORY") == World.Text(inventory, "PHYSINVENTORY")).ToList();
@@ -44,18 +52,13 @@ namespace SapServer
 			var response = new Z_MCT_SOAP_GET_INVENTORYResponse
 			{
 				PE_FISCAL_YEAR = string.Empty, PE_INVENTORY_NUMBER = string.Empty, PE_STORAGE_LOCATION = string.Empty,
-				PT_INVENTORYITEM = Array.Empty<ZMCT_S_INVENTORYITEM>(), PT_RETURN = Check(r.PI_SESSIONID, out _)
+				PT_INVENTORYITEM = Array.Empty<ZMCT_S_INVENTORYITEM>(), PT_RETURN = Check(r.PI_SESSIONID, out _) ?? InventoryNotFound(r.PI_INVENTORY_NUMBER, r.PI_FISCAL_YEAR)
 			};
 			if (response.PT_RETURN != null)
 			{
 				return response;
 			}
 			JsonObject inventory = FindInventory(r.PI_INVENTORY_NUMBER, r.PI_FISCAL_YEAR);
-			if (inventory == null)
-			{
-				response.PT_RETURN = Error($"Physical inventory document {r.PI_INVENTORY_NUMBER} does not exist in fiscal year {r.PI_FISCAL_YEAR}", "301", "M7");
-				return response;
-			}
 			if (World.Text(inventory, "STORAGE_LOCATION") != r.PI_STORAGE_LOCATION)
 			{
 				response.PT_RETURN = Error($"Physical inventory document {r.PI_INVENTORY_NUMBER} is for storage location {World.Text(inventory, "STORAGE_LOCATION")}", "302", "M7");
@@ -84,17 +87,12 @@ namespace SapServer
 		{
 			var items = r.PT_INVENTORYITEM ?? Array.Empty<ZMCT_S_INVENTORYITEM>();
 			var counted = r.PT_INVENTORYITEM_CONTAINER ?? Array.Empty<ZMCT_S_INVENTORYITEM_CONTAINER>();
-			var response = new Z_MCT_SOAP_SET_INVENTORYResponse { PT_INVENTORYITEM = items, PT_INVENTORYITEM_CONTAINER = counted, PT_RETURN = Check(r.PI_SESSIONID, out JsonObject user) };
+			var response = new Z_MCT_SOAP_SET_INVENTORYResponse { PT_INVENTORYITEM = items, PT_INVENTORYITEM_CONTAINER = counted, PT_RETURN = Check(r.PI_SESSIONID, out JsonObject user) ?? InventoryNotFound(r.PI_INVENTORY_NUMBER, r.PI_FISCAL_YEAR) };
 			if (response.PT_RETURN != null)
 			{
 				return response;
 			}
 			JsonObject inventory = FindInventory(r.PI_INVENTORY_NUMBER, r.PI_FISCAL_YEAR);
-			if (inventory == null)
-			{
-				response.PT_RETURN = Error($"Physical inventory document {r.PI_INVENTORY_NUMBER} does not exist in fiscal year {r.PI_FISCAL_YEAR}", "301", "M7");
-				return response;
-			}
 			if (World.Text(inventory, "COUNTED") == "X")
 			{
 				response.PT_RETURN = Error($"Physical inventory document {r.PI_INVENTORY_NUMBER} has already been counted", "303", "M7");

@@ -35,6 +35,18 @@ namespace SapServer
 			return world.Table("purchaseOrders").FirstOrDefault(p => PoKey(World.Text(p, "PO_NUMBER")) == PoKey(number) && PoKey(number) != string.Empty);
 		}
 
+		/// <summary>
+		/// The SAP answer for a purchase order that does not exist or is already received
+		/// completely; null for an open one.
+		/// </summary>
+		private BAPIRET2[] PurchaseOrderNotOpen(string number)
+		{
+			JsonObject order = FindPurchaseOrder(number);
+			return order == null ? Error($"Purchase order {number} does not exist", "060")
+				: World.Text(order, "STATUS") == PoReceived ? Error($"Purchase order {number} is already received completely", "061")
+				: null;
+		}
+
 		private List<JsonObject> PurchaseOrderItems(JsonObject order)
 		{
 			return world.Table("purchaseOrderItems").Where(i => PoKey(World.Text(i, "PO_NUMBER")) == PoKey(World.Text(order, "PO_NUMBER"))).ToList();
@@ -83,23 +95,13 @@ namespace SapServer
 			{
 				PE_PO_HEADER = new ZMCT_S_PO_HEADER(),
 				PT_PO_ITEM = Array.Empty<ZMCT_S_PO_ITEM>(),
-				PT_RETURN = Check(r.PI_SESSIONID, out _)
+				PT_RETURN = Check(r.PI_SESSIONID, out _) ?? PurchaseOrderNotOpen(r.PI_PO_NUMBER)
 			};
 			if (response.PT_RETURN != null)
 			{
 				return response;
 			}
 			JsonObject order = FindPurchaseOrder(r.PI_PO_NUMBER);
-			if (order == null)
-			{
-				response.PT_RETURN = Error($"Purchase order {r.PI_PO_NUMBER} does not exist", "060");
-				return response;
-			}
-			if (World.Text(order, "STATUS") == PoReceived)
-			{
-				response.PT_RETURN = Error($"Purchase order {r.PI_PO_NUMBER} is already received completely", "061");
-				return response;
-			}
 			response.PE_PO_HEADER = World.Row<ZMCT_S_PO_HEADER>(order);
 			response.PT_PO_ITEM = OpenPoItems(PurchaseOrderItems(order));
 			response.PT_RETURN = Array.Empty<BAPIRET2>();
@@ -121,23 +123,13 @@ namespace SapServer
 				PT_PO_ITEM = Array.Empty<ZMCT_S_PO_ITEM>(),
 				PT_PO_ITEM_CONTAINER = r.PT_PO_ITEM_CONTAINER ?? Array.Empty<ZMCT_S_PO_ITEM_CONTAINER>(),
 				PT_PO_ITEM_MASSPROD_QUAN = r.PT_PO_ITEM_MASSPROD_QUAN ?? Array.Empty<ZMCT_S_PO_ITEM_MASSPROD_QUAN>(),
-				PT_RETURN = Check(r.PI_SESSIONID, out JsonObject user)
+				PT_RETURN = Check(r.PI_SESSIONID, out JsonObject user) ?? PurchaseOrderNotOpen(r.PI_PURCHASE_ORDER_NUMBER)
 			};
 			if (response.PT_RETURN != null)
 			{
 				return response;
 			}
 			JsonObject order = FindPurchaseOrder(r.PI_PURCHASE_ORDER_NUMBER);
-			if (order == null)
-			{
-				response.PT_RETURN = Error($"Purchase order {r.PI_PURCHASE_ORDER_NUMBER} does not exist", "060");
-				return response;
-			}
-			if (World.Text(order, "STATUS") == PoReceived)
-			{
-				response.PT_RETURN = Error($"Purchase order {r.PI_PURCHASE_ORDER_NUMBER} is already received completely", "061");
-				return response;
-			}
 			List<JsonObject> items = PurchaseOrderItems(order);
 			JsonObject Item(string number) => items.FirstOrDefault(i => PoKey(World.Text(i, "PO_ITEM")) == PoKey(number));
 
@@ -152,15 +144,9 @@ namespace SapServer
 			var received = new List<(JsonObject Container, JsonObject Item, ZMCT_S_PO_ITEM_CONTAINER Row)>();
 			foreach (var row in rows)
 			{
-				JsonObject container = FindContainer(row.BARCODE, null);
-				if (container == null)
+				if (CheckContainer(row.BARCODE, null, r.PI_SESSIONID, out JsonObject container) is BAPIRET2[] error)
 				{
-					containerErrors.AddRange(ContainerNotFound(row.BARCODE, null));
-					continue;
-				}
-				if (ContainerLockedByOther(container, r.PI_SESSIONID) is BAPIRET2[] locked)
-				{
-					containerErrors.AddRange(locked);
+					containerErrors.AddRange(error);
 					continue;
 				}
 				JsonObject item = Item(row.PO_ITEM);
@@ -178,13 +164,7 @@ namespace SapServer
 					containerErrors.AddRange(Error($"Item {quantity.PO_ITEM} is not in purchase order {r.PI_PURCHASE_ORDER_NUMBER}", "063"));
 				}
 			}
-			foreach (var content in response.PT_CONCONTENT_BC)
-			{
-				if (content != null && (FindContainer(content.BARCODE_SUPER, null) == null || FindContainer(content.BARCODE_SUB, null) == null))
-				{
-					containerErrors.AddRange(ContainerNotFound(FindContainer(content.BARCODE_SUPER, null) == null ? content.BARCODE_SUPER : content.BARCODE_SUB, null));
-				}
-			}
+			containerErrors.AddRange(ContentNotFound(response.PT_CONCONTENT_BC));
 			if (containerErrors.Count > 0)
 			{
 				response.PT_CONTAINER_RETURN = containerErrors.ToArray();
@@ -234,15 +214,7 @@ namespace SapServer
 					item["EXPIREDATE"] = PoDateText(quantity.BESTBEFOREDATE);
 				}
 			}
-			foreach (var content in response.PT_CONCONTENT_BC)
-			{
-				JsonObject cylinder = content == null ? null : FindContainer(content.BARCODE_SUB, null);
-				if (cylinder != null && World.Text(cylinder, "BARCODE_SUPER") != content.BARCODE_SUPER)
-				{
-					cylinder["BARCODE_SUPER"] = content.BARCODE_SUPER;
-					BookMovement(cylinder, "15", user);
-				}
-			}
+			BookContent(response.PT_CONCONTENT_BC, user);
 			if (items.All(i => PoQuantity(i, "QUANTITY_RECEIVED") >= PoQuantity(i, "QUANTITY_ORDERED")))
 			{
 				order["STATUS"] = PoReceived;

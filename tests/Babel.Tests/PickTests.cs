@@ -25,6 +25,8 @@ namespace Babel.Tests
             Assert.Contains("Container 13000004 is not needed", output);
             Assert.Contains("Cylinder cap | Quantity | 3 | Ordered | 5", output);
             Assert.Contains("=== LoadEnterSapDocNumberView ===", AppRun.LastScreen(output));
+            // The question's late fade-out must not close the message that follows it.
+            Assert.Contains("Unloading 4900003001 has been created.", AppRun.LastScreen(output));
 
             JsonObject state = app.State();
             JsonObject unloading = state["unloadings"]!.AsArray()[0]!.AsObject();
