@@ -630,8 +630,6 @@ namespace PellaLix.Action
                 // proceed stays false unless the first callback runs, so any other dialog outcome
                 // aborts the finish.
                 bool proceed = false;
-                // The queue call returns once the question is queued; the answer comes through the buttons.
-                var answered = new TaskCompletionSource<bool>();
 
                 await dialog.QueueDialog(
                     IDialogService.DialogType.Question,
@@ -643,18 +641,15 @@ namespace PellaLix.Action
                         async () =>
                         {
                             proceed = true;
-                            answered.TrySetResult(true);
                             await Task.CompletedTask;
                         },
                         async () =>
                         {
                             proceed = false;
-                            answered.TrySetResult(false);
                             await Task.CompletedTask;
                         }
                     }
                 );
-                await answered.Task;
 
                 if (!proceed) return;
 
