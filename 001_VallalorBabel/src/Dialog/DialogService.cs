@@ -29,6 +29,11 @@ namespace Vallalor.Babel.Dialog
         private readonly object processingLock = new();
         private bool processing;
         private SpinnerDialogPage spinnerPage;
+        /// <summary>
+        /// Show and close take turns: a close that came while the push was still on its way found
+        /// no spinner on top, and the spinner then stayed for good.
+        /// </summary>
+        private readonly SemaphoreSlim spinnerGate = new(1, 1);
 
         public event EventHandler SpinnerStateChanged;
 
@@ -345,29 +350,45 @@ namespace Vallalor.Babel.Dialog
 
         public async Task ShowSpinnerAsync(string message, string spinnerImageResource = null)
         {
-            if (spinnerPage != null)
+            await spinnerGate.WaitAsync();
+            try
             {
-                spinnerPage.UpdateMessage(message);
-                return;
-            }
+                if (spinnerPage != null)
+                {
+                    spinnerPage.UpdateMessage(message);
+                    return;
+                }
 
-            spinnerPage = new SpinnerDialogPage(message ?? GetString("SPINNER_DIALOG_TEXT"), uiDispatcher, spinnerImageResource);
-            NotifySpinnerStateChanged();
-            await navigator.Value.NavigateToModalView(spinnerPage);
+                spinnerPage = new SpinnerDialogPage(message ?? GetString("SPINNER_DIALOG_TEXT"), uiDispatcher, spinnerImageResource);
+                NotifySpinnerStateChanged();
+                await navigator.Value.NavigateToModalView(spinnerPage);
+            }
+            finally
+            {
+                spinnerGate.Release();
+            }
         }
 
         public async Task CloseSpinnerAsync()
         {
-            SpinnerDialogPage page = spinnerPage;
-            if (page == null)
+            await spinnerGate.WaitAsync();
+            try
             {
-                return;
-            }
+                SpinnerDialogPage page = spinnerPage;
+                if (page == null)
+                {
+                    return;
+                }
 
-            page.StopSpinnerAnimation();
-            await navigator.Value.CloseModalView(closeSpinner: true);
-            spinnerPage = null;
-            NotifySpinnerStateChanged();
+                page.StopSpinnerAnimation();
+                await navigator.Value.CloseModalView(closeSpinner: true);
+                spinnerPage = null;
+                NotifySpinnerStateChanged();
+            }
+            finally
+            {
+                spinnerGate.Release();
+            }
         }
 
         public void NotifySpinnerStateChanged()
