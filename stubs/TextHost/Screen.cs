@@ -277,6 +277,11 @@ public sealed class Screen
 	{
 		if (header is View view)
 		{
+			// A platform's list makes its header and footer its children, so they bind as it does.
+			if (view.Parent == null)
+			{
+				itemsView.AddLogicalChild(view);
+			}
 			Walk(view, indent);
 		}
 		else if (header != null && template != null)

@@ -105,6 +105,7 @@ namespace Babel.Tests
                 "type 2 16000013", "enter", "show", "tap 6"));
             Assert.Contains("Sorting: empties", output);
             Assert.Contains("list (3 items", output);
+            Assert.Contains("#2: 16000013 | Scanned type | Empty", output);
             Assert.Contains("=== GlSelectApplicationView ===", AppRun.LastScreen(output));
             JsonObject world = app.State();
             JsonObject delivery = world["deliveries"]!.AsArray().Select(d => d!.AsObject())

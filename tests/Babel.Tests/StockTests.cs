@@ -14,14 +14,15 @@ namespace Babel.Tests
     public class StockTests
     {
         [Fact]
-        public void StockTakingCountsTheScannedContainersAfterAnUnknownDocumentIsRefused()
+        public void StockTakingCountsTheScannedContainersAfterAnUnknownDocumentIsRefusedAndKeepsOneScannedTwiceOnCancel()
         {
             using var app = AppRun.Start();
             string output = app.Run("type 3 MEYER", "type 4 secret", "tap 8", "tap 32",
                 "type 2 8000099999", "tap 7", "tap 8",
                 "type 2 8000090001", "tap 7",
-                "type 2 19000001", "enter", "type 2 19000002", "enter", "type 2 200100", "enter", "type 2 3", "tap 4", "tap 7");
+                "type 2 19000001", "enter", "type 2 19000002", "enter", "type 2 19000002", "enter", "tap 7", "type 2 200100", "enter", "type 2 3", "tap 4", "tap 7");
             Assert.Contains("Physical inventory document 8000099999 does not exist", output);
+            Assert.Contains("Container 19000002 has already been picked.", output);
             Assert.Contains("Oxygen 50 l cylinder, full | Picked | 2", output);
             Assert.Contains("Cylinder cap | Picked | 3", output);
             Assert.Contains("The data was sent successfully.", output);

@@ -120,9 +120,8 @@ namespace PellaLix.Action
             allWorklistItems = worklist;
             GroupedData?.Clear();
             currentBatch = 0;
-            await LoadNextBatch();
-
             RemainingItems = allWorklistItems.Count.ToString();
+            await LoadNextBatch();
         }
 
         public async Task LoadNextBatch()
