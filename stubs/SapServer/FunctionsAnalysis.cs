@@ -189,7 +189,9 @@ namespace SapServer
 		/// Records the analysis of a batch (its result code, QM values and their valuation) and
 		/// books its goods movements: 321 releases the containers from quality inspection stock,
 		/// 309 releases them as the downgrade product, 101 scraps their gas (they come back
-		/// empty) and 553 scraps them altogether. Untracked fillings are marked as analysed.
+		/// empty) and 553 scraps them altogether. Untracked fillings are marked as analysed. A
+		/// per-container analysis (PI_ANALYSIS_PRODUCT_FLAG X) marks the batch analysed only once
+		/// none of its containers is left in quality inspection stock.
 		/// </summary>
 		private object CompleteAnalysis(Z_MCT_SOAP_COMPLETE_ANALYSISRequest r)
 		{
@@ -344,13 +346,14 @@ namespace SapServer
 				["DOWNGRADE_MATNR"] = downgrade?.MOVE_MAT ?? string.Empty,
 				["ANALYSIS_VALUE"] = r.PI_ANALYSIS_VALUE ?? string.Empty,
 				["DEW_POINT"] = r.PI_DEW_POINT ?? string.Empty,
+				["ANALYSED_BARCODE"] = r.PI_UNTRACKED_FLAG ?? string.Empty, // the app sends the analysed container's barcode here
 				["USERID"] = World.Text(user, "USERID"),
 				["DATE"] = DateTime.Now.ToString("dd.MM.yyyy"),
 				["TIME"] = DateTime.Now.ToString("HH:mm:ss"),
 				["BARCODES"] = new JsonArray(containers.Select(c => (JsonNode)JsonValue.Create(World.Text(c.Container, "BARCODE"))).ToArray()),
 				["VALUES"] = values
 			});
-			if (batch != null)
+			if (batch != null && (r.PI_ANALYSIS_PRODUCT_FLAG != "X" || BatchContainers(batchNumber, matnr).Count == 0))
 			{
 				batch["ANALYSISNUMBER"] = number;
 				batch["RESULT"] = result;

@@ -65,6 +65,22 @@ namespace Babel.Tests
             }
         }
 
+        /// <summary>
+        /// Per-container analysis: the container scanned first is taken off the list again (scanned
+        /// twice, OK), so passed books only the other one, and the taken-off one stays analysable.
+        /// </summary>
+        [Fact]
+        public void IndividualAnalysisBooksOnlyTheListedContainers()
+        {
+            using var app = AppRun.Start();
+            string output = app.Run(AsUser("tap 12", "type 2 15000008", "enter 2", "type 2 15000008", "enter 2", "tap 8", "tap 5", "type 2 15000008", "enter 2"));
+            Assert.Contains("This barcode has already been scanned.", output);
+            Assert.Contains("=== AnalysisIndividualMainView ===", AppRun.LastScreen(output));
+            Assert.Contains("list (1 items, selection none)\n          #0: 15000008", AppRun.LastScreen(output));
+            JsonObject analysis = Record(app.State(), "analyses", "BATCHNUMBER", "AR2604");
+            Assert.Equal(("15000009", "15000009"), (Assert.Single(analysis["BARCODES"]!.AsArray())!.ToString(), analysis["ANALYSED_BARCODE"]!.ToString()));
+        }
+
         [Fact]
         public void PackagingReleaseReleasesTheBatchFromQualityStock()
         {

@@ -69,7 +69,7 @@ namespace Vallalor.Babel.Dialog
 
         public Task QueueDialog(IDialogService.DialogType dialogType, string title, string message, string[] buttonTexts, Func<Task>[] actions, bool isCancellable, string messageImageResource)
         {
-            var command = new DialogCommand(dialogType, title, message, buttonTexts ?? new[] { GetString("OK") }, actions, null, isCancellable, null, messageImageResource);
+            var command = new DialogCommand(dialogType, title, message, buttonTexts ?? ButtonTexts(actions?.Length > 1 ? IDialogService.DialogButtons.OKCancel : IDialogService.DialogButtons.OK), actions, null, isCancellable, null, messageImageResource);
             Enqueue(command);
             return Answered(command);
         }

@@ -49,6 +49,9 @@ namespace Vallalor.Babel.Workflow.Operation
                         async () =>
                         {
                             analysing.RemoveValidContainer(chargeable);
+                            // The analysed container, whose barcode the booking sends, must stay a listed one.
+                            if (analysing.ScannedContainer?.Barcode == chargeable.Barcode)
+                                analysing.ScannedContainer = analysing.ValidContainer.FirstOrDefault() as IContainer;
                             await Task.CompletedTask;
                         },
                         async () =>
