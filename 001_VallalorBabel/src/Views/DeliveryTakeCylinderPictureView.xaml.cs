@@ -124,7 +124,15 @@ public partial class DeliveryTakeCylinderPictureView : ABaseContentPage
 
         string fileName = imageManager.ImageFilePath;
         data = imageManager.RotateImage(photo.FullPath, data) ?? data;
-        imageManager.SaveImage(data);
+        try
+        {
+            imageManager.SaveImage(data);
+        }
+        catch (Exception)
+        {
+            // The manager logged the failure; the photo is not listed, so it can be taken again.
+            return;
+        }
         imageManager.IncreaseImageCounter();
         action.AddImage(new ImageData(data, fileName));
         action.EnableTakePickture = !imageManager.IsMaxImages();

@@ -432,8 +432,9 @@ public class AndroidImageCylinderManager : IImageManager
         }
         catch (Exception ex)
         {
-            // Write failures are only logged; the caller is not told the image was not saved.
+            // Write failures are logged and rethrown so the caller knows the image was not saved.
             log.Error(this, $"SaveImage: Error saving image to {fileName}.", ex, nameof(SaveImage));
+            throw;
         }
     }
 

@@ -381,7 +381,14 @@ public static class BabelSessionServiceUtil
 
                        // Saved under the same key, so the file on disk matches the uploaded bytes
                        // before the backup.
-                       imageManager.Value.SaveImage(imageToUpload, kvp.Key);
+                       try
+                       {
+                           imageManager.Value.SaveImage(imageToUpload, kvp.Key);
+                       }
+                       catch (Exception)
+                       {
+                           // Logged by the manager; the upload below sends the bytes in memory.
+                       }
                     }
 
                     CompleteImageUpload(imageToUpload, deliveryNumber, sapTransactionService,
