@@ -142,6 +142,12 @@ namespace Vallalor.Babel.Droid.Wireless
                         case Android.Telephony.CellInfoWcdma wcdma:
                             level = wcdma.CellSignalStrength.Level;
                             break;
+                        case Android.Telephony.CellInfoNr nr:
+                            level = nr.CellSignalStrength.Level;
+                            break;
+                        case Android.Telephony.CellInfoTdscdma tdscdma:
+                            level = tdscdma.CellSignalStrength.Level;
+                            break;
                         default:
                             continue;
                     }
