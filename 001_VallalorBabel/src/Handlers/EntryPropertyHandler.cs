@@ -47,6 +47,32 @@ public static class EntryProperties
 public class MultiLineButtonHandler : Microsoft.Maui.Handlers.ButtonHandler
 {
 #if WINDOWS
+    static readonly PropertyMapper<Microsoft.Maui.IButton, MultiLineButtonHandler> MultiLineMapper = new(Mapper)
+    {
+        [nameof(Microsoft.Maui.IText.Text)] = MapMultiLineText
+    };
+
+    /// <summary>
+    /// Creates the handler with a mapper that keeps text wrapped when it is set.
+    /// </summary>
+    public MultiLineButtonHandler() : base(MultiLineMapper)
+    {
+    }
+
+    static void MapMultiLineText(MultiLineButtonHandler handler, Microsoft.Maui.IButton button)
+    {
+        Mapper.GetProperty(nameof(Microsoft.Maui.IText.Text))?.Invoke(handler, button);
+
+        if (handler.PlatformView?.Content is string content)
+        {
+            handler.PlatformView.Content = new UI.Xaml.Controls.TextBlock
+            {
+                Text = content,
+                TextWrapping = UI.Xaml.TextWrapping.Wrap
+            };
+        }
+    }
+
     /// <summary>
     /// Create and configure the platform-specific Button view.
     /// </summary>
