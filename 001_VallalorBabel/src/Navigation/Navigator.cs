@@ -147,7 +147,11 @@ namespace Vallalor.Babel.Navigation
                         SetView(name);
                     },
                     SetAction);
-                pageLifecycleManager.DisposePage(current);
+                // With no matching back node the strategy leaves the current page on the stack.
+                if (!StackController.NavStack.Contains(current))
+                {
+                    pageLifecycleManager.DisposePage(current);
+                }
             });
         }
 

@@ -18,14 +18,18 @@ public class LinearBackStrategy : IBackNavigationStrategy
         if (previous is null)
             return;
 
-        await stack.PopAsync(false);
-
         // Matches are case-insensitive substrings and only the first mapping is searched; the
         // first match wins.
         var backNode = viewDef.Mappings.First().Backnodes.FirstOrDefault(
           b => b.Name.Contains(
                  previous.GetType().Name,
                  StringComparison.OrdinalIgnoreCase));
+
+        // With no matching back node there is nothing to report, so the stack is left untouched.
+        if (backNode is null)
+            return;
+
+        await stack.PopAsync(false);
 
         setView(backNode.Name);
         setAction(backNode.Name);
