@@ -43,6 +43,7 @@ public class EvsanixManager : IScannerManager, IDisposable
     private ILoggingService logging;
     private GlEvsanixView? glEvsanixView;
     private System.Action? androidScannerDataAction;
+    private bool forwardingBarcode;
     private IScannerService.ScannerStates currentState = IScannerService.ScannerStates.Initialized;
 
     /// <summary>
@@ -107,15 +108,29 @@ public class EvsanixManager : IScannerManager, IDisposable
     /// </summary>
     private void OnManagerDataChanged(string barcode)
     {
+        if (forwardingBarcode)
+        {
+            return;
+        }
+
         if (glEvsanixView is not null)
         {
             // The modal is closed before anyone is notified, so listeners see the scan view
             // already dismissed.
             navigator.CloseModalView();
+            glEvsanixView = null;
         }
 
         androidScannerDataAction?.Invoke();
-        ABroadcastReceiver.ScannerCallback?.Invoke(barcode);
+        forwardingBarcode = true;
+        try
+        {
+            ABroadcastReceiver.ScannerCallback?.Invoke(barcode);
+        }
+        finally
+        {
+            forwardingBarcode = false;
+        }
         
         // The state is set back to Initialized, so the next manual StartScanning call is not
         // stopped by the Enabled check.
