@@ -91,6 +91,9 @@ namespace Vallalor.Babel.Platforms.Android.Services
             {
                 try
                 {
+                        scannerManager?.Dispose();
+                        scannerManager = null;
+
                         var deviceType = GetDeviceType();
                         loggingService.Debug(this, $"Initializing scanner for device type: {deviceType}");
 
