@@ -98,6 +98,8 @@ public class ZabraScannerManager : ABaseScannerManager
         {
             // Clean up old profiles and import the current profile
             CleanupAndDeleteOldProfiles();
+            // The cleanup also removes the current profile, so it must be imported again.
+            isInstalled = false;
             // Fire-and-forget, but every exception is caught inside the import. The cleanup
             // broadcasts are always sent before the import broadcast.
             _ = ImportDataWedgeProfile();
