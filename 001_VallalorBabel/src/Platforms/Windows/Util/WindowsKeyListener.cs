@@ -171,7 +171,7 @@ namespace Vallalor.Babel.Platforms.Windows.Util
 
                 var focused = FocusManager.GetFocusedElement(root.XamlRoot) as FrameworkElement;
 
-                if (focused is AutoSuggestBox a)
+                if (FindAutoSuggestBoxAncestor(focused) is AutoSuggestBox a)
                 {
                     // While an AutoSuggestBox list is open, Enter is left to pick a suggestion
                     // instead of calling onEnter.
@@ -192,7 +192,7 @@ namespace Vallalor.Babel.Platforms.Windows.Util
 
                 var focused = FocusManager.GetFocusedElement(root.XamlRoot) as FrameworkElement;
 
-                if (focused is AutoSuggestBox a)
+                if (FindAutoSuggestBoxAncestor(focused) is AutoSuggestBox a)
                 {
                     if (a.IsSuggestionListOpen) return;
                 }
@@ -276,6 +276,16 @@ namespace Vallalor.Babel.Platforms.Windows.Util
 #endif
 
 #if WINDOWS
+        static AutoSuggestBox FindAutoSuggestBoxAncestor(DependencyObject d)
+        {
+            while (d != null)
+            {
+                if (d is AutoSuggestBox a) return a;
+                d = VisualTreeHelper.GetParent(d);
+            }
+            return null;
+        }
+
         /// <summary>
         /// Depth-first search that returns the first Page found, or null if there is none.
         /// </summary>
