@@ -188,6 +188,7 @@ public partial class MdmInputIcebinDataView : ABaseContentPage
 
         // Content quantity
         var contentAmountGrid = CreateInputGrid();
+        contentAmountGrid.ColumnDefinitions.Add(new ColumnDefinition(GridLength.Auto));
         contentAmountGrid.SetBinding(VisualElement.IsVisibleProperty, "ContentQuantityVisible");
         contentAmountGrid.Children.Add(this.CreateCaptionLabel("ContentQuantityLabelText"));
         this.mdmInputIcebinDataEditTextContentAmount = this.CreateEntry("ContentMaterialQuantity", BindingMode.Default, 14, Keyboard.Numeric);
@@ -200,7 +201,7 @@ public partial class MdmInputIcebinDataView : ABaseContentPage
             WidthRequest = 50
         };
         unitLabel.SetBinding(Label.TextProperty, "ContentProductUnit");
-        Grid.SetColumn(unitLabel, 1);
+        Grid.SetColumn(unitLabel, 2);
         contentAmountGrid.Children.Add(unitLabel);
         inputLayout.Children.Add(contentAmountGrid);
 
