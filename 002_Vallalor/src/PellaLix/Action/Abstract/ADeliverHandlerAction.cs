@@ -463,7 +463,7 @@ namespace PellaLix.Action.Abstract
                                         : (session.ScannedContainer as Cylinder)!.Pallet);
                                 // The pallet scan view works on session.DeliveryToProcess, so it
                                 // has to be set before navigating.
-                                session.DeliveryToProcess = session.SelectedDelivery;
+                                session.DeliveryToProcess = this.delivery;
                                 Navigate("palletScanCylindersView");
                                 return;
                             }
