@@ -250,7 +250,7 @@ namespace PellaLix.Action.Abstract
                         // the product is unknown, the status cached on the item is used.
                         if (itemStatus.Equals(status))
                         {
-                            if (product.IsTracked || product.IsUntracked)
+                            if (product is null || product.IsTracked || product.IsUntracked)
                             {
                                 columnsData.Add(entryValue);
                             }
@@ -657,7 +657,7 @@ namespace PellaLix.Action.Abstract
                     {
                         if (!item.IsClaim)
                         {
-                            if (!item.Product.IsServiceOffline && !item.Product.IsServiceOnline)
+                            if (item.Product is null || (!item.Product.IsServiceOffline && !item.Product.IsServiceOnline))
                             {
                                 columnsData.Add(item);
                             }
