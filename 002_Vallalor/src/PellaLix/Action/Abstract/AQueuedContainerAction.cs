@@ -45,8 +45,8 @@ namespace PellaLix.Action.Abstract
         private bool isProcessingQueue;
         private CancellationTokenSource? updateCts;
         /// <summary>
-        /// Capacity 1, taken with a zero timeout, so an update that finds another one building is
-        /// skipped, not queued.
+        /// Capacity 1, so an update that finds another one building waits for it to finish, unless
+        /// a newer update cancels it first.
         /// </summary>
         private readonly SemaphoreSlim updateSemaphore = new(1, 1);
 
@@ -103,10 +103,15 @@ namespace PellaLix.Action.Abstract
             {
                 bool shouldStopScanner = false;
                 bool shouldNotifyFirstScan = false;
+                bool processNow = false;
 
                 lock (queueLock)
                 {
-                    if (scanQueue.Count < MAX_QUEUE_SIZE)
+                    if (Volatile.Read(ref isProcessing) == 0)
+                    {
+                        processNow = true;
+                    }
+                    else if (scanQueue.Count < MAX_QUEUE_SIZE)
                     {
                         scanQueue.Enqueue(barcodeAsString);
 
@@ -127,6 +132,12 @@ namespace PellaLix.Action.Abstract
                         log.Debug(this, $"Scan IGNORED - Queue already full: {barcodeAsString} (Size: {scanQueue.Count}/{MAX_QUEUE_SIZE})");
                         return;
                     }
+                }
+
+                if (processNow)
+                {
+                    ProcessScan(barcodeAsString);
+                    return;
                 }
 
                 // Notify outside lock to prevent deadlock
@@ -165,8 +176,7 @@ namespace PellaLix.Action.Abstract
 
         /// <summary>
         /// async void, so every exception is caught and logged here because none can reach the
-        /// caller. If the first barcode throws, the queue drain is skipped and queued entries
-        /// remain.
+        /// caller. If the first barcode throws, the queue is still drained.
         /// </summary>
         protected async void ProcessScan(string barcodeAsString)
         {
@@ -178,10 +188,15 @@ namespace PellaLix.Action.Abstract
             {
                 bool shouldStopScanner = false;
                 bool shouldNotifyFirstScan = false;
+                bool processNow = false;
 
                 lock (queueLock)
                 {
-                    if (scanQueue.Count < MAX_QUEUE_SIZE)
+                    if (Volatile.Read(ref isProcessing) == 0)
+                    {
+                        processNow = true;
+                    }
+                    else if (scanQueue.Count < MAX_QUEUE_SIZE)
                     {
                         scanQueue.Enqueue(barcodeAsString);
 
@@ -202,6 +217,12 @@ namespace PellaLix.Action.Abstract
                         // Queue is full, drop the scan
                         return;
                     }
+                }
+
+                if (processNow)
+                {
+                    ProcessScan(barcodeAsString);
+                    return;
                 }
 
                 // Notify outside lock
@@ -232,19 +253,34 @@ namespace PellaLix.Action.Abstract
             {
                 // Process current scan
                 await ProcessBarcodeAsync(barcodeAsString);
-
-                // Process any queued scans
-                await ProcessQueueAsync();
             }
             catch (Exception ex)
             {
                 log.Error(this, $"Error processing scan {barcodeAsString}", ex);
             }
-            finally
+
+            while (true)
             {
-                // Reset only after the drain, so scans arriving during the drain are queued and
-                // picked up by the same loop.
-                Interlocked.Exchange(ref isProcessing, 0);
+                try
+                {
+                    // Process any queued scans
+                    await ProcessQueueAsync();
+                }
+                catch (Exception ex)
+                {
+                    log.Error(this, "Error processing scan queue", ex);
+                }
+
+                // Reset only after the drain, under the lock and with the queue empty, so scans
+                // arriving during the drain are queued and picked up by the same loop.
+                lock (queueLock)
+                {
+                    if (scanQueue.Count == 0)
+                    {
+                        Interlocked.Exchange(ref isProcessing, 0);
+                        break;
+                    }
+                }
             }
         }
 
@@ -303,7 +339,7 @@ namespace PellaLix.Action.Abstract
                 await DispatcherService.BeginInvokeOnMainThreadAsync(() =>
                 {
                     enableScanningInternal = true;
-                    SetScanner(false);
+                    SetScanner(true);
                     OnQueueFullChanged(false);
                     return Task.CompletedTask;
                 });
@@ -381,8 +417,7 @@ namespace PellaLix.Action.Abstract
                     return;
 
                 // Wait for our turn (serialize execution)
-                if (!await updateSemaphore.WaitAsync(0, token).ConfigureAwait(false))
-                    return;
+                await updateSemaphore.WaitAsync(token).ConfigureAwait(false);
 
                 try
                 {
