@@ -142,6 +142,8 @@ namespace PellaLix.Action.Abstract
                     });
                 }
 
+                if (GetQueueCount() > 0 && Interlocked.Exchange(ref isProcessing, 1) == 0)
+                    _ = DrainPendingAsync();
                 return;
             }
 
@@ -209,6 +211,8 @@ namespace PellaLix.Action.Abstract
                     });
                 }
 
+                if (GetQueueCount() > 0 && Interlocked.Exchange(ref isProcessing, 1) == 0)
+                    _ = DrainPendingAsync();
                 return;
             }
 
@@ -239,7 +243,7 @@ namespace PellaLix.Action.Abstract
             {
                 // Released even when a handled-type exception propagates, so the next scan can
                 // start processing.
-                Interlocked.Exchange(ref isProcessing, 0);
+                ReleaseProcessing();
             }
         }
 
@@ -247,6 +251,7 @@ namespace PellaLix.Action.Abstract
         {
             bool shouldResumeScanner = false;
             int processedCount = 0;
+            ExceptionDispatchInfo? pendingError = null;
 
             while (true)
             {
@@ -278,14 +283,14 @@ namespace PellaLix.Action.Abstract
                     }
                     catch (NoContainerFoundException ex)
                     {
-                        // Rethrowing leaves the loop, skipping the resume block below.
+                        // Rethrown once the queue is drained and the resume block below has run.
                         if (!await HandleScanException(ex, nextBarcode))
-                            throw;
+                            pendingError ??= ExceptionDispatchInfo.Capture(ex);
                     }
                     catch (LegacyMappingException ex)
                     {
                         if (!await HandleScanException(ex, nextBarcode))
-                            throw;
+                            pendingError ??= ExceptionDispatchInfo.Capture(ex);
                     }
                     catch (Exception ex)
                     {
@@ -304,10 +309,35 @@ namespace PellaLix.Action.Abstract
                 await uIDispatcher.BeginInvokeOnMainThreadAsync(() =>
                 {
                     enableScanningInternal = true;
-                    SetScanner(false);
+                    SetScanner(true);
                     OnQueueFullChanged(false);
                     return Task.CompletedTask;
                 });
+            }
+
+            pendingError?.Throw();
+        }
+
+        private void ReleaseProcessing()
+        {
+            Interlocked.Exchange(ref isProcessing, 0);
+            if (GetQueueCount() > 0 && Interlocked.Exchange(ref isProcessing, 1) == 0)
+                _ = DrainPendingAsync();
+        }
+
+        private async Task DrainPendingAsync()
+        {
+            try
+            {
+                await ProcessQueueAsync();
+            }
+            catch (Exception ex)
+            {
+                log.Error(this, "Error processing queued scans", ex);
+            }
+            finally
+            {
+                ReleaseProcessing();
             }
         }
 
@@ -387,6 +417,8 @@ namespace PellaLix.Action.Abstract
                     });
                 }
 
+                if (GetQueueCount() > 0 && Interlocked.Exchange(ref isProcessing, 1) == 0)
+                    _ = DrainPendingAsync();
                 return;
             }
 
