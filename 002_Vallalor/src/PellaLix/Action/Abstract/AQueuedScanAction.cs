@@ -142,6 +142,7 @@ namespace PellaLix.Action.Abstract {
                         return Task.CompletedTask;
                     });
                 }
+                _ = DrainRemainingAsync();
             } else {
                 // Not processing, so just process this scan.
                 // If the user scans 20 items in 0.1 seconds, the system will not immediately process them all. 
@@ -200,6 +201,7 @@ namespace PellaLix.Action.Abstract {
                         return Task.CompletedTask;
                     });
                 }
+                _ = DrainRemainingAsync();
                 return;
             }
 
@@ -211,12 +213,25 @@ namespace PellaLix.Action.Abstract {
                 // Process remaining queued scans
                 await ProcessQueueAsync();
             } catch (Exception ex) {
-                // Reached when the first scan throws. ProcessQueueAsync is then skipped, so queued
-                // scans wait for the next scan that claims processing.
+                // Reached when the first scan throws. ProcessQueueAsync is then skipped here, so
+                // queued scans are drained after the processing flag is reset.
                 log.Error(this, "Error processing scan " + barcodeAsString, ex);
             } finally {
                 // Reset processing flag
                 Interlocked.Exchange(ref isProcessing, 0);
+                await DrainRemainingAsync();
+            }
+        }
+
+        private async Task DrainRemainingAsync() {
+            while (GetQueueCount() > 0 && Interlocked.CompareExchange(ref isProcessing, 1, 0) == 0) {
+                try {
+                    await ProcessQueueAsync();
+                } catch (Exception ex) {
+                    log.Error(this, "Error processing queued scans", ex);
+                } finally {
+                    Interlocked.Exchange(ref isProcessing, 0);
+                }
             }
         }
 
@@ -265,7 +280,7 @@ namespace PellaLix.Action.Abstract {
                 // Re-enable scanning when queue processing completes
                 await DispatcherService.BeginInvokeOnMainThreadAsync(() => {
                     enableScanningInternal = true;
-                    SetScanner(false);
+                    SetScanner(true);
                     // Notify UI that queue is empty
                     OnQueueFullChanged(false);
                     return Task.CompletedTask;
