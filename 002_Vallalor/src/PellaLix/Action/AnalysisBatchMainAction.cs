@@ -182,7 +182,10 @@ namespace PellaLix.Action
                             CompleteAnalysis aal = new CompleteAnalysis(new CompleteAnalysisOperation(sessionService), session.Analysing);
                             IWorkflowController workflowController = new WorkflowController(aal);
                             workflowController.Process(false);
-                        } catch {}
+                        } catch (Exception ex) {
+                            log.Error(this, "AnalysisBatchMainAction - AnalysisSuccessfulClicked", ex, "AnalysisSuccessfulClicked", 187);
+                            return;
+                        }
                         Navigate("mdmScanContainerView");
                     }
                     await Task.CompletedTask;
@@ -208,7 +211,10 @@ namespace PellaLix.Action
                             CompleteAnalysis aal = new CompleteAnalysis(new CompleteAnalysisOperation(sessionService), session.Analysing);
                             IWorkflowController workflowController = new WorkflowController(aal);
                             workflowController.Process(false);
-                        } catch {}
+                        } catch (Exception ex) {
+                            log.Error(this, "AnalysisBatchMainAction - AnalysisNotSuccessfulClicked", ex, "AnalysisNotSuccessfulClicked", 213);
+                            return;
+                        }
                         Navigate("mdmScanContainerView");
                     }
                     else
