@@ -77,7 +77,10 @@ namespace PellaLix.Action
                                         sessionService), session.Analysing);
                                 IWorkflowController workflowController = new WorkflowController(cmp);
                                 workflowController.Process(false);
-                            } catch {}
+                            } catch (Exception ex) {
+                                log.Error(this, "OkClicked", ex);
+                                return;
+                            }
                             // Clearing the analysis makes the null checks on the batch screens
                             // return early until a new batch is loaded.
                             session.Analysing = null;
