@@ -225,7 +225,14 @@ namespace PellaLix.Action
                     // With none, the method returns without completing and the screen stays open.
                     string message = CompanyCodeSpecificTextUtil.instance.GetText(TextId.Analysis, true);
                     if (!string.IsNullOrEmpty(message)) {
-                        dialog.QueueDialog(IDialogService.DialogType.Info, IDialogService.DialogButtons.OKCancel, null, message).GetAwaiter().GetResult();
+                        bool isCancelled = false;
+                        dialog.QueueDialog(IDialogService.DialogType.Info, IDialogService.DialogButtons.OKCancel, null, message,
+                            new Func<Task>[] {
+                                async () => { await Task.CompletedTask; },
+                                async () => { isCancelled = true; await Task.CompletedTask; }
+                            }).GetAwaiter().GetResult();
+                        if (isCancelled)
+                            return;
                     } else {
                         return;
                     }
@@ -234,7 +241,10 @@ namespace PellaLix.Action
                         session.Analysing.AnalysisResult = "05";//Analysenergebnis Status BA_STATUS_ANALYSIS_OK
                         CompleteAnalysis aal = new CompleteAnalysis(new CompleteAnalysisOperation(sessionService), session.Analysing);
                         CreateWorkflowController(aal).Process(false);
-                    } catch {}
+                    } catch (Exception ex) {
+                        dialog.QueueDialog(IDialogService.DialogType.Error, null, ex.Message).GetAwaiter().GetResult();
+                        return;
+                    }
                     // if control analysis = TRUE -> prüfen ob analysen abschluss -> wenn nicht nochmal paramteter eingeben -> sonst Abbruch!!!!
                     if (session.Analysing.IsControlAnalysis) { // nachkontrolle Analyse von QM-Ergebnissen
                         try {
