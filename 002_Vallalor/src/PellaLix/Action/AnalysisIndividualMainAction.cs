@@ -258,9 +258,10 @@ namespace PellaLix.Action
                     }
                     catch (Exception ex)
                     {
-                        log.Error(this, "AnalysisSuccessfulClicked", ex); // do nothing
+                        log.Error(this, "AnalysisSuccessfulClicked", ex);
+                        return;
                     }
-                    // Navigation happens even when saving threw, because the error is only logged.
+                    // Navigation happens only when saving succeeded; the session service has shown the error.
                     Navigate("mdmScanContainerView");
                 }
                 await Task.CompletedTask;
@@ -285,7 +286,8 @@ namespace PellaLix.Action
                     }
                     catch (Exception ex)
                     {
-                        log.Error(this, "AnalysisNotSuccessfulClicked", ex); // do nothing
+                        log.Error(this, "AnalysisNotSuccessfulClicked", ex);
+                        return;
                     }
                     Navigate("mdmScanContainerView");
                 }
