@@ -81,8 +81,8 @@ namespace PellaLix.Action
                     // "03" is scrap gas. The code must be set before PerformOperation, because the
                     // command sends session.Analysing as it stands.
                     session.Analysing.AnalysisResult = "03";
-                    PerformOperation();
-                    Navigate("mdmScanContainerView");
+                    if (PerformOperation())
+                        Navigate("mdmScanContainerView");
                 }
                 await Task.CompletedTask;
             });
@@ -96,8 +96,8 @@ namespace PellaLix.Action
                 {
                     // "04" is scrap gas and content.
                     session.Analysing.AnalysisResult = "04";
-                    PerformOperation();
-                    Navigate("mdmScanContainerView");
+                    if (PerformOperation())
+                        Navigate("mdmScanContainerView");
                 }
                 await Task.CompletedTask;
             });
@@ -113,11 +113,11 @@ namespace PellaLix.Action
 
 
         /// <summary>
-        /// Failures are only logged, and callers navigate on regardless.
+        /// Failures are logged and yield false, so callers do not navigate on.
         /// </summary>
-        private void PerformOperation()
+        private bool PerformOperation()
         {
-            if (session.Analysing == null) return;
+            if (session.Analysing == null) return false;
             try
             {
                 var command = new CompleteAnalysis(new CompleteAnalysisOperation(sessionService), session.Analysing);
@@ -126,8 +126,10 @@ namespace PellaLix.Action
             }
             catch (Exception ex)
             {
-                log.Error(this, "PerformOperation", ex); // do nothing
+                log.Error(this, "PerformOperation", ex);
+                return false;
             }
+            return true;
         }
     }
 }
