@@ -48,6 +48,7 @@ namespace PellaLix.Action
             OkButtonText = manager.GetString("OK");
             CompleteButtonText = manager.GetString("PROCEED");
             BarcodeLabelText = manager.GetString("BARCODE");
+            InitData();
         }
 
         /// <summary>
