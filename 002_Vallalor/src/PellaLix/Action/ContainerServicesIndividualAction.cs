@@ -167,7 +167,7 @@ namespace PellaLix.Action
                 await dialog.ShowSpinnerAndRunTaskAsync(async () =>
                 {
                     // Surrounding spaces are trimmed. Blank input ends the run without a lookup.
-                    string input = ScannedBarcode.Trim();
+                    string input = (string.IsNullOrWhiteSpace(barcodeAsString) ? ScannedBarcode : barcodeAsString)?.Trim();
                     if (string.IsNullOrEmpty(input))
                     {
                         log.Debug(this, "OkClicked - no input => return", null, nameof(OkClicked), 131);
