@@ -444,7 +444,7 @@ namespace PellaLix.Action
             }
 
             claimData.ClaimLabel = this.ScannedBarcode;
-            if (session.ScannedContainer == null)
+            if (session.ScannedContainer == null && this.unknownContainer == null)
             {
                 throw new NullReferenceException("session.ScannedContainer is null");
             }
