@@ -63,7 +63,7 @@ namespace PellaLix.Action
         {
             // The receiving plant, upper-cased, becomes session.ActualPlant. InitData reads it
             // back on the next visit to preselect that plant.
-            session.ActualPlant = ReceivingPlantText.ToUpper();
+            session.ActualPlant = (PlantSelectedItem?.Werks ?? ReceivingPlantText ?? string.Empty).ToUpper();
             base.Navigate(nextView);
         }
 
@@ -487,7 +487,7 @@ namespace PellaLix.Action
                     plantSelectedItem = value;
                     // This writes the plant number into the text field. That setter's lookup then
                     // finds this same item and stops.
-                    ReceivingPlantText = plantSelectedItem.Werks;
+                    ReceivingPlantText = plantSelectedItem?.Werks;
                     OnPropertyChanged("PlantSelectedItem");
                 }
             }
