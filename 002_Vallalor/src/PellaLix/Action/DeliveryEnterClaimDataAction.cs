@@ -118,9 +118,9 @@ namespace PellaLix.Action
                 order_reason = this.SelectedOrderReason.Augru;
             }
 
-            // Submits only when both a reason code and a barcode are present. Otherwise the scan
-            // is discarded.
-            if (order_reason != string.Empty && !String.IsNullOrEmpty(barcodeAsString))
+            // Submits only when a barcode is present and, if the reason picker is shown, a reason
+            // code too. Otherwise the scan is discarded.
+            if ((order_reason != string.Empty || !OrderReasonsVisible) && !String.IsNullOrEmpty(barcodeAsString))
             {
                 await this.OkClicked(barcodeAsString);
             }
