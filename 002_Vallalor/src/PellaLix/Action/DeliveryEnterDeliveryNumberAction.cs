@@ -433,7 +433,7 @@ namespace PellaLix.Action
                     }
 
                     notClosedDeliveries = session.ScannedOfflineTicket.GetOpenDeliveries();
-                    string message = manager.GetString(manager.GetString("MODHEAD_WARNING"), "WARNING_UNPROCESSED_DELIVERY")
+                    string message = manager.GetString("WARNING_UNPROCESSED_DELIVERY")
                         + FormatOpenDeliveryNumbers(notClosedDeliveries);
 
                     if (notClosedDeliveries.Count > 0)
