@@ -40,7 +40,8 @@ namespace PellaLix.Action
         {
             // Only an unset header text is seeded from the customer default; texts already edited
             // on the delivery are kept.
-            if (session.SelectedDelivery.HeaderText == null)
+            if (session.SelectedDelivery.HeaderText == null
+                && session.SelectedDelivery.ShipToCustomer?.DefaultCustomerText != null)
             {
                 session.SelectedDelivery.HeaderText = DefaultCustomerHeaderText;
             }
@@ -125,6 +126,7 @@ namespace PellaLix.Action
 
             string editedText = DefaultCustomerHeaderText.GetTextForEdition(SelectedId.Value, uppercasedISOLanguageName);
             session.SelectedDelivery.HeaderText.SetText(SelectedId.Value, uppercasedISOLanguageName, editedText);
+            ShowHeaderText();
         }
         #endregion
 
