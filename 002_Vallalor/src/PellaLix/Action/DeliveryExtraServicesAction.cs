@@ -199,10 +199,12 @@ public class DeliveryExtraServicesAction : ADeliverHandlerAction
       return;
     }
 
-    // Only the currently selected service is compared, by exact string equality with its
-    // ProductNumber. A barcode of any other listed service shows the error dialog.
-    if (SelectedExtraService != null && SelectedExtraService.ProductNumber.Equals(barcodeAsString))
+    // Every listed service is compared, by exact string equality with its ProductNumber. A
+    // barcode matching none of them shows the error dialog.
+    AvailableExtraService scannedService = AvailableExtraServices.FirstOrDefault(s => barcodeAsString.Equals(s.ProductNumber));
+    if (scannedService != null)
     {
+      SelectedExtraService = scannedService;
       await OkClicked(barcodeAsString);
     }
     else
