@@ -108,8 +108,8 @@ namespace PellaLix.Action
             // thread. They must finish before the base initialization continues.
             await uIDispatcher.BeginInvokeOnMainThreadAsync(() =>
             {
-                InitData();
                 SetComponentVisibility();
+                InitData();
                 return Task.CompletedTask;
             });
             await base.TasksOnInitialization();
@@ -143,7 +143,7 @@ namespace PellaLix.Action
                 ProductNumber = string.Empty;
             }
 
-            // Rebuilds the class list with every ContainerClass value and selects the first one.
+            // Rebuilds the class list with every ContainerClass value and keeps the current class selected.
             InitPickerBasedOnParameters();
             ProductChanged();
         }
@@ -421,6 +421,7 @@ namespace PellaLix.Action
             if (product == null)
             {
                 session.SelectedProduct = null;
+                SetComponentVisibility();
                 Description = "--";
                 return;
             }
@@ -546,14 +547,15 @@ namespace PellaLix.Action
 
         private void InitPickerBasedOnParameters()
         {
+            ContainerClass? currentClass = SelectProductClass?.Id;
             SelectProductClassSpinner?.Clear();
-            // Values come in the enum's declared value order. The first one becomes the default
-            // selection.
+            // Values come in the enum's declared value order. The current class stays selected;
+            // otherwise the first one becomes the default selection.
             foreach (var enumValue in Enum.GetValues(typeof(ContainerClass)))
             {
                 SelectProductClassSpinner?.Add(new ContainerClassPicker(manager) { Id = (ContainerClass)enumValue });
             }
-            SelectProductClass = SelectProductClassSpinner?.FirstOrDefault();
+            SelectProductClass = SelectProductClassSpinner?.FirstOrDefault(p => p.Id == currentClass) ?? SelectProductClassSpinner?.FirstOrDefault();
         }
 
         #region ViewModel
