@@ -69,7 +69,7 @@ namespace PellaLix.Action
             AddButtonText = manager.GetString("CHARGECOMPLETE");
             PreparationButtonText = manager.GetString("PREPARATIONONLY");
             BatchVisible = false;
-            PreparationButtonVisible = session.User.ParameterActive("FILLING_USE_PREPARATION");
+            PreparationButtonVisible = session.User?.ParameterActive("FILLING_USE_PREPARATION") == true;
 		}
 
 		protected override async Task TasksOnInitialization()
