@@ -251,6 +251,7 @@ namespace PellaLix.Action
                         string message = string.Format(this.manager.GetString("ERROR_PALLET_TO_SMALL"), (object)num.ToString(), (object)this.session.ScannedPallet.Cylinder.Count.ToString(), (object)unpalletizedCylinder.Count.ToString());
                         this.dialog.QueueDialog(IDialogService.DialogType.Error, (string)null, message, (string[])null, (Func<Task>[])null, false).GetAwaiter().GetResult();
                         this.ShowPalletDialog();
+                        return;
                     }
 
                     // The foreach casts each IBatchable to Cylinder. Any other implementation
