@@ -125,6 +125,9 @@ namespace PellaLix.Action
         public async void OkClicked(string barcodeAsString)
         {
             if (Interlocked.Exchange(ref isOkRunning, 1) == 1) return;
+            // The lookup sets session.Barcode to the scan. It is put back below, because the bundle
+            // view takes a different session barcode as a barcode change when it shows again.
+            string bundleBarcode = session.Barcode;
             try
             {
                 await dialog.ShowSpinnerAndRunTaskAsync(async () =>
@@ -133,7 +136,7 @@ namespace PellaLix.Action
                     {
                         // Looks up the scan as a cylinder; the outcome is read from
                         // session.ScannedCylinder below.
-                        IWorkflowController eventController = new WorkflowController(new ContainerScanned(new ContainerScannedOperation(manager, dialog, session, sessionService), barcode, ContainerType.Cylinder, "X", true));
+                        IWorkflowController eventController = new WorkflowController(new ContainerScanned(new ContainerScannedOperation(manager, dialog, session, sessionService), barcodeAsString, ContainerType.Cylinder, "X", true));
                         eventController.Process();
                     }
                     catch(EmptyBarcodeException)
@@ -144,7 +147,7 @@ namespace PellaLix.Action
                     }
                     catch(NoContainerFoundException nex)
                     {
-                        await dialog.QueueDialog(IDialogService.DialogType.Error, null, string.Format(manager.GetString("OFFLINE_ERROR_NO_CONTAINER_FOR_BARCODE"), barcode));
+                        await dialog.QueueDialog(IDialogService.DialogType.Error, null, string.Format(manager.GetString("OFFLINE_ERROR_NO_CONTAINER_FOR_BARCODE"), barcodeAsString));
                         return;
                     }
                     catch (WrongContainerTypeException wex)
@@ -220,6 +223,7 @@ namespace PellaLix.Action
                 // Runs on every exit path, including the early returns inside the spinner task, so
                 // the next scan starts from an empty field.
                 Barcode = string.Empty;
+                session.Barcode = bundleBarcode;
                 // Reopens the gate only after the spinner task has completed.
                 Interlocked.Exchange(ref isOkRunning, 0);
             }
