@@ -426,7 +426,7 @@ namespace PellaLix.Action
                         // barcode and the container's current one. For example, with temp "T1",
                         // new "B2" and current "B1" it maps, but temp "B2" does not.
                         // TempBarcodeChecked is not consulted.
-                        if (!tempBarcode.Equals(string.Empty) && !tempBarcode.Equals(barcode) && !tempBarcode.Equals(session.ScannedContainer.Barcode))
+                        if (session.ScannedContainer != null && !tempBarcode.Equals(string.Empty) && !tempBarcode.Equals(barcode) && !tempBarcode.Equals(session.ScannedContainer.Barcode))
                         {
                             try
                             {
