@@ -433,9 +433,13 @@ namespace PellaLix.Action
                             null,
                             exception.Message);
                     }
-                    catch
+                    catch (Exception exception)
                     {
-                        // ignored
+                        // Any other failure is reported with the exception's own message.
+                        await this.dialog.QueueDialog(
+                            IDialogService.DialogType.Error,
+                            null,
+                            exception.Message);
                     }
 
                     await Task.CompletedTask;
