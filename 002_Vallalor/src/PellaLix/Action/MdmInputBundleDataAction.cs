@@ -459,6 +459,7 @@ public class MdmInputBundleDataAction : Abstract.AContainerAction, INavigationAw
                             }
                             catch (ActionAbortedException)
                             {
+                                NavigateBack();
                                 return;
                             }
                             Navigate("mdmChangeBarcodeView");
@@ -470,6 +471,7 @@ public class MdmInputBundleDataAction : Abstract.AContainerAction, INavigationAw
                             await Task.CompletedTask;
                         }
                     ]).GetAwaiter().GetResult();
+                    return;
                 }
             }
 
@@ -648,8 +650,8 @@ public class MdmInputBundleDataAction : Abstract.AContainerAction, INavigationAw
             ProductUtil.Instance.FindProductMapping(MaterialNumber, bundle);
         }
 
-        bundle.TextOnCyl = TextOnCyl;
-        bundle.StampedFor = StampedFor;
+        bundle.TextOnCyl = string.IsNullOrWhiteSpace(TextOnCyl) ? string.Empty : TextOnCyl;
+        bundle.StampedFor = StampedFor.Split(' ')[0];
         bundle.OriginCode = OriginCode;
         bundle.ValveSerNumber = ValveSerNumber;
 

@@ -518,7 +518,7 @@ namespace PellaLix.Action
                     cylinder.Weight = GetValidDecimal(Weight!, 9999999999.999m);
                     cylinder.ActualTare = GetValidDecimal(ActualTare!, 9999999999.999m);
                     cylinder.CompleteTare = GetValidDecimal(CompleteTare!, 9999999999.999m);
-                    cylinder.StampedFor = StampedForPickerSelectedItem!;
+                    cylinder.StampedFor = StampedForPickerSelectedItem?.Split(' ')[0];
                     cylinder.CertifNumber = CertifNumber!.ToUpper();
                     cylinder.ManufBatch = ManufBatch!;
                     cylinder.OriginCode = OriginCode!;
