@@ -155,7 +155,7 @@ namespace PellaLix.Action
 
         protected override async Task TasksOnInitialization()
         {
-            InitData();
+            cylinder = session.ScannedCylinder;
 
             // A session barcode that differs from the cylinder's barcode means a temporary
             // container was scanned. The cylinder is then moved onto that barcode.
@@ -187,6 +187,8 @@ namespace PellaLix.Action
                     await dialog.QueueDialog(IDialogService.DialogType.ERROR, null, $"unexpected excepion occurs: {barcodeError.Message}");
                 }
             }
+
+            InitData();
         }
 
         protected void InitData()
