@@ -339,7 +339,10 @@ namespace PellaLix.Action
                                     }
                                 }).GetAwaiter().GetResult();
                             }
-                            NavigateBack();
+                            else
+                            {
+                                NavigateBack();
+                            }
                         }
                     }
                 }
