@@ -429,6 +429,7 @@ public class MdmInputIcebinDataAction : AContainerAction, INavigationAware
 												await Task.CompletedTask;
 											}
 									}).GetAwaiter().GetResult();
+						return;
 					}
 				}
 				// Return to MDM-Main-View
