@@ -355,6 +355,7 @@ namespace PellaLix.Action
                                             }
                                         },
                                         false).GetAwaiter().GetResult();
+                                    return;
                                 }
                                 NavigateBack();
                                 return;
