@@ -81,8 +81,8 @@ namespace PellaLix.Action
             // Results are cleared first so that the list navigation below reacts only to this
             // search, never to results left from an earlier one.
             ResetSearchResult();
-            // If both inputs are empty, nothing is searched and the inputs are simply cleared
-            // again.
+            // If both inputs are empty, nothing is searched; outside Testing the inputs are simply
+            // cleared again.
             if (!string.IsNullOrEmpty(containerNumb) && !string.IsNullOrEmpty(manufCylNumber))
             {
                 await ProcessContainerNumber(containerNumb, manufCylNumber);
@@ -94,6 +94,11 @@ namespace PellaLix.Action
             else if (!string.IsNullOrEmpty(manufCylNumber))
             {
                 await ProcessContainerNumber(string.Empty, manufCylNumber);
+            }
+            else if (session.Transaction.Transaction == Transactions.Testing)
+            {
+                containerNumb = string.Empty;
+                await ProcessContainerNumber(string.Empty, string.Empty);
             }
 
             // Runs after the search has finished, so the inputs are emptied whether or not a list
