@@ -247,8 +247,8 @@ namespace PellaLix.Action
 		/// </summary>
 		public async void OkClicked()
 		{
-			// The order of the three steps matters. Transactions in the map always navigate
-			// directly, whether or not a return mark exists. Return-mark transactions without a
+			// The order of the three steps matters. Transactions in the map navigate directly,
+			// except Picking with a return mark, which goes back to the mark. Return-mark transactions without a
 			// mark fall through to the second switch, where the default branch checks the mark
 			// again and then reports "Not implemented".
 			await dialog.ShowSpinnerAndRunTaskAsync(async () =>
@@ -266,7 +266,8 @@ namespace PellaLix.Action
 					{ Transactions.Picking, "pickFullContainerListView" }
 				};
 
-				if (transactionViewMap.TryGetValue(session.Transaction.Transaction, out var viewName))
+				if (transactionViewMap.TryGetValue(session.Transaction.Transaction, out var viewName) &&
+					!(session.Transaction.Transaction == Transactions.Picking && navigator.HasReturnMark()))
 				{
 					Navigate(viewName);
 					return;
