@@ -522,7 +522,7 @@ namespace PellaLix.Action
                                     },
                                     async () =>
                                     {
-                                        isReturn = false;
+                                        isReturn = true;
                                         await System.Threading.Tasks.Task.CompletedTask;
                                     },
                                 }).GetAwaiter().GetResult();
