@@ -166,11 +166,12 @@ namespace PellaLix.Action
 
                         IValidator validator = ValidatorFactory.instance.GetValidator(container);
 
-                        // Only IncompleteChildException is caught; its child validators are
+                        // An IncompleteChildException is kept; its child validators are
                         // examined once pallet-level errors are settled. Any other exception from
-                        // Validate still runs the finally block and then leaves the lambda.
+                        // Validate is reported and the pallet is not accepted.
                         IncompleteChildException? incompleteChildren = null;
                         bool childErrorsHandled = true;
+                        bool validationCompleted = true;
 
                         try
                         {
@@ -180,13 +181,18 @@ namespace PellaLix.Action
                         {
                             incompleteChildren = e;
                         }
+                        catch (Exception ex)
+                        {
+                            validationCompleted = false;
+                            dialog.QueueDialog(DialogType.WARNING, null, string.Format("unexpected excepion occurs: {0}", ex.Message)).GetAwaiter().GetResult();
+                        }
                         finally
                         {
                             try
                             {
                                 // Pallet-level errors must be absent or accepted by the user
                                 // before any child error is looked at.
-                                if (!validator.HasErrors || await ErrorsHandled(this, validator.Errors, Transactions.Palletisation, container))
+                                if (validationCompleted && (!validator.HasErrors || await ErrorsHandled(this, validator.Errors, Transactions.Palletisation, container)))
                                 {
                                     // Child errors are only considered when the pallet holds at
                                     // least one cylinder.
