@@ -152,10 +152,18 @@ namespace PellaLix.Action
                     return;
                 }
                 catch (Exception ex)
-                {  // ignore
+                {
+                    this.dialog
+                        .QueueDialog(
+                            IDialogService.DialogType.Error,
+                            null,
+                            ex.Message)
+                        .GetAwaiter()
+                        .GetResult();
+                    return;
                 }
 
-                // Reached on success and after any exception other than the two handled above.
+                // Reached only when the pick succeeded.
                 this.navigator.HistoryStepBack();
                 await Task.CompletedTask;
 
