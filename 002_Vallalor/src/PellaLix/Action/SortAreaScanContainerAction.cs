@@ -90,7 +90,7 @@ namespace PellaLix.Action
  
         protected override bool EnableScanning => true;
 
-        private bool isTypeFixedToFulls = true;
+        private bool isTypeFixedToFulls = false;
 
         private string scannedBarcode = string.Empty;
         public string ScannedBarcode
@@ -586,8 +586,8 @@ namespace PellaLix.Action
                 UpdateCounts();
             });
 
-            session.SortingArea.AddedContainer.Clear();
-            session.SortingArea.RemovedContainer.Clear();
+            session.SortingArea.AddedContainer?.Clear();
+            session.SortingArea.RemovedContainer?.Clear();
         }
 
         // Helper to retrieve containers for a given state without breaking current selection
@@ -612,7 +612,7 @@ namespace PellaLix.Action
         private void InitData()
         {
             CompleteEnabled = session.SortingArea.Ready2Process;
-            var containersList = session.SortingArea.GetContainer();
+            var containersList = GetContainersFor(SelectionItemType.Fulls).Concat(GetContainersFor(SelectionItemType.Empties)).ToList();
 
             // A full load only happens while both UI lists are empty and the backend has
             // containers; every later call applies deltas instead, so nothing is added twice.
