@@ -279,6 +279,7 @@ namespace PellaLix.Action
                                     await Task.CompletedTask;
                                 }
                             ]);
+                            return;
                         }
 
                         // The new movement replaces any deliverable the session held.
