@@ -147,9 +147,9 @@ namespace PellaLix.Action
 
                     if (session.ScannedDeliverable != null && session.ScannedDeliverable is ChangeStoreLocMovement)
                     {
-                        if ((session.ScannedDeliverable as ChangeStoreLocMovement).From.Equals(StorageLocationFrom.Value))
+                        if ((session.ScannedDeliverable as ChangeStoreLocMovement).From.Equals(StorageLocationFrom.Key))
                         {
-                            if ((session.ScannedDeliverable as ChangeStoreLocMovement).To.Equals(StorageLocationTo.Value))
+                            if ((session.ScannedDeliverable as ChangeStoreLocMovement).To.Equals(StorageLocationTo.Key))
                             {
                                 await dialog.QueueDialog(IDialogService.DialogType.INFO_YES_NO, IDialogService.DialogButtons.YES_NO,
                                 null,
@@ -165,6 +165,7 @@ namespace PellaLix.Action
                                             await Task.CompletedTask;
                                         }
                                     ]);
+                                return;
                             }
                         }
                     }
