@@ -220,11 +220,13 @@ namespace PellaLix.Action {
                             catch ( PalletisationFailedException ) {
                                 return;
                             }
-                            catch {
+                            catch ( Exception ex ) {
+                                this.log.Error( this, "SortPalletisingAction - OkClicked", ex, "OkClicked" );
+                                return;
                             }
 
-                            // This is reached on success and on any exception other than the two
-                            // caught just above. Those two keep the user on this screen.
+                            // This is reached only on success. Any exception caught just above
+                            // keeps the user on this screen.
                             this.navigator.HistoryStepBack();
                         }
                     }
