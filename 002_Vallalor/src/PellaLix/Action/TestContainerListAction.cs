@@ -221,8 +221,8 @@ namespace PellaLix.Action
 
         private string BuildGroupTitle(ExtendedTestingListViewItem item)
         {
-            // Index 0 is taken for the title text. The label in front of it comes from CylLabel.
-            var ownerCylNum = TryGetSubItem(item, IDX_OWNER_CYLNUM, out var manufCylNum) ? manufCylNum : string.Empty;
+            // Index IDX_MANUF_CYLNUM is taken for the title text. The label in front of it comes from CylLabel.
+            var ownerCylNum = TryGetSubItem(item, IDX_MANUF_CYLNUM, out var manufCylNum) ? manufCylNum : string.Empty;
             return CylLabel + " " + ownerCylNum;
         }
 
