@@ -363,12 +363,14 @@ namespace PellaLix.Action
                     catch (ActionAbortedException)
                     {
                         // An aborted command keeps the user on the screen; any other failure is
-                        // logged and the process is still left.
+                        // logged, shown and keeps the user there too.
                         return;
                     }
                     catch (Exception e)
                     {
                         log.Error(this, "TestScanContainerAction - CompleteClicked", e);
+                        dialog.QueueDialog(IDialogService.DialogType.error, null, e.Message).GetAwaiter().GetResult();
+                        return;
                     }
                 }
 
