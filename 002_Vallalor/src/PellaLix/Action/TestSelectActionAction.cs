@@ -62,9 +62,9 @@ namespace PellaLix.Action
             }
             NextImpDate = session.NextImpDate;
             ScheduledTestDate = session.ScheduledTestDate;
-            // The ActionDate setter routes by SelectedAction, so this writes into whichever date
-            // the current selection maps to.
-            ActionDate = StringUtil.ConvertDate(DateTime.Now);
+            // The ActionDate getter and setter route by SelectedAction, so this takes the date the
+            // current selection maps to.
+            ActionDate = ActionDate;
             CertNumber = session.Testing != null ? session.Testing.CertNumber : string.Empty;
         }
 
@@ -450,19 +450,15 @@ namespace PellaLix.Action
 
         private void InitActionPicker()
         {
-            // The first call adds the three choices and selects TestOk. A later call empties the
-            // list, and FirstOrDefault then yields the default pair, whose key is TestOk, the
-            // enum's first member.
-            if (TestActions.Count == 0)
-            {
-                TestActions.Add(new KeyValuePair<TestAction, string>(TestAction.TestOk, manager.GetString("TESTING_PASSED")));
-                TestActions.Add(new KeyValuePair<TestAction, string>(TestAction.TestNOK, manager.GetString("TESTING_NOT_PASSED")));
-                TestActions.Add(new KeyValuePair<TestAction, string>(TestAction.ScheduleTestDate, manager.GetString("ASSIGN_TESTDATE")));
-            }
-            else
+            // Each call empties the list if needed, adds the three choices and selects TestOk,
+            // the first one.
+            if (TestActions.Count != 0)
             {
                 TestActions.Clear();
             }
+            TestActions.Add(new KeyValuePair<TestAction, string>(TestAction.TestOk, manager.GetString("TESTING_PASSED")));
+            TestActions.Add(new KeyValuePair<TestAction, string>(TestAction.TestNOK, manager.GetString("TESTING_NOT_PASSED")));
+            TestActions.Add(new KeyValuePair<TestAction, string>(TestAction.ScheduleTestDate, manager.GetString("ASSIGN_TESTDATE")));
             SelectedAction = TestActions.FirstOrDefault();
         }
 
