@@ -123,7 +123,7 @@ namespace PellaLix.Action
                         // ones.
                         foreach (PurchaseOrderItem poi in purchaseOrder.Items)
                         {
-                            if (poi.Product.Equals(session.ScannedUntracked.Product))
+                            if (session.ScannedUntracked != null && poi.Product.Equals(session.ScannedUntracked.Product))
                             {
                                 purchaseOrderItem = poi;
                                 break;
