@@ -76,6 +76,7 @@ namespace PellaLix.Action
                 return;
             }
 
+            ScannedBarcode = barcodeAsString;
             OkClicked(barcodeAsString);
         }
 
