@@ -399,7 +399,12 @@ namespace PellaLix.Action
             // check reads.
             InitData();
 
-            HandleVendorEvaluation();
+            // InitData keeps session.ScannedUntracked only when it has started navigation to
+            // batch entry, so vendor evaluation waits until that view returns.
+            if (session.ScannedUntracked == null)
+            {
+                HandleVendorEvaluation();
+            }
 
             await Task.CompletedTask;
         }
