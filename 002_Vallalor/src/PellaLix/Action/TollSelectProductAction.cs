@@ -172,13 +172,15 @@ namespace PellaLix.Action
                     // Leaves without stepping back in history.
                     return;
                 }
-                catch
+                catch (Exception e)
                 {
+                    log.Debug(this, "OkClicked: " + e);
+                    dialog.QueueDialog(IDialogService.DialogType.INFORMATION, null, e.Message, null).GetAwaiter().GetResult();
+                    return;
                 }
 
                 // Reached after a pick that needs no batch entry, after
-                // ContainerNotNeededException, after non-MIX pallet results, and after any other
-                // exception.
+                // ContainerNotNeededException, and after non-MIX pallet results.
                 navigator.HistoryStepBack();
             });
         }
