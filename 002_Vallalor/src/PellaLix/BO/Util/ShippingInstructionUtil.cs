@@ -25,8 +25,8 @@ namespace PellaLix.BO.Util
         {
             get
             {
-                // Only creation of the instance is locked; Add, Get and Reset use the shared
-                // dictionary without a lock.
+                // Only creation of the instance is locked here; Add, Get and Reset lock the shared
+                // dictionary themselves.
                 lock (syncObc)
                 {
                     if (instance == null)
@@ -41,7 +41,10 @@ namespace PellaLix.BO.Util
         public void Reset()
         {
             // Clears every instruction for all users of the single instance.
-            shippingInstructions.Clear();
+            lock (shippingInstructions)
+            {
+                shippingInstructions.Clear();
+            }
         }
 
         public void AddShippingInstructionComplianceText(ShippingInstructionComplianceText complianceText)
@@ -50,11 +53,14 @@ namespace PellaLix.BO.Util
 
             // Instruction names are not checked; a null name throws ArgumentNullException from the
             // dictionary.
-            if (!shippingInstructions.ContainsKey(shippingInstructionName))
+            lock (shippingInstructions)
             {
-                shippingInstructions.Add(shippingInstructionName, new ShippingInstruction());
+                if (!shippingInstructions.ContainsKey(shippingInstructionName))
+                {
+                    shippingInstructions.Add(shippingInstructionName, new ShippingInstruction());
+                }
+                shippingInstructions[shippingInstructionName].AddShippingInstructionComplianceText(complianceText);
             }
-            shippingInstructions[shippingInstructionName].AddShippingInstructionComplianceText(complianceText);
 
         }
 
@@ -66,10 +72,13 @@ namespace PellaLix.BO.Util
         {
             var shippingInstructionComplianceTexts = new List<ShippingInstructionComplianceText>();
             // An unknown instruction name gives an empty list, never null.
-            if (shippingInstructions.ContainsKey(shippingInstructionName))
+            lock (shippingInstructions)
             {
-                var complianceTexts = shippingInstructions[shippingInstructionName].GetComplianceTexts(language);
-                shippingInstructionComplianceTexts.AddRange(complianceTexts);
+                if (shippingInstructions.ContainsKey(shippingInstructionName))
+                {
+                    var complianceTexts = shippingInstructions[shippingInstructionName].GetComplianceTexts(language);
+                    shippingInstructionComplianceTexts.AddRange(complianceTexts);
+                }
             }
             return shippingInstructionComplianceTexts;
         }
