@@ -49,7 +49,8 @@ namespace PellaLix.Config
             var currentCulture = CultureInfo.CurrentCulture;
 
             // The starting language is the device culture's two-letter code in upper case, e.g.
-            // "de" becomes "DE"; the file's active node is never read back here.
+            // "de" becomes "DE", or the default when that key is not listed; the file's active
+            // node is never read back here.
             this.activeLanguage = !string.IsNullOrEmpty(currentCulture.TwoLetterISOLanguageName) ? currentCulture.TwoLetterISOLanguageName.ToUpper() : Languages.defaultLanguage;
             this.log = log;
             XDocument doc;
@@ -82,6 +83,32 @@ namespace PellaLix.Config
                 // Descendants includes the active node; ReadNodes keeps only lang elements.
                 ReadNodes(nodeLanguages, true);
             }
+
+            if (!this.connectors.ContainsKey(this.activeLanguage))
+            {
+                this.activeLanguage = Languages.defaultLanguage;
+            }
+        }
+
+        private XDocument LoadConfigDocument()
+        {
+            try
+            {
+                var configFile = GetConfigFile();
+
+                using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(configFile))
+                {
+                    if (stream != null)
+                    {
+                        return XDocument.Load(stream);
+                    }
+                }
+            }
+            catch (FileNotFoundException)
+            {
+            }
+
+            return CreateConfigFile();
         }
 
         /// <summary>
@@ -314,7 +341,7 @@ namespace PellaLix.Config
                 {
                     this.activeLanguage = value;
 
-                    XDocument doc = XDocument.Load(this.GetConfigFile());
+                    XDocument doc = this.LoadConfigDocument();
 
                     var activeNode = doc.Root.Descendants(Languages.nodeNameActive).FirstOrDefault();
 
