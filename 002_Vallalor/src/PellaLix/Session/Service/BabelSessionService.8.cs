@@ -36,8 +36,6 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
         var res = this.WasCall("Z_MCT_SOAP_SET_USER", () =>
         {
             sapWasSetService.SetUser(encryptedPasswd, session.SessionId, session.User.UserId, ref rets);
-            // This runs only if SetUser did not throw, and before rets are read below.
-            session.User.Password = passwd;
             return (0, Array.Empty<SapWas.BAPIRET2>());
         });
         
@@ -62,6 +60,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                 return false;
             }
         }  
+        session.User.Password = passwd;
         return true;
     }
     
