@@ -257,9 +257,7 @@ namespace PellaLix.Session.Service
 						{
 							Bundle bundle = new Bundle(bundleData, containData);
 							unassignedContainers.Remove(containData);
-							// An empty match list makes any bundle match, so when no cylinder
-							// matched the scan, every bundle found here is returned as a match.
-							if (bundle.Barcode.Equals(barcode) || bundle.ContainerId.Equals(id) || matchingContainers.Count == 0 || bundle.ContainerId.Equals(returnedId))
+							if (bundle.Barcode.Equals(barcode) || bundle.ContainerId.Equals(id) || bundle.ContainerId.Equals(returnedId))
 							{
 								matchingContainers.Add(bundle);
 								if (!bundle.Barcode.Equals(this.session.Barcode))
