@@ -347,7 +347,7 @@ public static class BabelSessionServiceUtil
         {
             string deliveryNumber = delivery.CreationNumber;
             if (string.IsNullOrEmpty(deliveryNumber) || deliveryNumber.Equals("."))
-                return;
+                continue;
             try
             {
                 imageManager.Value.DeliveryNumber = deliveryNumber;
