@@ -102,7 +102,7 @@ public class SessionManager : ISessionManager
 				{
 					// For a struct this is the all-zero default, e.g. 0 for int, false for bool.
 					object defaultValue = Activator.CreateInstance(field.FieldType);
-					if (!value.Equals(defaultValue))
+					if (!object.Equals(value, defaultValue))
 					{
 						throw new InvalidOperationException($"Field '{field.Name}' was not reset to its default value.");
 					}
