@@ -299,8 +299,7 @@ namespace PellaLix.Session.http
 
         /// <summary>
         /// Seeds each parameter with a default, so parameters missing from the reply still get a
-        /// value. Value types other than int and decimal get no entry and are left out of the
-        /// result.
+        /// value. Other value types are seeded with their default value.
         /// </summary>
         private Hashtable InitializeObjectsDictionary(ParameterInfo[] pis) {
             var objects = new Hashtable();
@@ -331,6 +330,9 @@ namespace PellaLix.Session.http
                     // whole parse fails.
                     var obj = Activator.CreateInstance(paramType);
                     objects.Add(pi.Name, obj);
+                }
+                else if (paramType.IsValueType) {
+                    objects.Add(pi.Name, Activator.CreateInstance(paramType));
                 }
             }
             return objects;
@@ -408,18 +410,20 @@ namespace PellaLix.Session.http
                                             Type paramType,
                                             Hashtable objects,
                                             ParameterInfo[] pis) {
-            var existingArray = (object[])objects[paramName];
+            var existingArray = (Array)objects[paramName];
             var elementType = existingArray.GetType().GetElementType() ?? throw new InvalidOperationException("Array element type is null.");
-            var newElement = Activator.CreateInstance(elementType) ?? throw new InvalidOperationException($"Could not create instance of {elementType}.");
-            var newArray = (object[])(Array.CreateInstance(elementType, existingArray.Length + 1));
+            var newElement = elementType == typeof(string) ? line.Replace(C_DELIM, string.Empty) : Activator.CreateInstance(elementType) ?? throw new InvalidOperationException($"Could not create instance of {elementType}.");
+            var newArray = Array.CreateInstance(elementType, existingArray.Length + 1);
             Array.Copy(existingArray, newArray, existingArray.Length);
             // The element is stored before it is filled, so a row that cannot be mapped still
             // leaves an element with default values.
-            newArray[newArray.Length - 1] = newElement;
+            newArray.SetValue(newElement, newArray.Length - 1);
             objects[paramName] = newArray;
 
             // Now fill the new element via reflection
-            PopulateObjectProperties(line, newElement, pis);
+            if (elementType != typeof(string))
+                PopulateObjectProperties(line, newElement, pis);
+            newArray.SetValue(newElement, newArray.Length - 1);
         }
 
         /// <summary>
