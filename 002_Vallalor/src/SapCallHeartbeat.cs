@@ -312,7 +312,7 @@ public sealed class SapCallHeartbeat : IAsyncDisposable
             {
                 ui.BeginInvokeOnMainThread(() =>
                 {
-                    dialog.UpdateSpinnerMessage(spinnerResetMessage);
+                    try { dialog.UpdateSpinnerMessage(spinnerResetMessage); } catch { }
                 });
 
                 
