@@ -1276,7 +1276,8 @@ namespace Vallalor.Babel.BO
         /// <returns></returns>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            object id = GetIdentifier();
+            return id != null ? id.GetHashCode() : 0;
         }
 
         #endregion
