@@ -197,6 +197,9 @@ namespace Vallalor.Babel.BO
 		}
 		
 		public override string ToString() {
+			if (product == null) {
+				return ProductNumber ?? String.Empty;
+			}
 			ProductDescription desc = product.GetProductDescription(cultureInfo.TwoLetterISOLanguageName);
 			if (desc != null) {
 				return desc.Description;
