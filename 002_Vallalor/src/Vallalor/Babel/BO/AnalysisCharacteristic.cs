@@ -133,10 +133,12 @@ namespace Vallalor.Babel.BO
 		public decimal UpperLimitDecimal {
 			get {
 				decimal value = ConvertValue2Decimal(inspCharValue.UP_TOL_LMT);
-				// An unparseable tolerance limit becomes zero. A quantitative mean is then
-				// compared against 0.
+				// A missing upper tolerance limit yields Decimal.MaxValue, so no value exceeds it.
+				// An unparseable one becomes zero. A quantitative mean is then compared against 0.
 				if (!value.Equals(INVALID_DECIMAL)) {
 					return value;
+				} else if (inspCharValue.UP_TOL_LMT.Trim().Equals(String.Empty)) {
+					return INVALID_DECIMAL;
 				} else {
 					return Decimal.Zero;
 				}
