@@ -60,7 +60,7 @@ namespace Vallalor.Babel.BO
 			item.MovePlant = TargetPlant;
 			item.StorageLocation = From;
 			item.MoveStoreLoc = To;
-			item.MoveType = P2P;
+			item.MoveType = Number;
 		}
 	}
 }
