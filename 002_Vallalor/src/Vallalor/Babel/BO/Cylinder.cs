@@ -1137,6 +1137,8 @@ namespace Vallalor.Babel.BO
         public override void PerformUndo()
         {
             base.PerformUndo();
+            this.pallet = this.undoPallet;
+            this.palletBarcode = (this.undoPalletBarcode != null) ? this.undoPalletBarcode : string.Empty;
         }
 
         /// <summary>
