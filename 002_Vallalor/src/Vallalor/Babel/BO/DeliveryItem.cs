@@ -932,7 +932,7 @@ namespace Vallalor.Babel.BO
                         utCopy.Quantity = -ut.Quantity;
                     }
                     ut.Quantity = ut.Quantity + utCopy.Quantity;
-                    if (ut.Quantity == 0)
+                    if (ut.Quantity == 0 && ut.QuantityDelivered == 0)
                         consumedUT = ut;
                     this.QuantityActual = this.QuantityActual + utCopy.Quantity;
                     break;
