@@ -394,7 +394,7 @@ namespace Vallalor.Babel.BO
             this.ContentMatNr = string.Empty;
             this.contentMapped = false;
 
-            this.IsFull = true;
+            this.IsFull = false;
             this.BatchNumber = string.Empty;
             this.BestBeforeDate = string.Empty;
             this.ActualAmount = decimal.Zero;
