@@ -300,7 +300,7 @@ namespace Vallalor.Babel.BO
                 {
                     case DeliverEnterVehicleId:
                     case DeliverStockEnterVehicleId:
-                        if (param.PARAMETERVALUE.Equals("X"))
+                        if ("X".Equals(param.PARAMETERVALUE))
                         {
                             // "X" sets the three mandatory bits (8 + 16 + 32 = 56) but none of the
                             // visible bits.
