@@ -459,7 +459,7 @@ namespace Vallalor.Babel.BO
         public String DisplayedStatus
         {
             // Only "02" shows as full, and any other status, including empty, shows as empty.
-            get { return ContainerStatus.Equals("02") ? manager.GetString("FULL") : manager.GetString("EMPTY"); }
+            get { return "02".Equals(ContainerStatus) ? manager.GetString("FULL") : manager.GetString("EMPTY"); }
         }
 
         public String DisplayedVolume
