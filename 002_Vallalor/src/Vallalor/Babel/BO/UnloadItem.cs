@@ -139,7 +139,7 @@ public class UnloadItem : ABoObject, IItem, IProductItem, IPickable
 
     public string DisplayedVolumeUnit => string.Empty;
 
-    public string DisplayedContainerType => product.ContainerType;
+    public string DisplayedContainerType => product?.ContainerType ?? string.Empty;
 
     public string DisplayedSalesOrder => string.Empty;
 
