@@ -357,7 +357,7 @@ namespace Vallalor.Babel.BO.Util
                 case AvailableDataForQuantity.ContainerTypeOnly: return containertype + "#" + deliveryItemType.ToString();
                 case AvailableDataForQuantity.ContainerStatusOnly: return containerStatus + "#" + deliveryItemType.ToString();
                 case AvailableDataForQuantity.ContainerTypeAndStatus: return containertype + "#" + containerStatus + "#" + deliveryItemType.ToString();
-                default: return "";
+                default: return "#" + deliveryItemType.ToString();
             }
         }
 
