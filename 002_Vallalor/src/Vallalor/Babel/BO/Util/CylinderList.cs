@@ -102,6 +102,13 @@ namespace Vallalor.Babel.BO.Util
                 }
             }
 
+            foreach (Cylinder cyl in this)
+            {
+                // Use hidden new methods, that avoid endless loops.
+                cyl.Pallet = null;
+                cyl.Bundle = null;
+            }
+
             base.Clear();
         }
 
