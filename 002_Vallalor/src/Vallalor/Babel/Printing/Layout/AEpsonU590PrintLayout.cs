@@ -20,7 +20,7 @@ public abstract class AEpsonU590PrintLayout : ADeliveryPrintLayout
     protected const int tableColCapacity = 6;
     /// <summary>
     /// Quantity column. InsertAtLineIndex needs idx + length &lt;= lineEnd, so a quantity printed
-    /// here can be at most 4 characters (61 + 4 = 65).
+    /// here from this column can be at most 4 characters (61 + 4 = 65); a longer one starts further left.
     /// </summary>
     protected int tableColQuantity = 61;
     protected int tableColDate = 54;
@@ -642,7 +642,7 @@ public abstract class AEpsonU590PrintLayout : ADeliveryPrintLayout
                     if (amount > decimal.Zero)
                     {
                         InsertAtLineIndex(tableColDescription, GetBatchTerm(product, "BATCH") + " " + batchNo);
-                        InsertAtLineIndex(tableColQuantity, amount.ToString());
+                        InsertAtLineIndex(Math.Min(tableColQuantity, lineEnd - amount.ToString().Length), amount.ToString());
                         AddLine(new PrintItem(strBuffer.ToString(), DefaultFontSize), true);
                         Flush();
                         if (PrintBarcodes || PrintContainerNumbers)
@@ -659,7 +659,8 @@ public abstract class AEpsonU590PrintLayout : ADeliveryPrintLayout
                 //
                 // last column item.Quantitydelivered
                 // 
-                InsertAtLineIndex(tableColQuantity, item.QuantityDelivered.ToString());
+                string quantity = item.QuantityDelivered.ToString();
+                InsertAtLineIndex(Math.Min(tableColQuantity, lineEnd - quantity.Length), quantity);
                 AddLine(new PrintItem(strBuffer.ToString(), DefaultFontSize), true);
                 Flush();
                 // attach barcodes from the deliveries item delivered containers list
