@@ -493,7 +493,14 @@ namespace Vallalor.Babel.Printing.Layout
                     foreach (IUntracked untracked in item.Untracked)
                     {
                         // the size of an untracked is not used to detect the number of containers
-                        deliveredBatches.Add(untracked.BatchNumber, untracked.QuantityDelivered);
+                        if (deliveredBatches.ContainsKey(untracked.BatchNumber))
+                        {
+                            deliveredBatches[untracked.BatchNumber] = Convert.ToDecimal(deliveredBatches[untracked.BatchNumber]) + Convert.ToDecimal(untracked.QuantityDelivered);
+                        }
+                        else
+                        {
+                            deliveredBatches.Add(untracked.BatchNumber, untracked.QuantityDelivered);
+                        }
                     }
                     #endregion
 
@@ -682,7 +689,14 @@ namespace Vallalor.Babel.Printing.Layout
                     foreach (IUntracked untracked in item.Untracked)
                     {
                         // the size of an untracked is not used to detect the number of containers
-                        deliveredBatches.Add(untracked.BatchNumber, untracked.QuantityDelivered);
+                        if (deliveredBatches.ContainsKey(untracked.BatchNumber))
+                        {
+                            deliveredBatches[untracked.BatchNumber] = Convert.ToDecimal(deliveredBatches[untracked.BatchNumber]) + Convert.ToDecimal(untracked.QuantityDelivered);
+                        }
+                        else
+                        {
+                            deliveredBatches.Add(untracked.BatchNumber, untracked.QuantityDelivered);
+                        }
                     }
                     #endregion
 
