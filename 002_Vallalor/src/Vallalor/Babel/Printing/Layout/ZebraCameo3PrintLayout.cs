@@ -176,13 +176,13 @@ namespace Vallalor.Babel.Printing.Layout
 
                     strWhole = strBuffer.ToString();
 
-                    // The splice inserts instead of overwriting. The buffer keeps its first idx -
-                    // 1 characters, then str, then its old content from idx onward, which shifts
-                    // right and is cut at lineEnd + 1.
+                    // The splice overwrites instead of inserting. The buffer keeps its first idx -
+                    // 1 characters, then str, then its old content after the overwritten span, and
+                    // is cut at lineEnd + 1.
                     if (idx > 0)
                     {
                         strLeft = strWhole.Substring(0, idx - 1);
-                        strRight = strWhole.Substring(idx, lineLength - idx);
+                        strRight = strWhole.Substring(idx - 1 + str.Length, lineLength - idx + 1 - str.Length);
                         strBuffer = new StringBuilder(strLeft);
                         strBuffer.Append(str);
                         strBuffer.Append(strRight);
@@ -465,7 +465,7 @@ namespace Vallalor.Babel.Printing.Layout
                                         mnr = item.Product.ProductNumber;
                                     }
 
-                                    if (mnr.Equals(string.Empty))
+                                    if (string.IsNullOrEmpty(mnr))
                                     {
                                         mnr = item.MatNr;
                                     }
