@@ -75,6 +75,7 @@ namespace Vallalor.Babel.Printing.Printer.Type
                 do
                 {
                     int i = 0;
+                    j = 0;
                     for (int n = from; n < to; n++)
                     {
                         if (layout.GetItem(n).IsText)
@@ -82,7 +83,7 @@ namespace Vallalor.Babel.Printing.Printer.Type
                             string actualText = layout.GetItem(n).Text;
                             // The first text line always opens a chunk, since i and j both start
                             // at 0, so output is never null below.
-                            if ((i - j) % linesPerPage == 0)
+                            if (linesPerPage == 0 ? i == 0 : (i - j) % linesPerPage == 0)
                             {
                                 /* if there are more lines with the same font type before text is printed, new text will be printed (problem with printer)*/
                                 output = new StringBuilder();
