@@ -213,12 +213,12 @@ namespace Vallalor.Babel.Process
         }
 
         /// <summary>
-        /// Distinct products are counted per dictionary and then added. A single product that
-        /// appears among both valid and invalid containers counts as 2, so this returns true.
+        /// Distinct products are counted across valid and invalid containers together. A single
+        /// product that appears among both valid and invalid containers counts as 1.
         /// </summary>
         public Boolean IsGroupFilling
         {
-            get { return this.GetNumberOfProducts(this.validContainer.Values) + this.GetNumberOfProducts(this.invalidContainer.Values) > 1; }
+            get { return this.GetNumberOfProducts(this.AllContainer) > 1; }
         }
 
         public virtual bool QmActive
