@@ -168,6 +168,7 @@ namespace Vallalor.Babel.Process
             }
             catch (ContainerLockedException)
             {
+                throw;
             }
         }
 
