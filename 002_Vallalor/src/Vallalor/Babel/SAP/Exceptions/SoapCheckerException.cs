@@ -26,6 +26,7 @@ namespace Vallalor.Babel.SAP.Exceptions
         /// <param name="result"></param>
         /// <param name="babelResourceManager"></param>
         public SoapCheckerException(SoapProcessCheckerResult result, IBabelResourceManager babelResourceManager)
+            : base(ResolveMessage(result, babelResourceManager))
         {
             this.result = result;
             this.manager = babelResourceManager;
@@ -39,6 +40,20 @@ namespace Vallalor.Babel.SAP.Exceptions
         public SoapProcessCheckerResult Result
         {
             get { return result; }
+        }
+
+        private static string ResolveMessage(SoapProcessCheckerResult result, IBabelResourceManager manager)
+        {
+            switch (result)
+            {
+                case SoapProcessCheckerResult.Ok: return string.Empty;
+                case SoapProcessCheckerResult.NotOk: return manager.GetString("ERR_SOAP_CHECKER_PROCCESS_CANT_RUN");
+                case SoapProcessCheckerResult.SessionNotFound: return manager.GetString("ERR_SOAP_CHECKER_SESSION_NOT_FOUND");
+                case SoapProcessCheckerResult.ProcessStillRun: return manager.GetString("ERR_SOAP_CHECKER_TIMEOUT");
+                case SoapProcessCheckerResult.DataMissing: return manager.GetString("ERR_SOAP_CHECKER_DATA_MISSING");
+                case SoapProcessCheckerResult.RetryLimitReached: return manager.GetString("ERR_SOAP_CHECKER_AUTORETRY_LIMIT");
+                default: return manager.GetString("ERR_SOAP_CHECKER_CONF");
+            }
         }
 
         public string Message
