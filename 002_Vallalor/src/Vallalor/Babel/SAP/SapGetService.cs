@@ -672,20 +672,25 @@ namespace Vallalor.Babel.SAP
             // Connection errors are ignored only for this call. The flag is set before the request
             // goes out and cleared after the reply has been copied back.
             SetIgnoreConnectionError(true);
-            logger.Debug(this, $"Start: Z_MCT_SOAP_GET_OFFLINE_CONT (barcode {barcode}, plant {plant})");
-            var req = new Z_MCT_SOAP_GET_OFFLINE_CONTRequest(barcode, plant, containers);
-            var res = InvokeAsync<Z_MCT_SOAP_GET_OFFLINE_CONTRequest, Z_MCT_SOAP_GET_OFFLINE_CONTResponse>("Z_MCT_SOAP_GET_OFFLINE_CONT", req).GetAwaiter().GetResult();
-            if ((res == null) || (res.Length == 0))
+            try
             {
-                logger.Debug(this, "Response is null or empty.");
-                throw new Exception("SAP returned an empty response.");
-            }
+                logger.Debug(this, $"Start: Z_MCT_SOAP_GET_OFFLINE_CONT (barcode {barcode}, plant {plant})");
+                var req = new Z_MCT_SOAP_GET_OFFLINE_CONTRequest(barcode, plant, containers);
+                var res = InvokeAsync<Z_MCT_SOAP_GET_OFFLINE_CONTRequest, Z_MCT_SOAP_GET_OFFLINE_CONTResponse>("Z_MCT_SOAP_GET_OFFLINE_CONT", req).GetAwaiter().GetResult();
+                if ((res == null) || (res.Length == 0))
+                {
+                    logger.Debug(this, "Response is null or empty.");
+                    throw new Exception("SAP returned an empty response.");
+                }
 
-            containers = (ZMCT_S_OFFLINE_CONTAINER[])res[0];
-            logger.Debug(this, "End:   Z_MCT_SOAP_GET_OFFLINE_CONT");
-            // This reset comes after the empty-reply check and the cast above. Any code added
-            // between the set and this line runs with connection errors still ignored.
-            SetIgnoreConnectionError(false);
+                containers = (ZMCT_S_OFFLINE_CONTAINER[])res[0];
+                logger.Debug(this, "End:   Z_MCT_SOAP_GET_OFFLINE_CONT");
+            }
+            finally
+            {
+                // This reset runs whether the call above succeeds or throws.
+                SetIgnoreConnectionError(false);
+            }
         }
 
         /// <summary>
