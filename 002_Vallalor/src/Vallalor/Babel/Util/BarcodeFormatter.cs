@@ -224,7 +224,7 @@ namespace Vallalor.Babel.Util
         /// false otherwise </returns>
         public virtual bool IsBarcodeTemporary(string barcode)
         {
-            return barcode != null && barcode.StartsWith(TemporaryBarcodePrefix);
+            return barcode != null && TemporaryBarcodePrefix.Length > 0 && barcode.StartsWith(TemporaryBarcodePrefix);
         }
         /// <summary>
         /// Determine if a barcode contained in a container object is temporary or not
@@ -234,7 +234,7 @@ namespace Vallalor.Babel.Util
         public virtual bool IsBarcodeTemporary(IContainer container)
         {
             // A container with an empty barcode is never temporary.
-            return (!container.Barcode.Equals(string.Empty) && container.Barcode.StartsWith(TemporaryBarcodePrefix));
+            return (!container.Barcode.Equals(string.Empty) && TemporaryBarcodePrefix.Length > 0 && container.Barcode.StartsWith(TemporaryBarcodePrefix));
         } 
         #endregion
 
