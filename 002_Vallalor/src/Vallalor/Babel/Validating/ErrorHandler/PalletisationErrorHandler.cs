@@ -397,7 +397,7 @@ namespace Vallalor.Babel.Validating.ErrorHandler
             // handling.
             if (container.CheckResult.PickingType.Equals("010"))
             {
-                return null;
+                return Task.FromResult((HandleValidationErrorException)null);
             }
             else
             {
