@@ -41,7 +41,7 @@ namespace Vallalor.Babel.Validating.ErrorHandler
                 this.dialog.QueueDialog(IDialogService.DialogType.ERROR, caption, message, null, null, false).GetAwaiter().GetResult();
             }
 
-            return null;
+            return Task.FromResult((HandleValidationErrorException)null);
         }
 
         /// <summary>
@@ -50,17 +50,17 @@ namespace Vallalor.Babel.Validating.ErrorHandler
         /// </summary>
         protected override Task<HandleValidationErrorException> HandleExpiredBestBeforeDate(IContainer container, string message, string caption, List<string> messages)
         {
-            return null;
+            return Task.FromResult((HandleValidationErrorException)null);
         }
 
         protected override Task<HandleValidationErrorException> HandleUnderRunMinRemainingShelfLife(IContainer container, string message, string caption, List<string> messages)
         {
-            return null;
+            return Task.FromResult((HandleValidationErrorException)null);
         }
 
         protected override Task<HandleValidationErrorException> HandleOwnershipMismatch(IContainer container, string message, string caption, List<string> messages)
         {
-            return null;
+            return Task.FromResult((HandleValidationErrorException)null);
         }
 
         /// <summary>
