@@ -278,7 +278,7 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
             // deliveries, and to any container not yet delivered when DELIVER_PALLET_NO_DIALOG is
             // set.
             if ((Container is Pallet && Deliverable is Delivery &&
-                (((Pallet)Container).Cylinder.Count == 0)
+                (((Pallet)Container).Cylinder == null || ((Pallet)Container).Cylinder.Count == 0)
                 && (((Delivery)Deliverable).IsSdo || ((Delivery)Deliverable).IsCashSales || ((Delivery)Deliverable).IsCashSalesEc || ((Delivery)Deliverable).IsSdoWithTransport))
                 || (Container != null && Deliverable != null
                 && session.User.ParameterActive("DELIVER_PALLET_NO_DIALOG") && !ContainerIsAlreadyDelivered()))
