@@ -57,7 +57,7 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
             }
             // The first container scanned onto a delivery without a division sets it.
             // RemoveDeliveredContainer clears it again on claims once no container is left.
-            if (delivery.Spart.Equals(string.Empty))
+            if (delivery.Spart.Equals(string.Empty) && Container.FullProduct != null)
             {
                 delivery.Spart = Container.FullProduct.Spart;
             }
@@ -78,6 +78,8 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
             {
                 // Containers without a full product are not checked. The first mismatch queues a
                 // message without awaiting it and stops the check.
+                if (c.FullProduct != null && delivery.Spart.Equals(string.Empty))
+                { delivery.Spart = c.FullProduct.Spart; }
                 if (c.FullProduct != null && !c.FullProduct.Spart.Equals(delivery.Spart))
                 {
                     dialog.QueueDialog(
@@ -246,9 +248,9 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
                 }
                 else
                 {
-                    // A single container is removed from the first matching item only. Returning
-                    // right after HandleDeliveryItem keeps a possible removal from disturbing the
-                    // loop, and it also skips the division reset below.
+                    // A single container is removed from the first matching item only. Leaving
+                    // the loop right after HandleDeliveryItem keeps a possible removal from
+                    // disturbing it.
                     if (item.ContainerIsAlreadyDelivered(Container))
                     {
                         // A full ice bin's content is cancelled by adding a clone with negated
@@ -262,7 +264,7 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
                         }
                         item.RemoveDeliveredContainer(Container);
                         HandleDeliveryItem(item);
-                        return;
+                        break;
                     }
                 }
             }

@@ -78,7 +78,7 @@ namespace Vallalor.Babel.Workflow.Helper.Picking
             // fails the check; the rest are not checked.
             foreach (IContainer container in AffectedContainers)
             {
-                if (!container.FullProduct.Spart.Equals(delivery.Spart))
+                if (container.FullProduct != null && !container.FullProduct.Spart.Equals(delivery.Spart))
                 {
                     dialog.QueueDialog(IDialogService.DialogType.Error,
                         null,
