@@ -130,7 +130,7 @@ namespace Vallalor.Babel.Workflow.Helper
 
             if (delivery.IsComponent || delivery.IsReturnsPO)
             {
-                if (!untracked.Product.IsPallet || !untracked.Product.IsIceBin || !untracked.Product.IsEmpty)
+                if (!untracked.Product.IsPallet && !untracked.Product.IsIceBin && !untracked.Product.IsEmpty)
                 { 
                     return false;
                 }
