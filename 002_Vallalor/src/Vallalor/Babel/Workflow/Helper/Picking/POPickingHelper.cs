@@ -113,7 +113,7 @@ namespace Vallalor.Babel.Workflow.Helper.Picking
 					bool matchFound = false;
 					foreach (PurchaseOrderItem poi in purchaseOrder.Items)
 					{
-						if (poi.MatNr.Equals(cont.MatNrEmpty) && poi.QuantityOrdered < poi.QuantityActual)
+						if (poi.MatNr.Equals(cont.MatNrEmpty) && poi.QuantityActual < poi.QuantityOrdered)
 						{
 							mapping.Add(cont, poi);
 							SetContainerProduct(cont, poi);
