@@ -133,7 +133,7 @@ namespace Vallalor.Babel.Workflow.Helper.Picking
 
                 this.shipment.RemovePickedContainer(container);
 
-                if (this.container is IceBin)
+                if (this.container is IceBin && this.container.IsFull)
                 {
 
                     // The ice bin's content is booked back as a negative untracked quantity of the
