@@ -71,12 +71,13 @@ namespace Vallalor.Babel.Workflow.Helper.SortingArea
             catch (ContainerAlreadyPickedException e)
             {
                 // A duplicate pick surfaces as ContainerAlreadyProcessedException; any other
-                // exception is only logged and not rethrown.
+                // exception is logged and rethrown.
                 throw new ContainerAlreadyProcessedException();
             }
             catch (Exception e)
             {
                 log.Error(this, "SortingAreaOnlineDeliveryHelper - ProcessContainer", e, "ProcessContainer", 64);
+                throw;
             }
         }
 

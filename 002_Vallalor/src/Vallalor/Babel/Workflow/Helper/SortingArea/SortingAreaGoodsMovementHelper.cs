@@ -153,8 +153,9 @@ namespace Vallalor.Babel.Workflow.Helper.SortingArea
             }
             catch (System.Exception e)
             {
-                // Any other exception is only logged, so the caller sees no failure.
+                // Any other exception is logged and rethrown.
                 log.Error(this, "SortingAreaGoodsMovementHelper - ProcessContainer", e, "ProcessContainer");
+                throw;
             }
         }
 
