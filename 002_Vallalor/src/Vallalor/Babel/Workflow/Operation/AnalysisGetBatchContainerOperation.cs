@@ -84,7 +84,8 @@ namespace Vallalor.Babel.Workflow.Operation
                     throw new ActionAbortedException();
                 }
             }
-            if (!packagingRelease && !session.User.Credentials.IsValidTransaction(Transaction.Transactions.Analysis))
+            if (!(packagingRelease && !nodev && session.User.ParameterActive("ANALYSIS_PACKAGING_RELEASE"))
+                && !session.User.Credentials.IsValidTransaction(Transaction.Transactions.Analysis))
             {
                 dialog.QueueDialog(IDialogService.DialogType.Info, null, manager.GetString("ANALYSIS_ERROR_PROCESS_ANALYSE") + " " +
                                                    manager.GetString("ANALYSIS_ERROR_AUTH"), null, null).GetAwaiter().GetResult();
