@@ -372,7 +372,7 @@ namespace Vallalor.Babel.Workflow.Operation
 				}
 				else if (contacts.Count == 1)
 				{
-					delivery.SoldToParty = Vallalor.Babel.Util.StringUtil.ConvertCustomerNumberToInternalFormat((contacts[0] as CustomerContact).KunNr);
+					delivery.SoldToParty = Vallalor.Babel.Util.StringUtil.ConvertCustomerNumberToInternalFormat((contacts[0] as CustomerContact).KunNr2);
 					delivery.Spart = (contacts[0] as CustomerContact).Spart;
 
 					try
