@@ -35,8 +35,7 @@ namespace Vallalor.Babel.Workflow.Operation
 		}
 
 		/// <summary>
-		/// Not reset at the start of RunAsync; paths that do not assign it keep the value from the
-		/// previous call on this instance.
+		/// Reset at the start of RunAsync; paths that do not assign it keep that initial value.
 		/// </summary>
 		private bool unlockContainer = true;
 
@@ -76,6 +75,7 @@ namespace Vallalor.Babel.Workflow.Operation
 
 			// Cleared per scan so a result from an earlier pallet dialog does not carry over.
 			this.session.PalletProcessingMode = Vallalor.Babel.Dialog.PalletDialogResult.None;
+			this.unlockContainer = true;
 
 			PalletisedContainerScannedException palletisedContainerScannedException = null;
 
