@@ -188,7 +188,7 @@ namespace Vallalor.Babel.Workflow.Operation
 
         /// <summary>
         /// With the ChangeFull2Empty right, the user is asked only when ALERT_CONTAINERSTATE is
-        /// active; otherwise the scan is rejected silently. Without the right an error is shown,
+        /// active; otherwise the container is switched to empty without asking. Without the right an error is shown,
         /// naming the last filling date when known.
         /// </summary>
         private async Task<(bool, IContainer, bool)> HandleFullContainer(IContainer container, bool saveContainer)
@@ -202,7 +202,7 @@ namespace Vallalor.Babel.Workflow.Operation
 
                 }
                 else
-                    return (false, container, saveContainer);
+                    return (true, container, await ResetContainerStatus(container));
             }
 
             if (!lastFillingDate.Equals(String.Empty))
