@@ -71,6 +71,7 @@ namespace Vallalor.Babel.Workflow.Operation
             if (online)
             {
                 bool save = true;
+                bool servicesAdded = false;
 
                 if (delivery.IsStock || delivery.IsStockCC)
                 {
@@ -139,6 +140,7 @@ namespace Vallalor.Babel.Workflow.Operation
                                 async () =>
                                 {
                                     this.AddUntrackedsToDelivery(delivery, cServiceItemContainer);
+                                    servicesAdded = true;
                                     await Task.CompletedTask;
                                 },
                                 async () => { await Task.CompletedTask; }},false).GetAwaiter().GetResult();
@@ -169,7 +171,7 @@ namespace Vallalor.Babel.Workflow.Operation
                                     save = true;
                                     await Task.CompletedTask;
                                 },
-                                async () => { await Task.CompletedTask; }}).GetAwaiter().GetResult();
+                                async () => { save = false; await Task.CompletedTask; }}).GetAwaiter().GetResult();
                     }
                     else
                     {
@@ -198,7 +200,7 @@ namespace Vallalor.Babel.Workflow.Operation
                 {
                     // On failure each service is booked again with the negative of its delivered
                     // quantity to take it back out of the delivery.
-                    foreach (var item in containerServices)
+                    foreach (var item in servicesAdded ? containerServices : new List<IUntracked>())
                     {
                         session.ScannedUntracked = item;
                         session.ScannedUntracked.Quantity = -session.ScannedUntracked.QuantityDelivered;
@@ -252,7 +254,7 @@ namespace Vallalor.Babel.Workflow.Operation
                 // delivery is written.
                 foreach (Delivery claim in delivery.Claims)
                 {
-                    delivery.DeliveryDate = date;
+                    claim.DeliveryDate = date;
                     claim.IsOpen = false;
                     persistenceConnection.UpdateDelivery(claim);
                 }
