@@ -34,7 +34,7 @@ namespace Vallalor.Babel.Workflow.Operation
         {
             // A repeated scan offers removal: the first button removes the container and the
             // second only closes. Either way nothing is added.
-            if (limsFillBatch.ContainerAlreadyScanned(container))
+            if (limsFillBatch != null && limsFillBatch.ContainerAlreadyScanned(container))
             {
                 this.dialog.QueueDialog(DialogType.MESSAGE, null, manager.GetString("BARCODE_ALREADY_SCANNED"), null, new Func<Task>[]{
                     async () =>
