@@ -138,7 +138,7 @@ public class LoadOfflineTicketOperation
                     },
                     async () =>
                     {
-                        using var _ = dialog.QueueDialog(
+                        _ = dialog.QueueDialog(
                             IDialogService.DialogType.NOTE,
                             null,
                             manager.GetString("DIALOG_CONTACT_SUPERVISOR"),
