@@ -111,6 +111,8 @@ public class MdmArrangeBundleOkOperation
                                         {
                                             sessionService.UnlockContainer(cyl);
                                             bundle.Cylinder.Remove(cyl);
+                                            bundle.Cylinder.Add(cylinder);
+                                            cylinder.Bundle = bundle;
                                         }
                                         await Task.CompletedTask;
                                     },
