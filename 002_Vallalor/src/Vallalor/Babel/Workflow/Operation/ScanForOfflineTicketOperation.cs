@@ -111,6 +111,8 @@ namespace Vallalor.Babel.Workflow.Operation
         /// </summary>
         public async void ForLoading(string number)
         {
+            try
+            {
             //try shipment
             IDeliverable deliverable = sessionService.GetShipment(number, "X", true).GetAwaiter().GetResult();
 
@@ -195,6 +197,11 @@ namespace Vallalor.Babel.Workflow.Operation
                     ((Delivery)deliverable).OfflineTicketNumber = session.ScannedOfflineTicket.OfflineTicketNumber;
                     
                 }
+            }
+            }
+            catch (Exception ex)
+            {
+                await dialog.QueueDialog(IDialogService.DialogType.Yellow, null, ex.Message);
             }
         }
 
