@@ -117,8 +117,8 @@ namespace Vallalor.Babel.Workflow.Operation
             }
             catch (UpdateException ex)
             {
-                // An UpdateException ends the operation without a dialog.
-                return;
+                // An UpdateException is passed on to the caller.
+                throw;
             }
         }
     }
