@@ -293,7 +293,7 @@ namespace BabelGlobalUtil.Dialog
                     try
                     {
                         // Wait for the previous operation to finish
-                        semaphoreAcquired = await spinnerSemaphore.WaitAsync(TimeSpan.FromSeconds(SEMAPHORE_QUEUE_TIMEOUT_SECONDS));
+                        semaphoreAcquired = await spinnerSemaphore.WaitAsync(Timeout.Infinite);
 
                         if (!semaphoreAcquired)
                         {
