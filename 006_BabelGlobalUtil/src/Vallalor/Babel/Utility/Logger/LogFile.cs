@@ -59,6 +59,7 @@ namespace Vallalor.Babel.Utility.Logger
                     // Need to create new StreamWriter
                     streamWriter.Flush();
                     streamWriter.Close(); //This also closes FileStream
+                    streamWriter = null;
                 }
 
                 // Scans from the highest index down so the newest existing file is continued.
