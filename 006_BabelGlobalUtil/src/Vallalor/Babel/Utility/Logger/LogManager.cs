@@ -138,6 +138,7 @@ namespace Vallalor.Babel.Utility.Logger
             }
             catch (Exception ex)
             {
+                Console.Error.WriteLine($"{DateTime.Now}: {message}");
                 Console.Error.WriteLine("Failed to write to fallback log file: " + ex.StackTrace);
             }
         }
