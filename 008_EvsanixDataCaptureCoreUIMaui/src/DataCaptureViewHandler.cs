@@ -73,7 +73,7 @@ public class DataCaptureViewHandler : Microsoft.Maui.Handlers.ViewHandler<DataCa
 	/// the native view.
 	/// </summary>
 	public static readonly IPropertyMapper<DataCaptureView, DataCaptureViewHandler> PropertyMapper =
-			new PropertyMapper<DataCaptureView, DataCaptureViewHandler>()
+			new PropertyMapper<DataCaptureView, DataCaptureViewHandler>(Microsoft.Maui.Handlers.ViewHandler.ViewMapper)
 			{
 				[nameof(DataCaptureView.DataCaptureContext)] = MapDataCaptureContext,
 				[nameof(DataCaptureView.ScanAreaMargins)] = MapScanAreaMargins,
