@@ -48,6 +48,19 @@ namespace Babel.Tests
             Assert.DoesNotContain(app.State()["analyses"]?.AsArray() ?? new JsonArray(), a => a!["BATCHNUMBER"]?.ToString() == "AR2601");
         }
 
+        /// <summary>
+        /// Cancel on the final confirmation of values within their limits records nothing either.
+        /// </summary>
+        [Fact]
+        public void CancelOnTheConfirmationRecordsNothing()
+        {
+            using var app = AppRun.Start();
+            string output = app.Run(AsUser("tap 12", "type 2 15000001", "enter 2", "tap 3", "type 3 99.998", "type 4 1.0", "tap 5", "tap 6"));
+            Assert.Contains("Please confirm that the analysis values were recorded as required.", output);
+            Assert.Contains("=== AnalysisEnterValuesQmView ===", AppRun.LastScreen(output));
+            Assert.DoesNotContain(app.State()["analyses"]?.AsArray() ?? new JsonArray(), a => a!["BATCHNUMBER"]?.ToString() == "AR2601");
+        }
+
         [Fact]
         public void FailedBatchWhoseGasIsScrappedComesBackEmpty()
         {
