@@ -96,5 +96,33 @@ namespace Babel.Tests
             Assert.Contains("entry: 17000098", screen);
             Assert.Equal("MDM-0098", Field(Container(app.State(), "17000098"), "CONTAINERNUMB"));
         }
+
+        [Fact]
+        public void BundlingPutsTheScannedCylinderIntoTheBundle()
+        {
+            using var app = AppRun.Start();
+            string output = app.Run(Login.Concat(new[]
+            {
+                "tap 7", "tap 4", "type 2 80000001", "enter", "wait",
+                "tap 9", "wait", "type 2 10000005", "enter", "wait", "back", "wait", "tap 11", "wait"
+            }).ToArray());
+
+            Assert.Contains("=== MdmScanContainerView ===", AppRun.LastScreen(output));
+            JsonObject world = app.State();
+            Assert.Equal("80000001", Field(Container(world, "10000005"), "BARCODE_SUPER"));
+            Assert.Equal(string.Empty, Field(Container(world, "80000001"), "STAMPEDFOR"));
+        }
+
+        [Fact]
+        public void MasterDataStoresTheCompanyCodeAsStampedFor()
+        {
+            using var app = AppRun.Start();
+            app.Run(Login.Concat(new[]
+            {
+                "tap 7", "tap 2", "type 2 17000010", "enter", "wait", "tap 3", "wait", "pick 2 0", "tap 24", "wait"
+            }).ToArray());
+
+            Assert.Equal("1000", Field(Container(app.State(), "17000010"), "STAMPEDFOR"));
+        }
     }
 }
