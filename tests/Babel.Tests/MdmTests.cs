@@ -49,6 +49,19 @@ namespace Babel.Tests
         }
 
         [Fact]
+        public void PassedTestKeepsTheTenYearNextTestDateOffered()
+        {
+            using var app = AppRun.Start();
+            app.Run(Login.Concat(new[]
+            {
+                "tap 29", "type 4 TC-124", "tap 5", "wait",
+                "tap 4", "wait", "tap 5", "wait", "type 2 17000003", "enter", "wait"
+            }).ToArray());
+
+            Assert.Equal(DateTime.Today.AddYears(10).ToString("dd.MM.yyyy"), Field(Container(app.State(), "17000003"), "NEXTIMPDATE"));
+        }
+
+        [Fact]
         public void MasterDataCreatesACylinderChangesABarcodeAndAddsAMessage()
         {
             using var app = AppRun.Start();

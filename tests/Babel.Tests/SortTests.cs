@@ -83,6 +83,16 @@ namespace Babel.Tests
         }
 
         [Fact]
+        public void MoveToStorageLocationAgainWithTheSameLocationsOffersTheLoadedMovement()
+        {
+            using var app = AppRun.Start();
+            string output = app.Run(As("tap 22", "pick 2 1", "pick 3 0", "tap 4", "type 2 16000006", "enter",
+                "back", "tap 9", "tap 4", "tap 6", "tap 7"));
+            Assert.Contains("This goods movement has already been loaded.", output);
+            Assert.Equal("0001", (string)Container(app.State(), "16000006")["STORAGELOC"]);
+        }
+
+        [Fact]
         public void ChangeEmptyProductAndProductRededicationChangeTheContainersProducts()
         {
             using var app = AppRun.Start();
