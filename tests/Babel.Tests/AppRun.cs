@@ -24,6 +24,7 @@ namespace Babel.Tests
 
         public string Home { get; }
         public string StatePath { get; }
+        public string Culture { get; set; } = "en-US";
 
         private AppRun()
         {
@@ -57,7 +58,7 @@ namespace Babel.Tests
             string tests = Path.Combine(AppContext.BaseDirectory, typeof(AppRun).Assembly.GetName().Name!);
             foreach (string arg in new[] { "exec", "--runtimeconfig", tests + ".runtimeconfig.json", "--depsfile", tests + ".deps.json",
                 Path.Combine(AppContext.BaseDirectory, "TextHost.dll"), "--prefs", Path.Combine(Home, "prefs.json"),
-                "--pref", "prefConnectionType=CONNECTION_TEST_INTERNAL", "--console-log", Path.Combine(Home, "console.log"), "--culture", "en-US" })
+                "--pref", "prefConnectionType=CONNECTION_TEST_INTERNAL", "--console-log", Path.Combine(Home, "console.log"), "--culture", Culture })
             {
                 start.ArgumentList.Add(arg);
             }

@@ -25,5 +25,14 @@ namespace Babel.Tests
             Assert.Contains("=== GlLoginView ===", screen);
             Assert.Contains("Wrong password", screen);
         }
+
+        [Fact]
+        public void UserOnADeviceInAnUnlistedLanguageLogsIn()
+        {
+            using var app = AppRun.Start();
+            app.Culture = "ja-JP";
+            string output = app.Run("type 3 MEYER", "type 4 secret", "tap 8");
+            Assert.Contains("=== GlSelectApplicationView ===", AppRun.LastScreen(output));
+        }
     }
 }
