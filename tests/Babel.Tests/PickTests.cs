@@ -79,5 +79,19 @@ namespace Babel.Tests
             Assert.Equal("01", delivery["STATUS"]?.ToString());
             Assert.Equal("[\"PICK-0021\"]", delivery["ITEMS"]!.AsArray()[0]!["PICKED"]!.ToJsonString());
         }
+
+        [Fact]
+        public void RemovingAnEmptyIceBinFromATourTakesItOffTheList()
+        {
+            using var app = AppRun.Start();
+            string output = app.Run("type 3 PICKER", "type 4 picker", "tap 8", "tap 2",
+                "type 2 8000020001", "enter 2",
+                "type 2 14000011", "enter 2", "wait", "tap 10", "wait",
+                "type 2 14000011", "enter 2", "wait", "tap 11", "wait");
+
+            Assert.Contains("Ice bin 200 l, empty | Product | 400011", output);
+            Assert.Contains("Container 14000011 has already been picked.", output);
+            Assert.DoesNotContain("Ice bin 200 l, empty", AppRun.LastScreen(output));
+        }
     }
 }
