@@ -155,7 +155,7 @@ namespace PellaLix.Action
 
         protected override async Task TasksOnInitialization()
         {
-            InitData();
+            cylinder = session.ScannedCylinder;
 
             // A session barcode that differs from the cylinder's barcode means a temporary
             // container was scanned. The cylinder is then moved onto that barcode.
@@ -187,6 +187,8 @@ namespace PellaLix.Action
                     await dialog.QueueDialog(IDialogService.DialogType.ERROR, null, $"unexpected excepion occurs: {barcodeError.Message}");
                 }
             }
+
+            InitData();
         }
 
         protected void InitData()
@@ -518,7 +520,7 @@ namespace PellaLix.Action
                     cylinder.Weight = GetValidDecimal(Weight!, 9999999999.999m);
                     cylinder.ActualTare = GetValidDecimal(ActualTare!, 9999999999.999m);
                     cylinder.CompleteTare = GetValidDecimal(CompleteTare!, 9999999999.999m);
-                    cylinder.StampedFor = StampedForPickerSelectedItem!;
+                    cylinder.StampedFor = StampedForPickerSelectedItem?.Split(' ')[0];
                     cylinder.CertifNumber = CertifNumber!.ToUpper();
                     cylinder.ManufBatch = ManufBatch!;
                     cylinder.OriginCode = OriginCode!;
