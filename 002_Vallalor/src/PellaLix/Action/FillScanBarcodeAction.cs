@@ -484,7 +484,7 @@ namespace PellaLix.Action
         }
 
         /// <summary>
-        /// (CWHM-852) Material regulations for filling Medical safety, blood and tissue regulations 
+        /// Material regulations for filling Medical safety, blood and tissue regulations 
         /// -> show a confirmation dialog only for batch managed products
         ///    - Yes -> completion goes on.
         ///    - No -> completion is cancelled.

@@ -126,7 +126,7 @@ namespace PellaLix.Action
 			ChangeDataButtonText = manager.GetString("CHANGEDATA");
 			MessageButtonText = manager.GetString("MESSAGE_BUTTON");
 			
-			// enable buttons on transaction -- #1119
+			// enable buttons on transaction
 			ChangeBarcodeVisible = session.Transaction.Transaction != Transactions.Testing;
 			// only in MDM send data changes
 			ChangeDataVisible = session.Transaction.Transaction != Transactions.Testing || session.User.Credentials.IsValidTransaction(Transactions.MasterdataMaintenance);

@@ -386,7 +386,7 @@ namespace Vallalor.Babel.Workflow.Helper
         {
             IValidator v = null;
             
-            // BAB-1143: Log validation start
+            // Log validation start
             string palletBarcode = this.pallet?.Barcode ?? "N/A";
             int cylinderCount = this.pallet?.Cylinder.Count ?? 0;
             log.Debug(this, $"CheckPalletisedContainers - Start validation for Pallet {palletBarcode} with {cylinderCount} cylinders (Transaction: {session.Transaction.Transaction})");
@@ -452,13 +452,13 @@ namespace Vallalor.Babel.Workflow.Helper
                 }
             }
             
-            // BAB-1143: Log validation success
+            // Log validation success
             log.Debug(this, $"CheckPalletisedContainers - Pallet {palletBarcode} validation COMPLETED: {validatedCylinders} cylinders validated, {rejectedCylinders} rejected. Pallet will be ADDED to delivery {Deliverable.Number}");
             return true;
         }
         
         /// <summary>
-        /// BAB-1143: Format validation errors for logging
+        /// Format validation errors for logging
         /// </summary>
         private string FormatValidationErrors(System.Collections.Hashtable errors)
         {
