@@ -8,7 +8,7 @@ namespace Vallalor.Babel.Views;
 /// <summary>
 /// Base of every screen. The container builds the page together with its action, which becomes the
 /// binding context. Appearing runs the action's Perform (on the first appearance, or again when a
-/// page sets executeePerforme), the action's own OnAppearing (Esc listener, scanner), the focus
+/// page sets performPending), the action's own OnAppearing (Esc listener, scanner), the focus
 /// policy and the action's initialization tasks. Back, from the hardware key or a page's Cancel,
 /// goes to the action.
 /// </summary>
@@ -28,7 +28,7 @@ public abstract class ABaseContentPage : ContentPage
     /// <summary>
     /// True while the action's Perform is still to run on the next appearance; cleared once it ran.
     /// </summary>
-    protected bool executeePerforme = true;
+    protected bool performPending = true;
 
     /// <summary>
     /// Counts the appearances of all screens. A screen that a modal page (spinner, dialog) covered
@@ -52,9 +52,9 @@ public abstract class ABaseContentPage : ContentPage
     {
         base.OnAppearing();
 
-        if (executeePerforme)
+        if (performPending)
         {
-            executeePerforme = false;
+            performPending = false;
             action.Perform();
         }
 

@@ -109,7 +109,7 @@ public partial class GlLoginView : ABaseContentPage
     protected override async void OnAppearing()
     {
         HeaderControl.IsFromGlLogin = true;
-        executeePerforme = true;
+        performPending = true;
 
         base.OnAppearing();
 

@@ -120,7 +120,7 @@ public partial class GlSelectApplicationView : ABaseContentPage
     protected override void OnAppearing()
     {
         HeaderControl.IsFromGlLogin = false;
-        executeePerforme = true;
+        performPending = true;
         base.OnAppearing();
     }
 

@@ -365,7 +365,7 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
             {
                 WasCallResult<int> wasResult = this.WasCall<int>("Z_MCT_SOAP_GET_COSTCENTER", () =>
                     {
-                        sapWasGetService.GetCounterCenter(id, session.SessionId, ref costcenter,
+                        sapWasGetService.GetCostcenter(id, session.SessionId, ref costcenter,
                             ref returns);
                         return (0, Array.Empty<SapWas.BAPIRET2>());
                     }, isFailure: _ => false);

@@ -20,7 +20,7 @@ namespace PellaLix.Session.Service
 
         void CheckAvailability(ICollection values);
 
-        void CheckAvailability(ContainerItemMapping containerItemMapping, bool v);
+        void CheckAvailability(ContainerItemMapping containerItemMapping, bool picking);
 
         /// <summary>
         /// Availability check for an untracked product is by quantity, unit and storage location,
@@ -55,7 +55,7 @@ namespace PellaLix.Session.Service
         /// <summary>
         /// The parent barcode is passed by ref, so the call can replace the caller's value.
         /// </summary>
-        List<AnalysisCharacteristic> GetAnalysisValues(string matNr, string batchNumber, string barcode, ref string parentBarcode, bool v);
+        List<AnalysisCharacteristic> GetAnalysisValues(string matNr, string batchNumber, string barcode, ref string parentBarcode, bool showErrors);
 
         /// <summary>
         /// Every ref argument is an out-channel for batch header data; callers must supply
@@ -79,7 +79,7 @@ namespace PellaLix.Session.Service
         /// </summary>
         Delivery GetDelivery(string number, string knownContainersFlag, bool supressErrors);
 
-        FillingStation GetFillingStation(string fillingStation, bool v1, bool v2, bool showErrors);
+        FillingStation GetFillingStation(string fillingStation, bool noLock, bool noDeleted, bool showErrors);
 
         Dictionary<string, Product> GetHardware(List<string> hardwareProductNumbers);
         
@@ -98,7 +98,7 @@ namespace PellaLix.Session.Service
 
         string GetOrderReasonText(string orderReason, CultureInfo cultureInfo);
 
-        List<Plant> GetPlants(string empty, bool v);
+        List<Plant> GetPlants(string id, bool readStorageLocations);
 
         bool GetPricing(Delivery delivery);
 
@@ -200,7 +200,7 @@ namespace PellaLix.Session.Service
 
         string GetDeliveryWadat(Delivery delivery);
 
-        bool CompleteCalibration(IContainer scannedContainer, string v);
+        bool CompleteCalibration(IContainer scannedContainer, string serialNumber);
 
         void LanguageChanged(string connector);
 
@@ -219,7 +219,7 @@ namespace PellaLix.Session.Service
 
         string GetAutoBatch();
 
-        Costcenter GetCostcenter(string costcenter, bool v);
+        Costcenter GetCostcenter(string costcenter, bool displayMessage);
 
         List<ProductUnit> GetProductUnits(string productNumber);
 

@@ -40,8 +40,8 @@ namespace Vallalor.Babel.SAP
         /// Reads containers together with their bundles, cylinders, ice bins, pallets, movements
         /// and check results; the string result comes from the back end.
         /// </summary>
-        string GetContainers(string aggregationFlag, string v, string sessionId, ref ZMCT_BUNDLEDATA[] bundles, ref ZMCT_S_CHECKRESULT[] results, ref ZMCT_S_CONCONTENT_BC[] content, ref ZMCT_CONTAINDATA[] container, ref ZMCT_S_CONT_IDENTIFICATION[] ident, ref ZMCT_CYLINDDATA[] cylinder, ref ZMCT_ICEBINDATA[] iceBins, ref ZMCT_S_CONT_MSG_SOAP[] messages, ref ZMCT_MOVEMENT[] movements, ref ZMCT_PALLETDATA[] pallets, ref BAPIRET2[] returns);
-        void GetPlant(string id, string v, string sessionId, ref ZMCT_S_PLANTDATA[] plants, ref BAPIRET2[] rets, ref ZMCT_S_STORAGE_LOCATION[] storeLocs);
+        string GetContainers(string aggregationFlag, string lastMVT, string sessionId, ref ZMCT_BUNDLEDATA[] bundles, ref ZMCT_S_CHECKRESULT[] results, ref ZMCT_S_CONCONTENT_BC[] content, ref ZMCT_CONTAINDATA[] container, ref ZMCT_S_CONT_IDENTIFICATION[] ident, ref ZMCT_CYLINDDATA[] cylinder, ref ZMCT_ICEBINDATA[] iceBins, ref ZMCT_S_CONT_MSG_SOAP[] messages, ref ZMCT_MOVEMENT[] movements, ref ZMCT_PALLETDATA[] pallets, ref BAPIRET2[] returns);
+        void GetPlant(string id, string readStorageLocations, string sessionId, ref ZMCT_S_PLANTDATA[] plants, ref BAPIRET2[] rets, ref ZMCT_S_STORAGE_LOCATION[] storeLocs);
         ZMCT_S_PO_HEADER GetPurchaseOprder(string number, string sessionId, ref ZMCT_S_PO_ITEM[] poItems, ref BAPIRET2[] rets);
         /// <summary>
         /// The inventory's fiscal year, number and storage location are returned as out values,
@@ -54,8 +54,8 @@ namespace Vallalor.Babel.SAP
         /// checked.
         /// </summary>
         void GetShipment(string transaction, string knownContainersFlag, string sessionId, string number, ref ZMCT_BUNDLEDATA[] bundles, ref ZMCT_S_CHECKRESULT[] results, ref ZMCT_S_CONCONTENT_BC[] contentBc, ref ZMCT_CONTAINDATA[] container, ref BAPIRET2[] containerReturns, ref ZMCT_CYLINDDATA[] cylinder, ref ZMCT_S_DELIVERY[] deliveries, ref ZMCT_S_DELIVERYITEM[] deliveryItems, ref ZMCT_S_DELIVERYITEM_CON_ID[] deliveryItemContents, ref ZMCT_S_DELIVERYITEM_MASSPROD[] deliveryItemMassProducts, ref BAPIRET2[] deliveryReturns, ref ZMCT_S_TEXTLINE[] headerTexts, ref ZMCT_ICEBINDATA[] iceBins, ref ZMCT_S_OFFLINE_CONTAINER[] offlineContainer, ref ZMCT_PALLETDATA[] pallets, ref ZMCT_S_SHIPMENT[] shipments, ref ZMCT_S_CONTAINERID_RFC[] containerIdRfc, ref ZMCT_S_MATNR_MASSPROD_QUAN[] matNrMassProductQtys, ref BAPIRET2[] shipmentReturns);
-        string GetFillStation(string v1, string v2, string v3, string sessionId, ref ZMCT_S_DESCRIPTION[] descriptions, ref ZMCT_S_FILLSTATIONDATA[] fillStationData, ref ZMCT_S_MATNR[] matNumbers, ref BAPIRET2[] returns, ref ZMCT_S_UNAME[] userNames);
-        string GetProcessOrder(string bookingDate, string fillStation, string v, string matnr, string processOrderNumber, string sessionId, ref ZMCT_S_PROCESS_ORDER[] processOrders, ref BAPIRET2[] rets);
+        string GetFillStation(string number, string noDeleted, string noLock, string sessionId, ref ZMCT_S_DESCRIPTION[] descriptions, ref ZMCT_S_FILLSTATIONDATA[] fillStationData, ref ZMCT_S_MATNR[] matNumbers, ref BAPIRET2[] returns, ref ZMCT_S_UNAME[] userNames);
+        string GetProcessOrder(string bookingDate, string fillStation, string storageLocation, string matnr, string processOrderNumber, string sessionId, ref ZMCT_S_PROCESS_ORDER[] processOrders, ref BAPIRET2[] rets);
         void GetLimsDocument(string orderNumber, string salesItem, string salesOrderNumber, string sessionId, ref ZMCT_S_PROCESS_ORDER[] processOrders, ref BAPIRET2[] rets);
         void GetFillCounter(int counter, string sessionId, ref ZMCT_S_CONT_IDENTIFICATION[] ident, ref BAPIRET2[] rets);
         /// <summary>
@@ -69,13 +69,13 @@ namespace Vallalor.Babel.SAP
         /// by the back end.
         /// </summary>
         string GetAnalysisValues(string barcode, string batchnumber, string matnr, string sessionId, ref ZMCT_S_INSPCHAR_VALUE[] inspChars, ref BAPIRET2[] returns,  ref string isControlAnalysis, ref string parentBarcode, ref string qmActive);
-        void GetCounterCenter(string id, string sessionId, ref ZMCT_S_COSTCENTER[] costcenter, ref BAPIRET2[] returns);
+        void GetCostcenter(string id, string sessionId, ref ZMCT_S_COSTCENTER[] costcenter, ref BAPIRET2[] returns);
         void GetHardware(string companyCode, string sessionId, ref ZMCT_S_LANGUAGES[] languages, ref ZMCT_S_MATNR[] matNr, ref ZMCT_S_PRODUCT[] products, ref ZMCT_S_PRODUCTDESCRIPTION[] descriptions, ref BAPIRET2[] returns);
         /// <summary>
         /// One of the few calls without a session id or return messages.
         /// </summary>
         void GetMovements(string containerId, string movementNumber, ref ZMCT_MOVEMENT[] movements);
-        ZMCT_MOVEMENT GetLastCustMvt(string barcode, string v1, string v2, string v3, string sessionId, ref BAPIRET2[] returns);
+        ZMCT_MOVEMENT GetLastCustMvt(string barcode, string claimMvt, string deliverMvt, string returnMvt, string sessionId, ref BAPIRET2[] returns);
         void GetCylByManData(string manufacturerId, string manufcylnumber, string manufdate, string sessionId, ref ZMCT_S_CHECKRESULT[] results, ref ZMCT_CONTAINDATA[] container, ref ZMCT_CYLINDDATA[] cylinder, ref BAPIRET2[] returns);
         /// <summary>
         /// Also takes no session id and returns no BAPIRET2 messages.
@@ -84,17 +84,17 @@ namespace Vallalor.Babel.SAP
         void GetTestingCount(string sessionId, ref BAPIRET2[] returns, ref ZMCT_S_TESTING_CONT_DATA[] contDataArray);
         string GetCcStorLoc(string kunnr, string matnr, string sessionId, string receivingPlant, string sendingPlant, ref BAPIRET2[] rets);
         void GetContainerMsg(string sessionId, ref ZMCT_S_CONT_MSG_SOAP[] messages, ref BAPIRET2[] rets);
-        string GetAutoBatch(string bookingDate, string fillStation, string v1, string productCategory, string v2, string productSegment, string sessionId, string plant, ref BAPIRET2[] rets);
+        string GetAutoBatch(string bookingDate, string fillStation, string fillBatch, string productCategory, string batchFlag, string productSegment, string sessionId, string plant, ref BAPIRET2[] rets);
         void GetProductUnits(string productNumber, string sessionId, ref BAPIRET2[] rets, ref ZMCT_S_UNIT[] units);
-        void GetCServiceQty(string v, string sessionId, ref ZMCT_S_CONT_IDENTIFICATION[] contIdent, ref ZMCT_S_CSERVICE_ITEM_CONTAINER[] cServiceItemCont, ref ZMCT_S_MATNR_MASSPROD_QUAN[] matnrQty, ref BAPIRET2[] rets);
+        void GetCServiceQty(string byPlantFlag, string sessionId, ref ZMCT_S_CONT_IDENTIFICATION[] contIdent, ref ZMCT_S_CSERVICE_ITEM_CONTAINER[] cServiceItemCont, ref ZMCT_S_MATNR_MASSPROD_QUAN[] matnrQty, ref BAPIRET2[] rets);
         string GetDeliveryWadat(string number, string sessionId, ref BAPIRET2[] rets);
         void GetUnloadDoc(string number, string sessionId, ref ZMCT_S_DELIVERY[] deliveries, ref BAPIRET2[] rets, ref ZMCT_S_SHIPMENT[] shipments);
-        void GetUnloading(string sessionId, string v, ref ZMCT_S_DELIVERY[] deliveries, ref ZMCT_S_UNLOAD_ITEM[] unloadItem, ref ZMCT_S_UNLOAD_ITEM_CONTAINER[] unloadItemContainer, ref ZMCT_S_UNLOAD_UNTRACK[] unloadUntrack, ref BAPIRET2[] rets);
+        void GetUnloading(string sessionId, string scannedOfflineTicketFlag, ref ZMCT_S_DELIVERY[] deliveries, ref ZMCT_S_UNLOAD_ITEM[] unloadItem, ref ZMCT_S_UNLOAD_ITEM_CONTAINER[] unloadItemContainer, ref ZMCT_S_UNLOAD_UNTRACK[] unloadUntrack, ref BAPIRET2[] rets);
         void GetReturnExt(string barcode, string sessionId, ref BAPIRET2[] rets, ref ZMCT_RETURN_EXT[] externalReturn);
         void GetCustomerTexts(string kunag, string kunnr, string sessionId, string spart, ref ZMCT_S_TEXTID_DESCRIPTION[] idDescription, ref BAPIRET2[] rets, ref ZMCT_S_TEXTLINE[] lines);
         void GetAvailableBatch(string material, string sessionId, ref ZMCT_S_MAT_BATCH[] batchs, ref BAPIRET2[] rets);
         void GetDelivery2Pick(string sessionId, ref ZMCT_S_DELIVERY2PICK[] del2pick, ref BAPIRET2[] rets);
-        void CorrectContainers(string v, string sessionId, ref ZMCT_CONTAINDATA[] containers, ref ZMCT_S_CONT_IDENTIFICATION[] ident, ref BAPIRET2[] ret);
+        void CorrectContainers(string noDeaggregationFlag, string sessionId, ref ZMCT_CONTAINDATA[] containers, ref ZMCT_S_CONT_IDENTIFICATION[] ident, ref BAPIRET2[] ret);
         /// <summary>
         /// Prices a delivery before it is saved; gross, net and tax values come back as out
         /// decimals.
@@ -105,7 +105,7 @@ namespace Vallalor.Babel.SAP
         /// Reads a delivery with its containers and the barcodes already saved for the order;
         /// container and delivery messages come back in separate arrays.
         /// </summary>
-        string GetDelivery(string number, string v1, string v2, string sessionId, ref ZMCT_S_CONT_IDENTIFICATION[] barcodesSavedForOrder, ref ZMCT_BUNDLEDATA[] bundles, ref ZMCT_S_CHECKRESULT[] results, ref ZMCT_S_CONCONTENT_BC[] contentBc, ref ZMCT_CONTAINDATA[] container, ref BAPIRET2[] containerReturns, ref ZMCT_CYLINDDATA[] cylinder, ref ZMCT_S_DELIVERY[] deliveries, ref ZMCT_S_DELIVERYITEM[] deliveryItems, ref ZMCT_S_DELIVERYITEM_CON_ID[] deliveryItemContents, ref ZMCT_S_DELIVERYITEM_MASSPROD[] deliveryItemMassProducts, ref BAPIRET2[] deliveryReturns, ref ZMCT_S_TEXTLINE[] headerTexts, ref ZMCT_ICEBINDATA[] iceBins, ref ZMCT_S_OFFLINE_CONTAINER[] offlineContainer, ref ZMCT_PALLETDATA[] pallets);
+        string GetDelivery(string number, string unloadingFlag, string loadVehicleFlag, string sessionId, ref ZMCT_S_CONT_IDENTIFICATION[] barcodesSavedForOrder, ref ZMCT_BUNDLEDATA[] bundles, ref ZMCT_S_CHECKRESULT[] results, ref ZMCT_S_CONCONTENT_BC[] contentBc, ref ZMCT_CONTAINDATA[] container, ref BAPIRET2[] containerReturns, ref ZMCT_CYLINDDATA[] cylinder, ref ZMCT_S_DELIVERY[] deliveries, ref ZMCT_S_DELIVERYITEM[] deliveryItems, ref ZMCT_S_DELIVERYITEM_CON_ID[] deliveryItemContents, ref ZMCT_S_DELIVERYITEM_MASSPROD[] deliveryItemMassProducts, ref BAPIRET2[] deliveryReturns, ref ZMCT_S_TEXTLINE[] headerTexts, ref ZMCT_ICEBINDATA[] iceBins, ref ZMCT_S_OFFLINE_CONTAINER[] offlineContainer, ref ZMCT_PALLETDATA[] pallets);
         /// <summary>
         /// Returns the stock for batch, storage location, product, unit and plant as a decimal
         /// quantity.

@@ -19,13 +19,13 @@ namespace Vallalor.Babel.SAP
         /// purchase-order messages come back in separate arrays.
         /// </summary>
         void CompleteTollMa(string containerId, string materialNumber, string date, string purchaseOrderNumber, string refDocNo, string sessionId, ref ZMCT_S_CONCONTENT_BC[] conContentArray, ref BAPIRET2[] conRets, ref ZMCT_ICEBINDATA[] icebinDataArray, ref ZMCT_S_PO_ITEM[] items, ref ZMCT_S_PO_ITEM_CONTAINER[] itemContainerArray, ref ZMCT_S_PO_ITEM_MASSPROD_QUAN[] massProductArray, ref BAPIRET2[] poRets);
-        void CompleteAnalysis(string analysisValue, string v1, string analysisResult, string v2, string sessionId, string dewPoint, ref BAPIRET2[] rets, ref ZMCT_S_INSPCHAR_VALUE[] analysisValueArray, ref BAPIRET2[] containerRets, ref ZMCT_FILLUNTRACK[] fillUntrackArray, ref ZMCT_S_GM_ITEM_SOAP[] itemArray, ref ZMCT_S_GM_ITEM_CONTAINER[] itemContainerArray);
+        void CompleteAnalysis(string analysisValue, string untrackedFlag, string analysisResult, string analysisProductFlag, string sessionId, string dewPoint, ref BAPIRET2[] rets, ref ZMCT_S_INSPCHAR_VALUE[] analysisValueArray, ref BAPIRET2[] containerRets, ref ZMCT_FILLUNTRACK[] fillUntrackArray, ref ZMCT_S_GM_ITEM_SOAP[] itemArray, ref ZMCT_S_GM_ITEM_CONTAINER[] itemContainerArray);
         void CompleteSorting(string containerId, string materialNumber, string headerText, string goodsMovementNumber, string postingDate, string sessionId, ref ZMCT_S_GM_ITEM_SOAP[] itemArray, ref ZMCT_S_GM_ITEM_CONTAINER[] itemContainerArray, ref ZMCT_MISSING_MVT[] missingMvt, ref BAPIRET2[] rets);
         void CompleteReduceQty(ZMCT_ICEBINDATA iceBinData, string number, string postingDate, string sessionId, ref ZMCT_S_GM_ITEM_SOAP[] itemArray, ref BAPIRET2[] rets);
         /// <summary>
         /// The action string tells the back end what to do with the testing result.
         /// </summary>
-        void CompleteTesting(string certNumber, string containerId, string nextImpDate, string v, string sessionId, string action, ref BAPIRET2[] containerRets, ref BAPIRET2[] testingRets);
+        void CompleteTesting(string certNumber, string containerId, string nextImpDate, string sellToCustomerFlag, string sessionId, string action, ref BAPIRET2[] containerRets, ref BAPIRET2[] testingRets);
         void CompleteCalibr(string serialNumber, string sessionId, ref ZMCT_S_CONT_IDENTIFICATION[] contIdent, ref BAPIRET2[] rets);
         /// <summary>
         /// Returns a document number string from the back end.

@@ -255,7 +255,7 @@ namespace Vallalor.Babel.SAP
             return singleContainerId;
         }
 
-        public void GetCounterCenter(string id, string sessionId, ref ZMCT_S_COSTCENTER[] costcenter, ref BAPIRET2[] returns)
+        public void GetCostcenter(string id, string sessionId, ref ZMCT_S_COSTCENTER[] costcenter, ref BAPIRET2[] returns)
         {
             InitSapWas();
             // This method invokes Z_MCT_SOAP_GET_COSTCENTER, and the id is logged as "number".

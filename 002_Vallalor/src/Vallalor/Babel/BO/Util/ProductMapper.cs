@@ -18,12 +18,12 @@ namespace Vallalor.Babel.BO.Util
         private string buKrs = string.Empty;
 
         /// <summary>
-        /// Keyed by full number with the empty number as value; full2Empty holds the reverse. Only
+        /// Keyed by full number with the empty number as value; empty2Full holds the reverse. Only
         /// RereadHashes fills both.
         /// </summary>
-        private Dictionary<string, string> empty2Full = new Dictionary<string, string>();
-
         private Dictionary<string, string> full2Empty = new Dictionary<string, string>();
+
+        private Dictionary<string, string> empty2Full = new Dictionary<string, string>();
 
         private Dictionary<string, ProductMapping> productMappings = new Dictionary<string, ProductMapping>();
 
@@ -108,7 +108,7 @@ namespace Vallalor.Babel.BO.Util
 
             // Exact, case-sensitive lookup. Returns an empty string when unmapped or before
             // RereadHashes has run.
-            if (empty2Full.TryGetValue(number, out var empty) && empty != null)
+            if (full2Empty.TryGetValue(number, out var empty) && empty != null)
                 return empty;
 
             return string.Empty;
@@ -129,7 +129,7 @@ namespace Vallalor.Babel.BO.Util
 
             string full = string.Empty;
             // bestehendes Mapping nutzen
-            if (full2Empty.TryGetValue(number, out var mapped) && mapped != null)
+            if (empty2Full.TryGetValue(number, out var mapped) && mapped != null)
                 full = mapped;
 
             // Without a mapping, bundles and cylinders fall back to the user's default material
@@ -227,8 +227,8 @@ namespace Vallalor.Babel.BO.Util
         {
             // Must be called after AddProductMapping, since adding a mapping does not update the
             // lookup tables.
-            empty2Full.Clear();
             full2Empty.Clear();
+            empty2Full.Clear();
             foreach (ProductMapping mapping in productMappings.Values)
             {
                 if (mapping == null) continue;
@@ -239,13 +239,13 @@ namespace Vallalor.Babel.BO.Util
                 {
                     // On duplicate keys the first mapping enumerated wins. For example, a full
                     // number mapped under two company codes keeps only one empty number.
-                    if (!empty2Full.ContainsKey(fullProductKey))
+                    if (!full2Empty.ContainsKey(fullProductKey))
                     {
-                        empty2Full.Add(fullProductKey, emptyProductValue);
+                        full2Empty.Add(fullProductKey, emptyProductValue);
                     }
-                    if (!full2Empty.ContainsKey(emptyProductValue))
+                    if (!empty2Full.ContainsKey(emptyProductValue))
                     {
-                        full2Empty.Add(emptyProductValue, fullProductKey);
+                        empty2Full.Add(emptyProductValue, fullProductKey);
                     }
                 }
                 catch (ArgumentException) { }

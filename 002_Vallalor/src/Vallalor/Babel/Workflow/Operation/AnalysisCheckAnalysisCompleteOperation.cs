@@ -35,12 +35,12 @@ namespace Vallalor.Babel.Workflow.Operation
             string user = String.Empty;
             string productnumber = String.Empty;
             bool isControlAnalysis = false;
-            bool nodev = false;
+            bool qmActive = false;
             bool packagingRelease = false;
 
             // The batch is read again from SAP; it stays a control analysis as long as SAP still
             // asks for values.
-            List<IBatchable> containerList = sessionService.GetBatchContainer(batchableContainer, ref fillingStation, ref date, ref user, ref productnumber, ref isControlAnalysis, ref nodev, ref packagingRelease);
+            List<IBatchable> containerList = sessionService.GetBatchContainer(batchableContainer, ref fillingStation, ref date, ref user, ref productnumber, ref isControlAnalysis, ref qmActive, ref packagingRelease);
             if (containerList == null || !isControlAnalysis)
                 throw new ActionAbortedException();
         }

@@ -58,11 +58,11 @@ namespace Vallalor.Babel.Workflow.Operation
             string user = String.Empty;
             string productnumber = String.Empty;
             bool isControlAnalysis = false;
-            bool nodev = false;
+            bool qmActive = false;
             bool packagingRelease = false;
             string resultAnalysisContainer = String.Empty;
 
-            List<IBatchable> containerList = sessionService.GetBatchContainer(batchableContainer, ref fillingStation, ref date, ref user, ref productnumber, ref isControlAnalysis, ref nodev, ref packagingRelease);
+            List<IBatchable> containerList = sessionService.GetBatchContainer(batchableContainer, ref fillingStation, ref date, ref user, ref productnumber, ref isControlAnalysis, ref qmActive, ref packagingRelease);
             if (containerList == null)
                 throw new ActionAbortedException();
 
@@ -75,7 +75,7 @@ namespace Vallalor.Babel.Workflow.Operation
                 throw new ActionAbortedException();
             }
 
-            if (!nodev && session.User.ParameterActive("ANALYSIS_PACKAGING_RELEASE"))
+            if (!qmActive && session.User.ParameterActive("ANALYSIS_PACKAGING_RELEASE"))
             {
                 if (packagingRelease && !session.User.Credentials.IsValidTransaction(Transaction.Transactions.PackagingRelease))
                 {
@@ -84,7 +84,7 @@ namespace Vallalor.Babel.Workflow.Operation
                     throw new ActionAbortedException();
                 }
             }
-            if (!(packagingRelease && !nodev && session.User.ParameterActive("ANALYSIS_PACKAGING_RELEASE"))
+            if (!(packagingRelease && !qmActive && session.User.ParameterActive("ANALYSIS_PACKAGING_RELEASE"))
                 && !session.User.Credentials.IsValidTransaction(Transaction.Transactions.Analysis))
             {
                 dialog.QueueDialog(IDialogService.DialogType.Info, null, manager.GetString("ANALYSIS_ERROR_PROCESS_ANALYSE") + " " +
@@ -105,8 +105,8 @@ namespace Vallalor.Babel.Workflow.Operation
                 session.Analysing.User = user;
                 session.Analysing.IsControlAnalysis = isControlAnalysis;
 
-                session.Analysing.QmActive = session.User.ParameterActive("ANALYSIS_ENTER_VALUES") && nodev;
-                session.Analysing.IsPackagingRelease = !nodev && packagingRelease
+                session.Analysing.QmActive = session.User.ParameterActive("ANALYSIS_ENTER_VALUES") && qmActive;
+                session.Analysing.IsPackagingRelease = !qmActive && packagingRelease
                                                     && session.User.ParameterActive("ANALYSIS_PACKAGING_RELEASE");
 
                 if (session.Analysing.QmActive)
@@ -144,7 +144,7 @@ namespace Vallalor.Babel.Workflow.Operation
                     throw new ActionAbortedException();
                 }
 
-                if (!nodev
+                if (!qmActive
                     && session.User.ParameterActive("ANALYSIS_PACKAGING_RELEASE")
                     && !packagingRelease.Equals(session.Analysing.IsPackagingRelease))
                 {
