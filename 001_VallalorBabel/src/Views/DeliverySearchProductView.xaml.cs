@@ -55,6 +55,6 @@ public partial class DeliverySearchProductView : ABaseContentPage
 
     private async void OnCancelClicked(object sender, EventArgs e)
     {
-        await ((AAction)action).CancelClicked();
+        await action.CancelClicked();
     }
 }

@@ -31,6 +31,6 @@ public partial class DeliverySelectProductView : ABaseContentPage
     {
         // Event handlers must return void, so an exception from CancelClicked surfaces on the UI
         // context, not to a caller.
-        await ((AAction)action).CancelClicked();
+        await action.CancelClicked();
     }
 }

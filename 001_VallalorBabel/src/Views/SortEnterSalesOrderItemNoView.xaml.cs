@@ -31,7 +31,6 @@ public partial class SortEnterSalesOrderItemNoView : ABaseContentPage
     {
         // Reads the entry directly rather than the bound property, so the value is current even if
         // the binding has not yet pushed it.
-        string verfiDataText = orderNumberTextValue.Text;
-        action.OkClicked(verfiDataText);
+        action.OkClicked(orderNumberTextValue.Text);
     }
 }

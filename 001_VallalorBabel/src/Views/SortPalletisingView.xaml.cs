@@ -34,7 +34,6 @@ public partial class SortPalletisingView : ABaseContentPage
     {
         // Reads the entry directly, so the text passed on is what the barcode view shows at
         // confirmation time.
-        string garcode = barcodeView.BarcodeText;
-        _action.OkClicked(garcode);
+        _action.OkClicked(barcodeView.BarcodeText);
     }
 }

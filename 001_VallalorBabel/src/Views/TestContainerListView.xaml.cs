@@ -56,7 +56,7 @@ namespace Vallalor.Babel.Views
         {
             // Closing goes through the base action's back handling, the same path as the hardware
             // back button.
-            await ((AAction)action).OnBackButtonPressed();
+            await action.OnBackButtonPressed();
         }
 
         private async void OnLoadMoreClicked(object sender, EventArgs e)

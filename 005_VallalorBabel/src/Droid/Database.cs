@@ -692,7 +692,7 @@ namespace Vallalor.Babel.Droid
                             {
                                 if (c.HasShipToParty(d.ShipToParty))
                                 {
-                                    d.ShipToCustomer = (Customer)c;
+                                    d.ShipToCustomer = c;
                                     break;
                                 }
                             }

@@ -64,8 +64,7 @@ namespace BabelGlobalUtil
             get
             {
                 // Returns the stored layout unchanged, or empty when the preference is unset.
-                var printLayout = prefs.GetString("prefPrintLayout", string.Empty);
-                return printLayout;
+                return prefs.GetString("prefPrintLayout", string.Empty);
             }
         }
 

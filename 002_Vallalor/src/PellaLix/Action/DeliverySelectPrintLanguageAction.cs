@@ -900,9 +900,7 @@ namespace PellaLix.Action
 
             canExitTcs.TrySetResult(false);
 
-            bool result = await canExitTcs.Task;
-
-            return result;
+            return await canExitTcs.Task;
         }
     }
 }

@@ -123,8 +123,7 @@ namespace PellaLix.Config
                 var minute = timePart.Substring(2, 2);
 
                 // Format the version as required
-                string formattedVersion = $"V{year}.{month}.{day}_{hour}:{minute}";
-                return formattedVersion;
+                return $"V{year}.{month}.{day}_{hour}:{minute}";
             }
             set
             {
@@ -550,8 +549,7 @@ namespace PellaLix.Config
         {
             // A never-written flag reads as true, so a fresh install starts with forced update on
             // until SetForceUpdate(false) is called.
-            var preferenceVal = preferences.GetBool("prefForceUpdate", true);
-            return preferenceVal;
+            return preferences.GetBool("prefForceUpdate", true);
         }
 
         /// <summary>

@@ -53,8 +53,7 @@ namespace BabelGlobalUtil.Util
         /// </summary>
         public async Task<HttpWebResponse> GetResponseAsync()
         {
-            var baseResp = (HttpWebResponse)await this.inner.GetResponseAsync();
-            return baseResp;
+            return (HttpWebResponse)await this.inner.GetResponseAsync();
         }
     }
 }

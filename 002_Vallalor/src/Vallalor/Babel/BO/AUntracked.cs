@@ -224,7 +224,7 @@ namespace Vallalor.Babel.BO
 		public virtual void CloneUndoData() {
 			// Only QuantityDelivered is snapshotted. Quantity, batch, date and unit are not
 			// restored by PerformUndo.
-			undoQuantityDelivered= (decimal)QuantityDelivered;
+			undoQuantityDelivered= QuantityDelivered;
 		}
 
 		/// <summary>
@@ -239,7 +239,7 @@ namespace Vallalor.Babel.BO
 		/// </summary>
 		public virtual void PerformUndo() {
 			// After DeleteUndoData this sets QuantityDelivered to zero.
-			QuantityDelivered = (decimal)undoQuantityDelivered;
+			QuantityDelivered = undoQuantityDelivered;
 		}
 
 		/// <summary>

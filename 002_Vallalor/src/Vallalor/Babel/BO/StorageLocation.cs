@@ -119,8 +119,7 @@ namespace Vallalor.Babel.BO
         public object Clone()
         {
             
-            StorageLocation newObj = new StorageLocation(this.storageLocationData);
-            return newObj;
+            return new StorageLocation(this.storageLocationData);
         }
         #endregion
 

@@ -55,8 +55,7 @@ namespace Vallalor.Babel.Process
         {
             get {
                 foreach (Filling filling in fillings.Values) {
-                    string productCategory = filling.Product.ProductCategory;
-                    return productCategory;
+                    return filling.Product.ProductCategory;
                 }
                 return string.Empty;
             }
@@ -69,8 +68,7 @@ namespace Vallalor.Babel.Process
         {
             get {
                 foreach (Filling filling in fillings.Values) {
-                    string productseg = filling.Product.ProductSegment;
-                    return productseg;
+                    return filling.Product.ProductSegment;
                 }
                 return string.Empty;
             }

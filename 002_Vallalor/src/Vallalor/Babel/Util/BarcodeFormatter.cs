@@ -251,7 +251,7 @@ namespace Vallalor.Babel.Util
             // 19-character value starting with PrefixEan gives back its last 8 characters.
             if (barcode.StartsWith(PrefixEan) && barcode.Length == PrefixEan.Length + FillLeadingZeroesLength)
             {
-                barcode = barcode.Substring(PrefixEan.Length, 8);
+                barcode = barcode.Substring(PrefixEan.Length, FillLeadingZeroesLength);
             }
             return barcode;
         }

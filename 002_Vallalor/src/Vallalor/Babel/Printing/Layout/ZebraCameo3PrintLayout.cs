@@ -314,7 +314,7 @@ namespace Vallalor.Babel.Printing.Layout
             string itemNo;
             string matNo;
             string descText;
-            string tmanr;
+            string matNr;
 
             string batchstring = manager.GetString("PRINT_CN");
 
@@ -360,10 +360,10 @@ namespace Vallalor.Babel.Printing.Layout
                             itemNo = StringUtil.FillLeadingZeros(item.ItemNumber, 6);
                             InsertAtLineIndex(itemNo);
 
-                            tmanr = item.MatNr;
-                            if (tmanr != null && !tmanr.Equals(""))
+                            matNr = item.MatNr;
+                            if (matNr != null && !matNr.Equals(""))
                             {
-                                matNo = tmanr;
+                                matNo = matNr;
                                 InsertAtLineIndex(BodyRow2, matNo);
                             }
                             else
@@ -592,8 +592,8 @@ namespace Vallalor.Babel.Printing.Layout
                         // blank line.
                         if (!item.ItemNumber.Equals("0"))
                         {
-                            InsertAtLineIndex(0, StringUtil.FillLeadingZeros(item.ItemNumber, 6));
-                            InsertAtLineIndex(8, item.MatNr);
+                            InsertAtLineIndex(lineStart, StringUtil.FillLeadingZeros(item.ItemNumber, 6));
+                            InsertAtLineIndex(BodyRow2, item.MatNr);
 
                             InsertAtLineIndex(BodyRow3, "(" + item.QuantityDelivered.ToString() + ")");
                             AddLine(new PrintItem(strBuffer.ToString(), DefaultFontSize));
@@ -602,11 +602,11 @@ namespace Vallalor.Babel.Printing.Layout
                             // Other items use the description stored on the item.
                             if (item.IsService)
                             {
-                                InsertAtLineIndex(8, item.Product.GetProductDescription(CultureInfo.TwoLetterISOLanguageName).Description);
+                                InsertAtLineIndex(BodyRow2, item.Product.GetProductDescription(CultureInfo.TwoLetterISOLanguageName).Description);
                             }
                             else
                             {
-                                InsertAtLineIndex(8, item.ProductDescription);
+                                InsertAtLineIndex(BodyRow2, item.ProductDescription);
                             }
 
                             AddLine(new PrintItem(strBuffer.ToString(), DefaultFontSize));

@@ -401,7 +401,7 @@ namespace Vallalor.Babel.Workflow.Helper
                 if (v.HasErrors)
                 {
                     log.Debug(this, $"CheckPalletisedContainers - Pallet {palletBarcode} has validation errors: {FormatValidationErrors(v.Errors)}");
-                    if (!await containerAction.ErrorsHandled(Deliverable, v.Errors, session.Transaction.Transaction, this.pallet as IContainer))
+                    if (!await containerAction.ErrorsHandled(Deliverable, v.Errors, session.Transaction.Transaction, this.pallet))
                     {
                         log.Error(this, $"CheckPalletisedContainers - PALLET {palletBarcode} REJECTED by user/system (errors not handled). Entire pallet will NOT be added to delivery {Deliverable.Number}", null);
                         return false;

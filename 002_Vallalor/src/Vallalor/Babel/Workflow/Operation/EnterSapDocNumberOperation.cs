@@ -38,12 +38,11 @@ namespace Vallalor.Babel.Workflow.Operation
 		public void Operate(string sapDocNumber)
 		{
 			IDeliverable deliverable = sessionService
-				.GetShipment(sapDocNumber, string.Empty, true).GetAwaiter().GetResult()
-                as IDeliverable;
+				.GetShipment(sapDocNumber, string.Empty, true).GetAwaiter().GetResult();
 
 			if (deliverable == null)
 			{
-				deliverable = sessionService.GetDelivery(sapDocNumber, string.Empty, false) as IDeliverable;
+				deliverable = sessionService.GetDelivery(sapDocNumber, string.Empty, false);
             }
 			
 			if (deliverable != null)

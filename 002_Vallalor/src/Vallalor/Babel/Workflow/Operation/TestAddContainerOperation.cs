@@ -62,7 +62,7 @@ namespace Vallalor.Babel.Workflow.Operation
         private async Task RunAsync(IContainer container, ExtendedTesting testing)
         {
             // Pallets cannot be tested themselves.
-            if ((container as IContainer) is Pallet)
+            if (container is Pallet)
                 throw new WrongContainerTypeException(container.GetNameString());
 
             // A cylinder still on a pallet must leave it first, by removing the cylinder or

@@ -159,7 +159,7 @@ namespace Vallalor.Babel.Validating.ErrorHandler.Picking
                     // items gets no warning and is accepted.
                     foreach (var i in ((Delivery)deliverable).Items)
                     {
-                        if (!((DeliveryItem)(i as DeliveryItem)!).LgOrt.Equals("0002"))
+                        if (!(i as DeliveryItem).LgOrt.Equals("0002"))
                         {
                             await dialog.QueueDialog(IDialogService.DialogType.MessageWarning, caption, message, (string[])null!, null!, false);
                         }

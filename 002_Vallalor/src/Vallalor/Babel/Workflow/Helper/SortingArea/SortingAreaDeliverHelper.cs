@@ -155,7 +155,7 @@ namespace Vallalor.Babel.Workflow.Helper.SortingArea
                     if (deliveryItem == null)
                     {
                         DeliveryItemCreator creator = new BO.Util.DeliveryItemCreator(delivery, BO.DeliveryItemType.Claim);
-                        creator.CreateDeliveryItem((IUntracked)massProduct, "02");
+                        creator.CreateDeliveryItem(massProduct, "02");
                     }
                     else
                         deliveryItem.AddDeliveredUntracked(massProduct);
