@@ -73,14 +73,14 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
                 return true;
             }
 
-            bool existsMatNrFull = false;
-            bool existsMatNrEmpty = false;
+            bool existsOpposite = false;
+            bool existsMatNrContainer = false;
 
-            // existsMatNrFull is set when an item wants the container in the other state, and
-            // existsMatNrEmpty is set when an item wants it as it is. For example, for a full
-            // container matNrContainer is the empty material.
-            String matNrContainer = c.IsFull ? c.MatNrEmpty : c.MatNrFull;
-            String opposite = c.IsFull ? c.MatNrFull : c.MatNrEmpty;
+            // existsOpposite is set when an item wants the container in the other state, and
+            // existsMatNrContainer is set when an item wants it as it is. For example, for a full
+            // container opposite is the empty material.
+            String opposite = c.IsFull ? c.MatNrEmpty : c.MatNrFull;
+            String matNrContainer = c.IsFull ? c.MatNrFull : c.MatNrEmpty;
 
             Delivery delivery = (Delivery)this.Deliverable;
 
@@ -126,13 +126,13 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
                     {
                         continue;
                     }
-                    if (delivItem.MatNr.Equals(matNrContainer))
-                    {
-                        existsMatNrFull = true;
-                    }
                     if (delivItem.MatNr.Equals(opposite))
                     {
-                        existsMatNrEmpty = true;
+                        existsOpposite = true;
+                    }
+                    if (delivItem.MatNr.Equals(matNrContainer))
+                    {
+                        existsMatNrContainer = true;
                     }
                 }
             }
@@ -141,7 +141,7 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
             // container type is not "03", an empty container is treated as if an item wanted it
             // full. This applies to AnyDeliver or Stock items on a new delivery or on one open for
             // extra load, and leads to the state question.
-            if (!existsMatNrFull && !existsMatNrEmpty 
+            if (!existsOpposite && !existsMatNrContainer 
                 && this.session.User.ParameterActive("ASK_BEFORE_DELIVER_EMPTY") 
                 && !c.ContainerType.Equals("03"))
             {
@@ -152,14 +152,14 @@ namespace Vallalor.Babel.Workflow.Helper.Delivering
                     {
                         if (c.IsEmpty)
                         {
-                            existsMatNrFull = true;
+                            existsOpposite = true;
                         }
                     }
                 }
             }
             // The state question comes only when items want the other state and none want the
             // current one.
-            if (existsMatNrFull && !existsMatNrEmpty)
+            if (existsOpposite && !existsMatNrContainer)
             {
 
                 // If the state cannot change, the user may still deliver the container as it is.
