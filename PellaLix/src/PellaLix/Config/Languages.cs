@@ -53,28 +53,7 @@ namespace PellaLix.Config
             // node is never read back here.
             this.activeLanguage = !string.IsNullOrEmpty(currentCulture.TwoLetterISOLanguageName) ? currentCulture.TwoLetterISOLanguageName.ToUpper() : Languages.defaultLanguage;
             this.log = log;
-            XDocument doc;
-            try
-            {
-
-
-                var configFile = GetConfigFile();
-
-                using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(configFile))
-                {
-                    if (stream == null)
-                    {
-                        throw new FileNotFoundException($"Resource stream could not be loaded: {configFile}");
-                    }
-
-                    doc = XDocument.Load(stream);
-                }
-            }
-            catch (FileNotFoundException)
-            {
-                // A missing resource is not an error: defaults are built and saved instead.
-                doc = CreateConfigFile();
-            }
+            XDocument doc = LoadConfigDocument();
 
             if (doc?.Root != null)
             {
@@ -92,23 +71,27 @@ namespace PellaLix.Config
 
         private XDocument LoadConfigDocument()
         {
+            XDocument doc;
             try
             {
                 var configFile = GetConfigFile();
 
                 using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(configFile))
                 {
-                    if (stream != null)
+                    if (stream == null)
                     {
-                        return XDocument.Load(stream);
+                        throw new FileNotFoundException($"Resource stream could not be loaded: {configFile}");
                     }
+
+                    doc = XDocument.Load(stream);
                 }
             }
             catch (FileNotFoundException)
             {
+                // A missing resource is not an error: defaults are built and saved instead.
+                doc = CreateConfigFile();
             }
-
-            return CreateConfigFile();
+            return doc;
         }
 
         /// <summary>
