@@ -142,8 +142,7 @@ namespace PellaLix.Action.Abstract
                     });
                 }
 
-                if (GetQueueCount() > 0 && Interlocked.Exchange(ref isProcessing, 1) == 0)
-                    _ = DrainPendingAsync();
+                DrainIfIdle();
                 return;
             }
 
@@ -211,8 +210,7 @@ namespace PellaLix.Action.Abstract
                     });
                 }
 
-                if (GetQueueCount() > 0 && Interlocked.Exchange(ref isProcessing, 1) == 0)
-                    _ = DrainPendingAsync();
+                DrainIfIdle();
                 return;
             }
 
@@ -321,6 +319,14 @@ namespace PellaLix.Action.Abstract
         private void ReleaseProcessing()
         {
             Interlocked.Exchange(ref isProcessing, 0);
+            DrainIfIdle();
+        }
+
+        /// <summary>
+        /// Starts draining queued scans unless a scan is being processed.
+        /// </summary>
+        private void DrainIfIdle()
+        {
             if (GetQueueCount() > 0 && Interlocked.Exchange(ref isProcessing, 1) == 0)
                 _ = DrainPendingAsync();
         }
@@ -417,8 +423,7 @@ namespace PellaLix.Action.Abstract
                     });
                 }
 
-                if (GetQueueCount() > 0 && Interlocked.Exchange(ref isProcessing, 1) == 0)
-                    _ = DrainPendingAsync();
+                DrainIfIdle();
                 return;
             }
 
