@@ -31,9 +31,8 @@ namespace Vallalor.Babel.SAP.Exceptions
             this.result = result;
             this.manager = babelResourceManager;
 
-            // Must run after the manager is assigned, since every case except Ok calls
-            // manager.GetString; a null manager throws NullReferenceException here for those
-            // results.
+            // Must run after the fields are assigned; the property gets the same text as the
+            // base message.
             SetMessage();
         }
 
@@ -49,9 +48,13 @@ namespace Vallalor.Babel.SAP.Exceptions
                 case SoapProcessCheckerResult.Ok: return string.Empty;
                 case SoapProcessCheckerResult.NotOk: return manager.GetString("ERR_SOAP_CHECKER_PROCCESS_CANT_RUN");
                 case SoapProcessCheckerResult.SessionNotFound: return manager.GetString("ERR_SOAP_CHECKER_SESSION_NOT_FOUND");
+                // ProcessStillRun reaches this point only once polling has stopped while the
+                // process was still running, so it is reported with the timeout text.
                 case SoapProcessCheckerResult.ProcessStillRun: return manager.GetString("ERR_SOAP_CHECKER_TIMEOUT");
                 case SoapProcessCheckerResult.DataMissing: return manager.GetString("ERR_SOAP_CHECKER_DATA_MISSING");
                 case SoapProcessCheckerResult.RetryLimitReached: return manager.GetString("ERR_SOAP_CHECKER_AUTORETRY_LIMIT");
+                // DummyChecker and any result without its own case share the configuration
+                // message.
                 default: return manager.GetString("ERR_SOAP_CHECKER_CONF");
             }
         }
@@ -67,34 +70,7 @@ namespace Vallalor.Babel.SAP.Exceptions
         /// </summary>
         private void SetMessage()
         {
-            switch (result)
-            {
-                case SoapProcessCheckerResult.Ok:
-                    Message = string.Empty;
-                    break;
-                case SoapProcessCheckerResult.NotOk:
-                    Message = manager.GetString("ERR_SOAP_CHECKER_PROCCESS_CANT_RUN");
-                    break;
-                case SoapProcessCheckerResult.SessionNotFound:
-                    Message = manager.GetString("ERR_SOAP_CHECKER_SESSION_NOT_FOUND");
-                    break;
-                case SoapProcessCheckerResult.ProcessStillRun:
-                    // ProcessStillRun reaches this point only once polling has stopped while the
-                    // process was still running, so it is reported with the timeout text.
-                    Message = manager.GetString("ERR_SOAP_CHECKER_TIMEOUT");
-                    break;
-                case SoapProcessCheckerResult.DataMissing:
-                    Message = manager.GetString("ERR_SOAP_CHECKER_DATA_MISSING");
-                    break;
-                case SoapProcessCheckerResult.RetryLimitReached:
-                    Message = manager.GetString("ERR_SOAP_CHECKER_AUTORETRY_LIMIT");
-                    break;
-                // DummyChecker and any result without its own case share the configuration
-                // message.
-                default:
-                    Message = manager.GetString("ERR_SOAP_CHECKER_CONF");
-                    break;
-            }
+            Message = ResolveMessage(result, manager);
         }
     }
 }
