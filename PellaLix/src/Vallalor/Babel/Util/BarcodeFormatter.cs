@@ -234,7 +234,7 @@ namespace Vallalor.Babel.Util
         public virtual bool IsBarcodeTemporary(IContainer container)
         {
             // A container with an empty barcode is never temporary.
-            return (!container.Barcode.Equals(string.Empty) && TemporaryBarcodePrefix.Length > 0 && container.Barcode.StartsWith(TemporaryBarcodePrefix));
+            return (!container.Barcode.Equals(string.Empty) && IsBarcodeTemporary(container.Barcode));
         } 
         #endregion
 
