@@ -84,8 +84,9 @@ namespace Vallalor.Babel.Workflow.Operation
                     throw new ActionAbortedException();
                 }
             }
-            if (!(packagingRelease && !qmActive && session.User.ParameterActive("ANALYSIS_PACKAGING_RELEASE"))
-                && !session.User.Credentials.IsValidTransaction(Transaction.Transactions.Analysis))
+            bool isPackagingRelease = !qmActive && packagingRelease
+                                    && session.User.ParameterActive("ANALYSIS_PACKAGING_RELEASE");
+            if (!isPackagingRelease && !session.User.Credentials.IsValidTransaction(Transaction.Transactions.Analysis))
             {
                 dialog.QueueDialog(IDialogService.DialogType.Info, null, manager.GetString("ANALYSIS_ERROR_PROCESS_ANALYSE") + " " +
                                                    manager.GetString("ANALYSIS_ERROR_AUTH"), null, null).GetAwaiter().GetResult();
@@ -106,8 +107,7 @@ namespace Vallalor.Babel.Workflow.Operation
                 session.Analysing.IsControlAnalysis = isControlAnalysis;
 
                 session.Analysing.QmActive = session.User.ParameterActive("ANALYSIS_ENTER_VALUES") && qmActive;
-                session.Analysing.IsPackagingRelease = !qmActive && packagingRelease
-                                                    && session.User.ParameterActive("ANALYSIS_PACKAGING_RELEASE");
+                session.Analysing.IsPackagingRelease = isPackagingRelease;
 
                 if (session.Analysing.QmActive)
                 {
