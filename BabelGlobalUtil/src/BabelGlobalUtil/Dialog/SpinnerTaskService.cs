@@ -58,9 +58,6 @@ namespace BabelGlobalUtil.Dialog
         // Verhindert permanenten Spinner-Verlust wenn UI-Thread blockiert ist
         private const int UI_CALL_TIMEOUT_MS = 10_000; // 10 Sekunden
 
-        // Semaphore-Queue Timeout: Maximale Wartezeit für einen Slot
-        private const int SEMAPHORE_QUEUE_TIMEOUT_SECONDS = 30;
-
 
         // Internal method for testing purposes only - resets all static state
         internal static void ResetStaticStateForTesting()
@@ -293,29 +290,8 @@ namespace BabelGlobalUtil.Dialog
                     try
                     {
                         // Wait for the previous operation to finish
-                        semaphoreAcquired = await spinnerSemaphore.WaitAsync(Timeout.Infinite);
-
-                        if (!semaphoreAcquired)
-                        {
-                            // Timeout waiting for semaphore - this shouldn't happen normally
-                            // but could happen if the previous operation is stuck
-                            var timeoutEx = new TimeoutException($"Could not acquire spinner lock after {SEMAPHORE_QUEUE_TIMEOUT_SECONDS} seconds");
-                            logger.Error(this, $"[{operation.CallerMethod}] Timeout waiting for spinner semaphore - possible deadlock!", timeoutEx);
-
-                            // Force release the semaphore to unblock the queue
-                            // WARNING: This could cause issues if the previous operation is still holding it,
-                            // but it's better than losing all queued operations
-                            ForceReleaseSemaphore();
-
-                            operation.OnCompleted?.Invoke(false, timeoutEx);
-
-                            // CRITICAL: Clear operation references even on timeout path
-                            operation.Clear();
-
-                            // semaphoreAcquired stays false here, so finally clears the operation
-                            // again but skips the release.
-                            continue; // Try next operation instead of giving up entirely
-                        }
+                        await spinnerSemaphore.WaitAsync();
+                        semaphoreAcquired = true;
 
                         // Capture ownership token after acquiring semaphore
                         myToken = Volatile.Read(ref semaphoreOwnerToken);
