@@ -423,7 +423,6 @@ namespace PellaLix.Session.http
             // Now fill the new element via reflection
             if (elementType != typeof(string))
                 PopulateObjectProperties(line, newElement, pis);
-            newArray.SetValue(newElement, newArray.Length - 1);
         }
 
         /// <summary>
