@@ -51,6 +51,7 @@ namespace Babel.Tests
                 "type 2 13000012", "enter 2", "type 2 200100", "enter 2", "type 2 3", "tap 4", "tap 9");
             Assert.Contains("Container 13000021 is not needed for document 8000030002", output);
             Assert.Contains("Picked | 3 | Required | 3", output);
+            Assert.Contains("Item type | TAN", output);
             Assert.Contains("=== PickEnterSapDocNumberView ===", AppRun.LastScreen(output));
 
             JsonObject delivery = Find(app.State(), "deliveries", "DELIVERY_NUMBER", "8000030002");

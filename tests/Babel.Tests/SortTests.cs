@@ -26,13 +26,14 @@ namespace Babel.Tests
             using var app = AppRun.Start();
             string output = app.Run(As(
                 "tap 28", "pick 2 1", "tap 3", "type 2 16000007", "enter", "tap 7", "back",
-                "tap 26", "type 2 16000003", "enter", "tap 7", "type 2 16000001", "enter", "tap 7",
+                "tap 26", "type 2 16000003", "enter", "tap 7", "type 2 16000001", "enter", "tap 5", "tap 7",
                 "tap 27", "type 2 16000002", "enter", "tap 7",
                 "tap 25", "type 2 16000009", "enter", "tap 7"));
             Assert.Contains("Scrap: Faulty", output);
             string toBlocked = output.Substring(output.IndexOf("\n> tap 26", System.StringComparison.Ordinal));
             Assert.DoesNotContain("Scrap: Faulty", toBlocked);
             Assert.Contains("Stock type is Blocked stock, required is Unrestricted stock.", output);
+            Assert.Contains("Stock type | 3 | Storage location", output);
             Assert.Contains("=== GlSelectApplicationView ===", AppRun.LastScreen(output));
             JsonObject world = app.State();
             Assert.Equal("X", (string)Container(world, "16000007")["DELETIONFLAG"]);

@@ -512,13 +512,18 @@ namespace PellaLix.Action
             };
 
             ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.MaterialNumber, 66, item.DisplayedMaterialNumber, manager.GetString("MATERIAL")), false, false);
+            // Without a sorting list configuration the entry shows no configured columns.
+            if (plc is null)
+            {
+                return productItem;
+            }
             ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.Status, plc!.Status, item.DisplayedStatus, manager.GetString("STATUS")), false, false);
             ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.ActualQuantity, plc!.QuantityActual, item.DisplayedQuantityActual, manager.GetString("QUANTITY")), true, true);
             ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.OrderedQuantity, plc!.QuantityOrdered, item.DisplayedQuantityOrdered, manager.GetString("DELIVERYDETAILS_LABEL_ORDERED")), false, false);
             ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.Volume, plc!.Volume, item.DisplayedVolume, manager.GetString("DELIVERYDETAILS_LABEL_SIZE")), false, false);
             ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.VolumeUnit, plc!.VolumeUnit, item.DisplayedVolumeUnit, manager.GetString("LABEL_UNIT")), false, false);
-            ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.ItemType, plc!.ItemType, item.DisplayedSalesOrderItem, manager.GetString("ITEM_TYPE")), false, false);
-            ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.StockType, plc!.StockType, item.DisplayedItemType, manager.GetString("STOCK_TYPE")), false, false);
+            ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.ItemType, plc!.ItemType, item.DisplayedItemType, manager.GetString("ITEM_TYPE")), false, false);
+            ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.StockType, plc!.StockType, item.DisplayedStockType, manager.GetString("STOCK_TYPE")), false, false);
             ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.SalesUnit, plc!.QuantityUnit, item.DisplayedSalesUnit, manager.GetString("UNIT")), false, false);
             ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.StorageLocation, plc!.StorageLocation, item.DisplayedStorageLocation, manager.GetString("STORAGE_LOCATION")), false, false);
             ProductListUtil.AddToggleHeaderIfExists(productItem, new ProductListColumn<object>(ProductListColumnType.SalesOrder, plc!.StorageLocation, item.DisplayedSalesOrder, manager.GetString("OBJECT_SD_ORDER")), false, false);

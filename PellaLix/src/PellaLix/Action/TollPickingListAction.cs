@@ -675,9 +675,9 @@ namespace PellaLix.Action
             ProductListUtil.AddToggleHeaderIfExists(entry,
                 new ProductListColumn<object>(ProductListColumnType.VolumeUnit, plc.VolumeUnit, item.DisplayedVolumeUnit, manager.GetString("LABEL_UNIT")), false, false);
             ProductListUtil.AddToggleHeaderIfExists(entry,
-                new ProductListColumn<object>(ProductListColumnType.ItemType, plc.ItemType, item.DisplayedSalesOrderItem, manager.GetString("ITEM_TYPE")), false, false);
+                new ProductListColumn<object>(ProductListColumnType.ItemType, plc.ItemType, item.DisplayedItemType, manager.GetString("ITEM_TYPE")), false, false);
             ProductListUtil.AddToggleHeaderIfExists(entry,
-                new ProductListColumn<object>(ProductListColumnType.StockType, plc.StockType, item.DisplayedItemType, manager.GetString("STOCK_TYPE")), false, false);
+                new ProductListColumn<object>(ProductListColumnType.StockType, plc.StockType, item.DisplayedStockType, manager.GetString("STOCK_TYPE")), false, false);
             ProductListUtil.AddToggleHeaderIfExists(entry,
                 new ProductListColumn<object>(ProductListColumnType.StorageLocation, plc.StorageLocation, item.DisplayedStorageLocation, manager.GetString("STORAGE_LOCATION")), false, false);
             ProductListUtil.AddToggleHeaderIfExists(entry,

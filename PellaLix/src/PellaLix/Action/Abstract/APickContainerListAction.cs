@@ -194,8 +194,8 @@ namespace PellaLix.Action.Abstract
             ProductListUtil.AddToggleHeaderIfExists(entry, new ProductListColumn<object>(ProductListColumnType.OrderedQuantity, plc.QuantityOrdered, item.DisplayedQuantityOrdered, manager.GetString("REQUIRED")), true, true);
             ProductListUtil.AddToggleHeaderIfExists(entry, new ProductListColumn<object>(ProductListColumnType.Volume, plc.Volume, item.DisplayedVolume, manager.GetString("DELIVERYDETAILS_LABEL_SIZE")));
             ProductListUtil.AddToggleHeaderIfExists(entry, new ProductListColumn<object>(ProductListColumnType.VolumeUnit, plc.VolumeUnit, item.DisplayedVolumeUnit, manager.GetString("LABEL_UNIT")));
-            ProductListUtil.AddToggleHeaderIfExists(entry, new ProductListColumn<object>(ProductListColumnType.ItemType, plc.ItemType, item.DisplayedSalesOrderItem, manager.GetString("ITEM_TYPE")));
-            ProductListUtil.AddToggleHeaderIfExists(entry, new ProductListColumn<object>(ProductListColumnType.StockType, plc.StockType, item.DisplayedItemType, manager.GetString("STOCK_TYPE")));
+            ProductListUtil.AddToggleHeaderIfExists(entry, new ProductListColumn<object>(ProductListColumnType.ItemType, plc.ItemType, item.DisplayedItemType, manager.GetString("ITEM_TYPE")));
+            ProductListUtil.AddToggleHeaderIfExists(entry, new ProductListColumn<object>(ProductListColumnType.StockType, plc.StockType, item.DisplayedStockType, manager.GetString("STOCK_TYPE")));
             ProductListUtil.AddToggleHeaderIfExists(entry, new ProductListColumn<object>(ProductListColumnType.StorageLocation, plc.StorageLocation, item.DisplayedStorageLocation, manager.GetString("STORAGE_LOCATION")));
             ProductListUtil.AddToggleHeaderIfExists(entry, new ProductListColumn<object>(ProductListColumnType.SalesOrder, plc.StorageLocation, item.DisplayedSalesOrder, manager.GetString("OBJECT_SD_ORDER")));
             ProductListUtil.AddToggleHeaderIfExists(entry, new ProductListColumn<object>(ProductListColumnType.SalesOrderItem, plc.StorageLocation, item.DisplayedSalesOrderItem, manager.GetString("OBJECT_SD_ORDER_ITEM")));
