@@ -100,16 +100,19 @@ namespace PellaLix.Action
 
         private void SetSortOrderPicker()
         {
+            // The field is set, not the property: the worklist is sorted and its first batch loaded
+            // by TasksOnInitialization, and ApplyNewSortOrder would load that batch a second time.
             if (!string.IsNullOrEmpty(session.ActualPickListSortOrder))
             {
-                PickListSortOrder = session.ActualPickListSortOrder;
+                pickListSortOrder = session.ActualPickListSortOrder;
             }
             else
             {
                 // With no saved order, the first Sortings entry (the delivery number label) is
                 // used. If Sortings is null, that label is used directly.
-                PickListSortOrder = Sortings?.FirstOrDefault() ?? DeliveryNumberLabelText;
+                pickListSortOrder = Sortings?.FirstOrDefault() ?? DeliveryNumberLabelText;
             }
+            OnPropertyChanged(nameof(PickListSortOrder));
         }
 
         private async void InitPickables(List<PickWorklistItem> worklist)
