@@ -50,8 +50,7 @@ namespace Vallalor.Babel.Workflow.Helper.SortingArea
         {
             ContainerList containerList = this.GetContainerList();
 
-            // Only items that held the container contribute to the count, so the list is dropped
-            // once that item has no picked containers left.
+            // The list is dropped once none of its items has a picked container left.
             int pickedContainerCount = 0;
             foreach (ContainerListItem item in containerList.Items)
             {
@@ -61,9 +60,9 @@ namespace Vallalor.Babel.Workflow.Helper.SortingArea
 
                     if (sortingArea.Status == this.clp.Status)
                         sortingArea.RemovedContainer.Add(this.clp);
-
-                    pickedContainerCount += item.PickedContainerCount;
                 }
+
+                pickedContainerCount += item.PickedContainerCount;
             }
 
             if (pickedContainerCount == 0)
