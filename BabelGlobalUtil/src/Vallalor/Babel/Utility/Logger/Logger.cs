@@ -67,7 +67,7 @@ namespace Vallalor.Babel.Utility.Logger
 
         public void Warn(string message)
         {
-            if (LogManager.mode == LogMode.Persistence || LogManager.mode == LogMode.Debug || LogManager.mode == LogMode.Warn)
+            if (LogManager.mode == LogMode.Persistence || LogManager.mode == LogMode.Debug || LogManager.mode == LogMode.Info || LogManager.mode == LogMode.Warn)
             {
                 Write("WARN", message);
             }
@@ -75,7 +75,7 @@ namespace Vallalor.Babel.Utility.Logger
 
         public void Warn(string message, Exception ex)
         {
-            if (LogManager.mode == LogMode.Persistence || LogManager.mode == LogMode.Debug || LogManager.mode == LogMode.Warn)
+            if (LogManager.mode == LogMode.Persistence || LogManager.mode == LogMode.Debug || LogManager.mode == LogMode.Info || LogManager.mode == LogMode.Warn)
             {
                 Write("WARN", message, ex);
             }
@@ -83,7 +83,7 @@ namespace Vallalor.Babel.Utility.Logger
 
         public void WarnFormat(string format, params object[] list)
         {
-            if (LogManager.mode == LogMode.Persistence || LogManager.mode == LogMode.Debug || LogManager.mode == LogMode.Warn)
+            if (LogManager.mode == LogMode.Persistence || LogManager.mode == LogMode.Debug || LogManager.mode == LogMode.Info || LogManager.mode == LogMode.Warn)
             {
                 Write("WARN", string.Format(format, list));
             }
