@@ -86,11 +86,6 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                 },
                 false, false, _ => false, null, false);
 
-            // A failed result returns false here, before the exception check below and before rets
-            // is read.
-            if (!result.Success)
-                return false;
-
             if (result.ExceptionField is { } ex)
             {
                 if (ex is not WasConnectionErrorException)
@@ -100,6 +95,10 @@ public partial class BabelSessionService : IBabelSessionService, IWasCallContext
                 }
                 return false;
             }
+
+            // Any other failed result returns false before rets is read.
+            if (!result.Success)
+                return false;
         }
         catch (WasConnectionErrorException)
         {
