@@ -93,20 +93,24 @@ namespace Vallalor.Babel.Workflow.Helper.SortingArea
             }
             try
             {
-                // A non-pallet container scanned as empty but with status "02" is reset to "01".
+                // A non-pallet container scanned as empty but with status "02" is, once the user
+                // answers Yes, reset to "01".
                 // Its batch number, best-before date and ice bin amount are cleared, the change is
                 // persisted, and it is recorded as a missing movement entry.
                 if (clp.Status.Equals(SelectionItemType.Empties) && !(container is Pallet) && container.Status.Equals("02"))
                 {
                     string text = string.Format(manager.GetString("QUESTION_WRONG_CONTAINERSTATE"), container.Barcode, manager.GetString("FULL"), manager.GetString("EMPTY"));
 
+                    // The answer's task is kept and awaited after the dialog, so No throws UpdateException here.
+                    System.Threading.Tasks.Task<UpdateException> answer = null;
                     dialog.QueueDialog(IDialogService.DialogType.QUESTION, IDialogService.DialogButtons.YesNo, null, text,
                         new System.Func<System.Threading.Tasks.Task>[]
                         {
-                            () => System.Threading.Tasks.Task.FromResult<UpdateException>(null),
-                            () => System.Threading.Tasks.Task.FromException<UpdateException>(new UpdateException()),
-                            () => System.Threading.Tasks.Task.FromException<UpdateException>(new UpdateException())
-                        });
+                            () => answer = System.Threading.Tasks.Task.FromResult<UpdateException>(null),
+                            () => answer = System.Threading.Tasks.Task.FromException<UpdateException>(new UpdateException()),
+                            () => answer = System.Threading.Tasks.Task.FromException<UpdateException>(new UpdateException())
+                        }).GetAwaiter().GetResult();
+                    answer?.GetAwaiter().GetResult();
 
                     container.Status = "01";
                     if (container is IBatchable)
